@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using AutoMapper;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Cors;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using OfficeOpenXml;
+using OfficeOpenXml.Style;
+using PMIS.APIService.ActionFilter;
+using PMIS.APIService.HelperClass.xls;
+using PMIS.Domain.DomainModel.quickQuery;
+using PMIS.Domain.Entities.Athuntication;
+using PMIS.Domain.Entities.Drill;
+using PMIS.Domain.Entities.Logging;
+using PMIS.Infrastructure;
+using PMIS.Infrastructure.ViewModels;
+using PMIS.Domain.Repository;
+using PMIS.Domain.Services.Projects.ProjectServices;
+using PMIS.Infrastructure.ViewModels.Drill;
+using PMIS.Infrastructure.ViewModels.General;
+
+namespace PMIS.APIService.Controllers.Drill
+{
+    [Authorize]
+    [Route("api/[controller]")]
+    [EnableCors("PMISPolicy")]
+    public class WellDrillProgressController : Controller
+    {
+        private readonly IUnitOfWork _unitofWork;
+        private readonly IMapper _mapper;
+
+        public WellDrillProgressController(IMapper mapper, IUnitOfWork unitOfWork, IHttpContextAccessor httpContextAccessor)
+        {
+            _mapper = mapper;
+            _unitofWork = unitOfWork;
+        }
+
+
+        [HttpGet("GetAllByProjectGUIDWeeklyReportGUID/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}/{ViewForUserType}")]
+        public async Task<IActionResult> GetAllByProjectGUIDWeeklyReportGUID(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, int ViewForUserType)
+        {
+            var WellDrillProgresss = _unitofWork.WellDrillProgressExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, UserGUID, ViewForUserType);
+            int SectionID = 8;
+            if (WellDrillProgresss == null)
+            {
+                return await Task.Run(() => BadRequest("خطای نامشخص"));
+            }
+
+            var comment = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID)
+                .WR_Comments.Where(w => w.SectionID == SectionID).FirstOrDefault();
+            string Comment = "";
+            if (comment != null)
+            {
+                switch (ViewForUserType)
+                {
+                    case 5: Comment = ""; break;
+                    case 4: Comment = comment.ContractorComment; break;
+                    case 3: Comment = comment.ExecutorComment; break;
+                }
+            }
+            return await Task.Run(() => Json(new
+            {
+                wellDrillProgresses = WellDrillProgresss.WellDrillProgresses,
+                weekIsClose = WellDrillProgresss.WeekIsClose,
+                Comment = Comment,
+            }));
+        }
+
+
+        [HttpGet]
+        [Route("DownloadExcelFile/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}/{ViewForUserType}")]
+        [DisableRequestSizeLimit]
+        public async Task<FileResult> DownloadExcelFile(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, int ViewForUserType)
+        {
+            string reportTemplatePath = "ExportWRWellDrillProgressTemplate.xlsx";
+            FileInfo template = new FileInfo(reportTemplatePath);
+            ExcelPackage package = new ExcelPackage(template);
+            var dataColumns = new List<string>();
+            var columns = new List<string>();
+            var sheets = new List<xlsWorksheet>();
+
+            var data = _unitofWork.WellDrillProgressExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID
+                , WeeklyReportGUID, UserGUID, ViewForUserType);
+            var forExport = data.WellDrillProgresses.Select(s => new WellDrillProgressForExport
+            {
+                DrilledDepth = s.DrilledDepth,
+                NTPValue = s.NTPValue,
+                PlanDrilledDepth = s.PlanDrilledDepth,
+                RigName = s.RigName,
+                WellName = s.WellName,
+                WellTypeName = s.WellTypeName,
+            }).ToList();
+            List<SheetData> dataSheets = new List<SheetData>();
+            dataSheets.Add(new SheetData { Data = forExport.ToDataTable(), SheetName = "WeeklyReport" });
+            ExcelExport Exporter = new ExcelExport(sheets, "");
+
+            byte[] excel;
+            try
+            {
+                var mainTable = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
+                string mainLable = "";
+                mainLable += mainTable.Project.ProjectSubject + " (" + mainTable.WeeklyReportNo + ") ";
+                mainLable += "    تاریخ گزارش: " + mainTable.ReportShamsiDate;
+                excel = Exporter.SaveDataToTemplateExcel(template, dataSheets, mainLable, 2, 0);
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+            string fileName = "File.xlsx";
+            string fileType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
+
+            return await Task.Run(() => new FileContentResult(excel, fileType) { FileDownloadName = fileName });
+        }
+
+        [HttpGet("GetCurrentWeekPercents/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}")]
+        public async Task<IActionResult> GetCurrentWeekPercents(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID)
+        {
+            CurrentWeekPercent CurrentWeekPercents = _unitofWork.WellDrillProgressExtend.GetCurrentWeekPercents(ProjectGUID, WeeklyReportGUID, UserGUID);
+            return await Task.Run(() => Json(new
+            {
+                CurrentWeekPercents = CurrentWeekPercents,
+            }));
+        }
+
+        [HttpPost]
+        public async Task<IActionResult> Post([FromBody] WellDrillProgressGeneral WellDrillProgressGeneral)
+        {
+            ErrorMessage ErrorMessage = _unitofWork.WellDrillProgressExtend.SaveData(WellDrillProgressGeneral);
+            var weeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WellDrillProgressGeneral.WeeklyReportGUID);
+            var projectReport = _unitofWork.ProjectReportExtend.GetProjectReportByWeeklyReportGUID(WellDrillProgressGeneral.WeeklyReportGUID);
+            var userType = _unitofWork.UserTypes.Get(WellDrillProgressGeneral.ViewForUserTypeID);
+            int UserTypeVersion = 0;
+            if (userType == null)
+            {
+                UserTypeVersion = 1;
+            }
+            else
+            {
+                UserTypeVersion = userType.Version.Value;
+            }
+
+            if (ErrorMessage.Code > 0)
+            {
+                return await Task.Run(() => BadRequest(ErrorMessage.Message));
+            }
+
+            return await Task.Run(() => this.Ok(new { Code = ErrorMessage.Message }));
+        }
+
+    }
+}

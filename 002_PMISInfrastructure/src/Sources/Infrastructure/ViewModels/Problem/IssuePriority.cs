@@ -1,0 +1,12 @@
+namespace PMIS.Infrastructure.ViewModels.Problem
+{
+    public   class IssuePriority
+    {
+        #region Properties
+
+        public int ID { get; set; }
+
+        public string Name { get; set; }
+        #endregion Properties
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace PMIS.Infrastructure.ViewModels.ProjectInfo
+{
+    public class WorkPackageBaselineForExcel
+    {
+        public Guid WorkPackageGUID { get; set; }
+
+        public string WorkPackageNo { get; set; }
+
+        public string WorkPackageName { get; set; }
+
+        public string WpBaselineShamsiStart { get; set; }
+
+        public DateTime? WpBaselineStart { get; set; }
+
+        public string WpBaselineShamsiFinish { get; set; }
+
+        public DateTime? WpBaselineFinish { get; set; }
+
+        public decimal? WpPrice { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+using PMIS.Domain.Entities.Athuntication.AthunticationBaseTable;
+using PMIS.Domain.Entities.BaseTable;
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace PMIS.Domain.Entities.ProjectInfo
+{
+    [Table("UserTypeSchedulePattern", Schema = "prj")]
+    public class UserTypeSchedulePattern
+    {
+
+        public int ID { get; set; }
+        public int ReportPeriodTypeID { get; set; }
+        public int UserTypeID { get; set; }
+
+        public int StartDay { get; set; }
+
+        [Column(TypeName = "time(7)")]
+        public TimeSpan StartTime { get; set; }
+
+        public int EndDay { get; set; }
+
+        [Column(TypeName = "time(7)")]
+        public TimeSpan EndTime { get; set; }
+        public bool FinalApproved { get; set; }
+        public int FlowLevel { get; set; }
+        public virtual UserType UserType { get; set; }
+
+        public virtual ReportPeriodType ReportPeriodType { get; set; }
+    }
+
+}

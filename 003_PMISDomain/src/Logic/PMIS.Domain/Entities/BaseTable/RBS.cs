@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using PMIS.Domain.Entities.CommonTable;
+using PMIS.Domain.Entities.FileRepository;
+using PMIS.Domain.Entities.ProjectInfo;
+using PMIS.Domain.Entities.DataWarehouse;
+using PMIS.Domain.Entities.Athuntication;
+using PMIS.Domain.Entities.WeeklyReport;
+using PMIS.Domain.Entities.Problem;
+
+namespace PMIS.Domain.Entities.BaseTable
+{
+  [Table("RBS")]
+  public class RBS
+  {
+    public RBS()
+    {
+      this.WR_Risks = new HashSet<WR_Risk>();
+    }
+
+    [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+    [Key]
+    [Column("RBSID")]
+    public int ID { get; set; }
+
+    [StringLength(50)]
+    public string RBSNo { get; set; }
+
+    [StringLength(150)]
+    [Column("RBSName")]
+    public string Name { get; set; }
+
+    public bool? RBSDisabled { get; set; }
+
+
+    public virtual ICollection<WR_Risk> WR_Risks { get; set; }
+  }
+}
