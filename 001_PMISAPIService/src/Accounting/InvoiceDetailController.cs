@@ -6,9 +6,7 @@ using Microsoft.AspNetCore.Mvc;
 using PMIS.Domain.Entities.ProjectInfo;
 using PMIS.Domain.Repository;
 using PMIS.Infrastructure;
-using PMIS.Infrastructure.MyProccess;
 using PMIS.Infrastructure.ViewModels.Accounting;
-using PMIS.Infrastructure.ViewModels.CMS.Contract.ChangeOrder;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -109,11 +107,11 @@ namespace PMIS.APIService.Controllers.Accounting
             var _Project = _unitofWork.ProjectExtend.GetByGUID(InvoiceDetail.ProjectGUID);
             var _User = _unitofWork.UserExtend.GetByGUID(InvoiceDetail.UserGUID);
 
-            if (_User.UserTypeID == (int)PortalGeneralDiTable.UserType.Pimankar && InvoiceDetail.InvoiceTitleID > 1)
+            if (_User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Contractor && InvoiceDetail.InvoiceTitleID > 1)
             {
                 return await Task.Run(() => BadRequest("پیمانکار عزیز شما فقط میتوانید درخواست را ایجاد نمایید، سایر مراحل توسط بخشهای دیگر تکمیل خواهد شد"));
             }
-            if (_User.UserTypeID == (int)PortalGeneralDiTable.UserType.EMejri)
+            if (_User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Executor)
             {
                 if (InvoiceDetail.InvoiceTitleID > 3 || InvoiceDetail.InvoiceTitleID < 2)
                 {

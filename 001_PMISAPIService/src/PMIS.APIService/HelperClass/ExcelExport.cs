@@ -3,13 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using OfficeOpenXml;
-using OfficeOpenXml.FormulaParsing.Excel.Functions.MathAndTrig;
 using OfficeOpenXml.Style;
-using PMIS.APIService.Common;
-using PMIS.Domain.Constants;
-using PMIS.Domain.ViewModels.Entities;
-using PMIS.Domain.ViewModels.Report;
-using PMIS.Domain.ViewModels.Security;
 using PMIS.Infrastructure;
 
 namespace PMIS.APIService.HelperClass
@@ -515,7 +509,7 @@ namespace PMIS.APIService.HelperClass
             }
             #endregion
             #region Save data to fill template Excel
-            public byte[] SaveDataToTemplateExcel(System.IO.FileInfo File, List<SheetData> SheetDatas, string ExcelTitle,int row, int col)
+            public byte[] SaveDataToTemplateExcel(System.IO.FileInfo File, List<SheetData> SheetDatas, string ExcelTitle,int row, int col = 0)
             {
                 using (var pck = new ExcelPackage())
                 {

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using PMIS.APIService.HelperClass;
 using PMIS.Domain.Repository;
-using PMIS.Infrastructure.Utilities;
 using PMIS.Infrastructure.ViewModels.Athuntication.UserOperation;
 using System;
 using System.Collections.Generic;

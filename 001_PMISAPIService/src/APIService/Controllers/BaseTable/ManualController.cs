@@ -121,7 +121,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 var result1 = await Task.Run(() => BadRequest());
                 return result1;
             }
-            PermisionResult PermisionResult = _unitofWork.UserExtend.UserPermission((long)AccessID.CreateManual);
+            PermisionResult PermisionResult = _unitofWork.UserExtend.UserPermission((int)AccessID.CreateManual);
             if (!PermisionResult.HasPermision)
             {
                 var result1 = await Task.Run(() => BadRequest( PermisionResult.ErrorMessage));
@@ -181,7 +181,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 var result1 = await Task.Run(() => BadRequest());
                 return result1;
             }
-            PermisionResult PermisionResult = _unitofWork.UserExtend.UserPermission((long)AccessID.EditManual);
+            PermisionResult PermisionResult = _unitofWork.UserExtend.UserPermission((int)AccessID.EditManual);
             if (!PermisionResult.HasPermision)
             {
                 var result1 = await Task.Run(() => BadRequest(PermisionResult.ErrorMessage));
@@ -284,7 +284,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 return result1;
             }
 
-            ExsitIssue.IssueStatusID = (long)IssueStatus.Active;
+            ExsitIssue.IssueStatusID = 1;
            
             if (_unitofWork.Complete(true) == 0)
             {
@@ -302,7 +302,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         [HttpGet("Delete/{GUID}/{UserGUID}")]
         public async Task<IActionResult> Delete(Guid GUID, Guid UserGUID)
         {
-            PermisionResult PermisionResult = _unitofWork.UserExtend.UserPermission((long)AccessID.DeleteManual);
+            PermisionResult PermisionResult = _unitofWork.UserExtend.UserPermission((int)AccessID.DeleteManual);
             if (!PermisionResult.HasPermision)
             {
                 var result1 = await Task.Run(() => BadRequest(PermisionResult.ErrorMessage));
@@ -331,7 +331,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         [HttpGet("DeActive/{GUID}/{UserGUID}")]
         public async Task<IActionResult> DeActive(Guid GUID, Guid UserGUID)
         {
-            PermisionResult PermisionResult = _unitofWork.UserExtend.UserPermission((long)AccessID.EditManual);
+            PermisionResult PermisionResult = _unitofWork.UserExtend.UserPermission((int)AccessID.EditManual);
             if (!PermisionResult.HasPermision)
             {
                 var result1 = await Task.Run(() => BadRequest(PermisionResult.ErrorMessage));

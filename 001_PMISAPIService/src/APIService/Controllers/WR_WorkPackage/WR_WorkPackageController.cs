@@ -17,16 +17,10 @@ using System.IO;
 using Microsoft.Extensions.Primitives;
 using System.Net.Http.Headers;
 using Microsoft.Extensions.Configuration.Json;
-using PMIS.Domain.Entities.MetaData;
 using PMIS.Domain.Entities.Accounting;
 using PMIS.Domain.Entities.Athuntication;
-using PMIS.Infrastructure.ViewModels.Enums.EnumProjectAcceptLocations;
-using PMIS.Infrastructure.ViewModels.Metadata;
 using PMIS.Domain.Entities.ProjectInfo;
-using PMIS.Domain.Entities.Risk;
 
-using PMIS.Infrastructure.ViewModels.Enums.EnumProjectProgress;
-using PMIS.Infrastructure.ViewModels.Enums.EnumProjectUserTypeAction;
 using OfficeOpenXml;
 
 namespace PMIS.APIService.Controllers.WR_WorkPackage

@@ -213,7 +213,7 @@ namespace PMIS.APIService.Controllers.WorkPackageBaselineInfo
                                                     AllSession = new PMIS.Infrastructure.ViewModels.ProjectInfo.WorkPackageWeeklyPlanProgress();
                                                     if (worksheet.Cells[i, 1].Value != null)
                                                     {
-                                                        WorkPackage WorkPackage = AllWorkPackages.Where(w => w.GUID == MyType.CGuid(worksheet.Cells[i, 1].Value)).FirstOrDefault();
+                                                        PMIS.Domain.Entities.ProjectInfo.WorkPackage WorkPackage = AllWorkPackages.Where(w => w.GUID == MyType.CGuid(worksheet.Cells[i, 1].Value)).FirstOrDefault();
                                                         PMIS.Domain.Entities.ProjectInfo.WorkPackageBaseline WorkPackageBaseline = AllWorkPackageBaselines.Where(
                                                             w => WorkPackage != null
                                                                  && w.WorkPackageID == WorkPackage.ID
@@ -241,7 +241,7 @@ namespace PMIS.APIService.Controllers.WorkPackageBaselineInfo
                                             }
                                             else
                                             {
-                                                WorkPackage cWorkPackage = AllWorkPackages.Where(w => w.WorkPackageNo == worksheet.Name).FirstOrDefault();
+                                                PMIS.Domain.Entities.ProjectInfo.WorkPackage cWorkPackage = AllWorkPackages.Where(w => w.WorkPackageNo == worksheet.Name).FirstOrDefault();
                                                 if (cWorkPackage != null)
                                                 {
                                                     PMIS.Domain.Entities.ProjectInfo.WorkPackageBaseline cWorkPackageBaseline = AllWorkPackageBaselines.Where(w => w.WorkPackageID == cWorkPackage.ID).FirstOrDefault();

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using PMIS.APIService.HelperClass;
-using PMIS.APIService.Libs;
 using PMIS.Domain.Repository;
 using PMIS.Infrastructure.ViewModels.ProjectInfo;
 using System;

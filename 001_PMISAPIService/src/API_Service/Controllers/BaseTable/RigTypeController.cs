@@ -51,7 +51,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                                   }).OrderBy(o => o.Name).ToList();
             return await Task.Run(() =>
             {
-                return Json(new response<List<VM.RigType>, int>(RigType, TotalCount));
+                return Json(new JSonResultAjax<List<VM.RigType>, int>(RigType, TotalCount));
             });
         }
 

@@ -50,7 +50,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                                   }).OrderBy(o => o.Name).ToList();
             return await Task.Run(() =>
             {
-                return Json(new response<List<VM.WellDrillingStauts>, int>(WellDrillingStauts, TotalCount));
+                return Json(new JSonResultAjax<List<VM.WellDrillingStauts>, int>(WellDrillingStauts, TotalCount));
             });
         }
 

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc;
 using PMIS.APIService.HelperClass;
 using PMIS.Domain.Repository;
 using PMIS.Infrastructure;
-using PMIS.Infrastructure.Utilities;
 using PMIS.Infrastructure.ViewModels.Athuntication.AthunticationBaseTable.Software;
 using System;
 using System.Collections.Generic;

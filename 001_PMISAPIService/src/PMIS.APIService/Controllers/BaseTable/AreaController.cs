@@ -54,7 +54,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 AreaDisabled = s.AreaDisabled
                 
             }).OrderBy(o => o.Name).ToList();
-            return await Task.Run(() => Json(new b<List<Area>, int>(AllArea, TotalCount)));
+            return await Task.Run(() => Json(new JSonResultAjax<List<Area>, int>(AllArea, TotalCount)));
         }
 
         [HttpGet("GetForCombo")]

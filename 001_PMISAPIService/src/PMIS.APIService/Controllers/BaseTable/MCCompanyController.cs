@@ -11,7 +11,6 @@ using PMIS.Domain.Repository;
 using PMIS.Domain.Entities.BaseTable;
 using Microsoft.AspNetCore.Http;
 using PMIS.APIService.HelperClass;
-using PMIS.Domain.Entities.District;
 
 
 

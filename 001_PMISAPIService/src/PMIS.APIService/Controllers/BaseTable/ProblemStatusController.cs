@@ -10,7 +10,6 @@ using PMIS.APIService.HelperClass;
 using PMIS.Domain.Entities;
 using PMIS.Domain.Repository;
 using PMIS.Infrastructure.ViewModels.BaseTable;
-using PMIS.Infrastructure.ViewModels.DigitalFilling;
 using Microsoft.AspNetCore.Authorization;
 
 namespace PMIS.APIService.Controllers.BaseTable

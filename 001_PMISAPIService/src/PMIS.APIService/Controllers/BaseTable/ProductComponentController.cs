@@ -11,7 +11,6 @@ using PMIS.APIService.HelperClass;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Cors;
 using HeaderHelper = PMIS.APIService.HelperClass.HeaderHelper;
-using PMIS.Infrastructure.ViewModels.Operation;
 
 namespace PMIS.APIService.Controllers.BaseTable
 {

@@ -8,19 +8,13 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using AutoMapper;
 using PMIS.Infrastructure.ViewModels;
-using PMIS.Domain.Entities.CCTM;
 using System.Security.Cryptography;
 
-using PMIS.Persistence;
 using PMIS.Infrastructure;
 using Microsoft.EntityFrameworkCore;
-using PMIS.Domain.Repository.ExtRepositoryInterfaces;
 
 using PMIS.APIService.HelperClass;
-using PMIS.Infrastructure.ViewModels.Project;
-using PMIS.APIService.StartUp;
 using PMIS;
-using PMIS.APIService.AuthenticationManager;
 using PMIS.Domain.Repository;
 using PMIS.Domain.Entities.BaseTable;
 using PMIS.Infrastructure.ViewModels.BaseTable;

@@ -1,8 +1,6 @@
 using PMIS.APIService.HelperClass;
 using PMIS.Domain.Entities.BaseTable;
 using PMIS.Domain.Repository;
-using PMIS.Domain.RepositoryQuery;
-using PMIS.Infrastructure.ModelBinders;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Http;

@@ -6,17 +6,13 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using PMIS.Domain.Entities.WeeklyReport;
-using PMIS.APIService.ActionFilter;
 using PMIS.APIService.HelperClass;
 using PMIS.Domain.Repository;
 using PMIS.Infrastructure.ViewModels.General;
-using PMIS.Domain.Services.Users;
 using System.Threading.Tasks;
-using PMIS.Domain.DomainModel.quickQuery;
 using PMIS.Domain.Entities.Athuntication;
 using PMIS.Infrastructure.ViewModels;
 using PMIS.Infrastructure.ViewModels.WeeklyReport;
-using PMIS.Infrastructure.ViewModels.WeeklyReport.Overview;
 
 namespace PMIS.APIService.Controllers.Dashboard
 {

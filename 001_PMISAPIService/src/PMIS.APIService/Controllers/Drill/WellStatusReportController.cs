@@ -14,14 +14,10 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
-using PMIS.APIService.ActionFilter;
 using PMIS.APIService.HelperClass.xls;
-using PMIS.Domain.DomainModel.quickQuery;
 using PMIS.Domain.Entities.Athuntication;
 using PMIS.Domain.Entities.Drill;
-using PMIS.Domain.Entities.Logging;
 using PMIS.Domain.Repository;
-using PMIS.Domain.Services.Projects.ProjectServices;
 using PMIS.Infrastructure.ViewModels.Drill;
 using PMIS.Infrastructure.ViewModels.General;
 

@@ -9,8 +9,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using PMIS.APIService.HelperClass;
 using PMIS.Domain.Repository;
-using PMIS.Infrastructure.Filters;
-using PMIS.Infrastructure.Helpers;
 using PMIS.Infrastructure.ViewModels.ProjectInfo;
 
 namespace PMIS.APIService.Controllers.ProjectMilestoneInfo

@@ -12,7 +12,6 @@ using PMIS.Infrastructure;
 using PMIS.Infrastructure.ViewModels;
 using PMIS.Infrastructure.ViewModels.Gallery;
 using PMIS.Infrastructure.ViewModels.ProjectInfo;
-using PMIS.Service;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

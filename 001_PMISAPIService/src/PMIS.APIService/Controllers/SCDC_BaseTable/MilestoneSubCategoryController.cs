@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using PMIS.Infrastructure.ViewModels.BaseTable;
-using PMIS.Infrastructure.ViewModels.Commitment;
 using PMIS.Domain.Entities.BaseTable;
 using PMIS.APIService.HelperClass;
 using PMIS.APIService.Models;

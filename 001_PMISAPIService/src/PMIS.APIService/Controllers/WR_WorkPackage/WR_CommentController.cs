@@ -33,7 +33,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpGet("GetAllComments/{WeeklyReportGUID}")]
         public async Task<IActionResult> GetAllComments(Guid WeeklyReportGUID)
         {
-            WeeklyReport weeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
+            Domain.Entities.WeeklyReport.WeeklyReport weeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             WR_Comment WR_Comments2 = weeklyReport.WR_Comments.Where(x => x.SectionID == 0).FirstOrDefault();
             ICollection<WeeklyFile> WeeklyFiles = weeklyReport.WeeklyFiles;
             string FileDownloadPath = _config["FoldersPath:WeeklyFilesDownloadFolder"];
@@ -72,7 +72,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpPost("SaveConfirm")]
         public async Task<IActionResult> SaveConfirm([FromBody] Infrastructure.ViewModels.WeeklyReport.WR_Comment WR_Comment)
         {
-            WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WR_Comment.WeeklyReportGUID);
+            Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WR_Comment.WeeklyReportGUID);
             Domain.Entities.ProjectInfo.ProjectReport ProjectReport = WeeklyReport.ProjectReports.FirstOrDefault();
             Domain.Entities.ProjectInfo.Project Project = WeeklyReport.Project;
             Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(WR_Comment.UserGUID);
@@ -222,7 +222,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpGet("ContractorReject/{WeeklyReportGUID}/{UserGUID}")]
         public async Task<IActionResult> ContractorReject(Guid WeeklyReportGUID, Guid UserGUID)
         {
-            WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
+            Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
             int? Version = User.UserType.Version;
             if (User.UserTypeID != 3 && User.UserTypeID != 5)
@@ -241,7 +241,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpGet("MCReject/{WeeklyReportGUID}/{UserGUID}")]
         public async Task<IActionResult> MCReject(Guid WeeklyReportGUID, Guid UserGUID)
         {
-            WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
+            Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
             int? Version = User.UserType.Version;
             if (User.UserTypeID != 3)
@@ -260,7 +260,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpGet("ExecutorReject/{WeeklyReportGUID}/{UserGUID}")]
         public async Task<IActionResult> ExecutorReject(Guid WeeklyReportGUID, Guid UserGUID)
         {
-            WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
+            Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
             int? Version = User.UserType.Version;
             if (User.UserTypeID != 1)
@@ -284,7 +284,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
             string ext = "";
             string FileUploadPath = _config["FoldersPath:WeeklyFilesUploadFolder"];
             string FileDownloadPath = _config["FoldersPath:WeeklyFilesDownloadFolder"];
-            WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
+            Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
             int Version = User.UserType.Version.HasValue ? User.UserType.Version.Value : 0;
             if (!_unitofWork.WeeklyReportExtend.RemoveAllWeeklyReportFile(WeeklyReport.ID, Version))
@@ -335,7 +335,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [Route("RemoveFile/{WeeklyReportGUID}/{UserGUID}")]
         public async Task<IActionResult> RemoveFile(Guid WeeklyReportGUID, Guid UserGUID)
         {
-            WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
+            Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
             int Version = User.UserType.Version.HasValue ? User.UserType.Version.Value : 0;
             if (!_unitofWork.WeeklyReportExtend.RemoveAllWeeklyReportFile(WeeklyReport.ID, Version))

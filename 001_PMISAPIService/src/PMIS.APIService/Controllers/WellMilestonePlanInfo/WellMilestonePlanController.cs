@@ -39,7 +39,7 @@ namespace PMIS.APIService.Controllers.WellMilestonePlanInfo
             if (!IsOk)
                 return await Task.Run(() => BadRequest("بازه تاریخی حفاری را بررسی کنید"));
 
-            _unitofWork.Complete(isSaveLog: true);
+            _unitofWork.Complete(AutoDetect: true);
             return await Task.Run(() => Ok());
         }
 
@@ -74,7 +74,7 @@ namespace PMIS.APIService.Controllers.WellMilestonePlanInfo
             if (ToReturn == 1)
                 return await Task.Run(() => BadRequest("این برنامه بسته شده است و قابل تغییر نمیباشد"));
 
-            if (_unitofWork.Complete(isSaveLog: true) == 0)
+            if (_unitofWork.Complete(AutoDetect: true) == 0)
                 return await Task.Run(() => BadRequest());
 
             return await Task.Run(() => Json(ToReturn));

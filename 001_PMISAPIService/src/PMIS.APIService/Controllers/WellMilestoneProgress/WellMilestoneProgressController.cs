@@ -86,7 +86,7 @@ namespace PMIS.APIService.Controllers.WellMilestoneProgress
 
 
             ExcelExport export = new ExcelExport(xlsWorksheets, "");
-            WeeklyReport WeeklyReport;
+            Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport;
             string caption = null;
             try
             {
@@ -131,7 +131,7 @@ namespace PMIS.APIService.Controllers.WellMilestoneProgress
             string pathToSave = @_config["FoldersPath:UploadFolder"];
             User user = _unitofWork.UserExtend.GetByGUID(UserGUID);
             int UserTypeID = user.UserTypeID == 1 ? 1 : user.UserType.Version.HasValue ? user.UserType.Version.Value : 1;
-            WeeklyReport Report = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
+            Domain.Entities.WeeklyReport.WeeklyReport Report = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             string filename = Guid.Empty.ToString();
             foreach (var file in Request.Form.Files)
             {

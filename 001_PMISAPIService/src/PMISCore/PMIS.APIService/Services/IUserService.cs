@@ -1,6 +1,4 @@
 using PMIS.APIService.Models;
-using PMIS.Domain.Models;
-using PMIS.Infrastructure.Services;
 using PMIS.Infrastructure.ViewModels.Athuntication.User;
 using System;
 

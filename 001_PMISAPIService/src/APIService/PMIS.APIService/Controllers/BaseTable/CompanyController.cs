@@ -49,7 +49,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 UserTypeName = s.UserType.Name,
                 isDisable = s.isDisable,
             }).OrderBy(o => o.Name).ToList();
-            var jsonResult = await Task.Run(() => Json(new PagedResult<List<Infrastructure.ViewModels.BaseTable.Company>, int>(AllCompany, TotalCount)));
+            var jsonResult = await Task.Run(() => Json(new JSonResultAjax<List<Infrastructure.ViewModels.BaseTable.Company>, int>(AllCompany, TotalCount)));
             return jsonResult;
         }
 
@@ -71,7 +71,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 ID = s.ID,
                 Name = s.Name
             }).OrderBy(o => o.Name).ToList();
-            var jsonResult = await Task.Run(() => Json(new PagedResult<List<Infrastructure.ViewModels.BaseTable.Company>, int>(AllCompany, TotalCount)));
+            var jsonResult = await Task.Run(() => Json(new JSonResultAjax<List<Infrastructure.ViewModels.BaseTable.Company>, int>(AllCompany, TotalCount)));
             return jsonResult;
         }
 

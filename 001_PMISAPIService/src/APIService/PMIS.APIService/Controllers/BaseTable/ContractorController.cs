@@ -46,7 +46,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 Name = s.Name,
                 ContractorDisabled=s.ContractorDisabled
             }).OrderBy(o=>o.Name).ToList();
-            var jsonResult = await Task.Run(() => Json(new PagedResult<List<Infrastructure.ViewModels.BaseTable.Contractor>, int>(AllContractor, TotalCount)));
+            var jsonResult = await Task.Run(() => Json(new JSonResultAjax<List<Infrastructure.ViewModels.BaseTable.Contractor>, int>(AllContractor, TotalCount)));
             return jsonResult;
         }
 

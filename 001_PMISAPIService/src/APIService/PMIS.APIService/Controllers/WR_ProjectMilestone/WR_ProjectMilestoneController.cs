@@ -17,7 +17,6 @@ using PMIS.Infrastructure.ViewModels;
 using PMIS.Infrastructure.ViewModels.Athuntication;
 using PMIS.Infrastructure.ViewModels.WeeklyReport;
 using static PMIS.Infrastructure.MyType;
-using static PMIS.Infrastructure.StateCode.Athuntication;
 
 namespace PMIS.APIService.Controllers.WR_ProjectMilestone
 {
@@ -50,13 +49,13 @@ namespace PMIS.APIService.Controllers.WR_ProjectMilestone
             {
                 switch (FilterWR_ProjectMilestone.ViewForUserTypeID)
                 {
-                    case (int)UserType.Pishkar:
+                    case (int)CommonPMIS.UserTypeEnum.Contractor:
                         Comment = WR_Comment.ContractorComment;
                         break;
-                    case (int)UserType.Monitor:
+                    case (int)CommonPMIS.UserTypeEnum.Executor:
                         Comment = WR_Comment.ExecutorComment;
                         break;
-                    case (int)UserType.Part:
+                    case (int)CommonPMIS.UserTypeEnum.MC:
                         Comment = WR_Comment.MCComment;
                         break;
 
@@ -153,7 +152,7 @@ namespace PMIS.APIService.Controllers.WR_ProjectMilestone
             var FilesFolder = _config["FoldersPath:UploadFolder"];
             PMIS.Domain.Entities.Athuntication.User user = _unitofWork.UserExtend.GetByGUID(UserGUID);
 
-            int Version = user.UserTypeID == (int)XUserTypes.Omur ? 1 : user.UserType.Version.HasValue ? user.UserType.Version.Value : 0;
+            int Version = user.UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin ? 1 : user.UserType.Version.HasValue ? user.UserType.Version.Value : 0;
             var WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             string filename = Guid.Empty.ToString();
             foreach (var file in Request.Form.Files)

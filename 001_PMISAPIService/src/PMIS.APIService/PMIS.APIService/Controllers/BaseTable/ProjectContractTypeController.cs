@@ -10,7 +10,6 @@ using System;
 using Microsoft.AspNetCore.Authorization;
 using System.Collections.Generic;
 using System.Linq;
-using PMIS.Domain.Entities.SYSTEMMANAGEMENT;
 using System.Threading.Tasks;
 
 namespace PMIS.APIService.Controllers.BaseTable

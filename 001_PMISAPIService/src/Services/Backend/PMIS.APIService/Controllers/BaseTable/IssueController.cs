@@ -230,7 +230,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             _Issue.WorkPackageID = WorkPackage.ID;
             _Issue.RaiseShamsiDate = MyType.CPersian(Issue.RaiseDate);
             _Issue.CreateDate = DateTime.Now;
-            _Issue.CreateShamsiDate = MyType.CPersian(DateTime.Now.ToDateTimeString());
+            _Issue.CreateShamsiDate = MyType.CPersian(DateTime.Now);
             _Issue.UserID = User.ID;
             _Issue.ProjectID = Project.ID;
             _Issue.FileLetterShamsiDate = MyType.CPersian(Issue.FileLetterDate);
