@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
@@ -23,6 +24,11 @@ namespace PMIS.Domain
     {
         private static string DCS;
         private string DatabaseConnectionString = "";
+
+        static PMISDBContext()
+        {
+            AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+        }
 
         public PMISDBContext(DbContextOptions<PMISDBContext> options)
             : base(options)
@@ -159,7 +165,10 @@ namespace PMIS.Domain
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
 
-            optionsBuilder.UseLazyLoadingProxies().UseSqlServer(this.DatabaseConnectionString, options => options.EnableRetryOnFailure());
+            if (this.DatabaseConnectionString.StartsWith("Host="))
+                optionsBuilder.UseLazyLoadingProxies().UseNpgsql(this.DatabaseConnectionString, options => options.EnableRetryOnFailure());
+            else
+                optionsBuilder.UseLazyLoadingProxies().UseSqlServer(this.DatabaseConnectionString, options => options.EnableRetryOnFailure());
         }
 
 

@@ -1,5 +1,4 @@
 using System;
-using PMIS.Domain.Context;
 using PMIS.Domain.Entities.Athuntication;
 using PMIS.Domain.Entities.Athuntication.AthunticationBaseTable;
 using PMIS.Domain.Entities.BaseTable;
@@ -225,7 +224,7 @@ namespace PMIS.Domain.Repository
 
         IRepository<WeeklyReportEntity> WeeklyReports { get; }
 
-        IRepository<WorkPackageWeeklyPlanProgress> WorkPackageWeeklyPlanProgresss { get; }
+        IRepository<Entities.ProjectInfo.WorkPackageWeeklyPlanProgress> WorkPackageWeeklyPlanProgresss { get; }
 
         IRepository<WR_ChangeRequest> WR_ChangeRequests { get; }
 

@@ -140,7 +140,7 @@ namespace PMIS.Domain.Repository
             FinishDateEstimations = new Repository<FinishDateEstimation>(_Context);
             WeeklyFiles = new Repository<WeeklyFile>(_Context);
             WeeklyReports = new Repository<Entities.WeeklyReport.WeeklyReport>(_Context);
-            WorkPackageWeeklyPlanProgresss = new Repository<WorkPackageWeeklyPlanProgress>(_Context);
+            WorkPackageWeeklyPlanProgresss = new Repository<Entities.ProjectInfo.WorkPackageWeeklyPlanProgress>(_Context);
             WR_ChangeRequests = new Repository<WR_ChangeRequest>(_Context);
             WR_Comments = new Repository<Entities.WeeklyReport.WR_Comment>(_Context);
             WR_CriticalTasks = new Repository<WR_CriticalTask>(_Context);
@@ -344,7 +344,7 @@ namespace PMIS.Domain.Repository
         public IRepository<FinishDateEstimation> FinishDateEstimations { get; }
         public IRepository<WeeklyFile> WeeklyFiles { get; }
         public IRepository<Entities.WeeklyReport.WeeklyReport> WeeklyReports { get; }
-        public IRepository<WorkPackageWeeklyPlanProgress> WorkPackageWeeklyPlanProgresss { get; }
+        public IRepository<Entities.ProjectInfo.WorkPackageWeeklyPlanProgress> WorkPackageWeeklyPlanProgresss { get; }
         public IRepository<WR_ChangeRequest> WR_ChangeRequests { get; }
         public IRepository<Entities.WeeklyReport.WR_Comment> WR_Comments { get; }
         public IRepository<WR_CriticalTask> WR_CriticalTasks { get; }

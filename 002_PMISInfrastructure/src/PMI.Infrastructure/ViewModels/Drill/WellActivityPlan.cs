@@ -62,5 +62,8 @@ namespace PMIS.Infrastructure.ViewModels.Drill
     {
         public decimal Plan { get; set; }
         public decimal Actual { get; set; }
+        public List<CategoryCurrentWeekPercent> PreCategoryCurrentWeekPercent { get; set; }
+        public List<CategoryCurrentWeekPercent> PostCategoryCurrentWeekPercent { get; set; }
+        public List<CategoryCurrentWeekPercent> CurrentCategoryCurrentWeekPercent { get; set; }
     }
 }

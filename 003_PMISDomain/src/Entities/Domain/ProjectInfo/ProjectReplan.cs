@@ -57,7 +57,7 @@ namespace PMIS.Domain.Entities.ProjectInfo
         public DateTime ApplayDate { get; set; }
 
         public virtual ICollection<WR_Progress> WR_Progresss { get; set; }
-        public virtual User User { get; set; }
+        public virtual Athuntication.User User { get; set; }
         public virtual ICollection<ProjectReport> ProjectReports { get; set; }
         public virtual Project Project { get; set; }
         public virtual ICollection<WellDrillPlan> WellDrillPlans { get; set; }

@@ -1,4 +1,3 @@
-using PMIS.Common;
 using PMIS.Domain.Entities.Athuntication.AthunticationBaseTable;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

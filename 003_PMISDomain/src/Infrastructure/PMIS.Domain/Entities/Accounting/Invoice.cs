@@ -32,7 +32,7 @@ namespace PMIS.Domain.Entities.Accounting
         public virtual Project Project { get; set; }
 
         public int InvoiceTypeID { get; set; }
-        public virtual User CreateUser { get; set; }
+        public virtual Athuntication.User CreateUser { get; set; }
         public virtual InvoiceType InvoiceType { get; set; }
         public virtual ICollection<InvoiceDetail> InvoiceDetails { get; set; }
     }

@@ -31,6 +31,6 @@ namespace PMIS.Domain.Entities.Accounting
         public virtual Invoice Invoice { get; set; }
         public virtual InvoiceTitle InvoiceTitle { get; set; }
         public virtual Currency Currency { get; set; }
-        public virtual User CreateUser { get; set; }
+        public virtual Athuntication.User CreateUser { get; set; }
     }
 }

@@ -1,7 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using PMIS.Domain.Entities.CommonTable;
-using PMIS.Domain.Entities.FileRepository;
 using PMIS.Domain.Entities.ProjectInfo;
 using PMIS.Domain.Entities.DataWarehouse;
 using PMIS.Domain.Entities.Athuntication;

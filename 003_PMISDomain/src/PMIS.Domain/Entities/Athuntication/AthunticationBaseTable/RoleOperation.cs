@@ -1,4 +1,3 @@
-using PMIS.Common;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Http;
-using PMIS.Common;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

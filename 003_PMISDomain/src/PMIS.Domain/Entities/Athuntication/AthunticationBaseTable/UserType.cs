@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using PMIS.Common;
 using PMIS.Domain.Entities.ProjectInfo;
 using PMIS.Domain.Entities.WeeklyReport;
 

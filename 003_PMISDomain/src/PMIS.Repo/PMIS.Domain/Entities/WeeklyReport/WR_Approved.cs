@@ -2,7 +2,7 @@ using PMIS.Domain.Entities.Athuntication;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using static PMIS.Domain.Entities.Athuntication.AthunticationBaseTable;
+using PMIS.Domain.Entities.Athuntication.AthunticationBaseTable;
 
 namespace PMIS.Domain.Entities.WeeklyReport
 {
@@ -24,7 +24,7 @@ namespace PMIS.Domain.Entities.WeeklyReport
         public string IPAddress { get; set; }
         public virtual WeeklyReport WeeklyReport { get; set; }
         public virtual UserType UserType { get; set; }
-        public virtual User User { get; set; }
+        public virtual Athuntication.User User { get; set; }
 
     }
 }

@@ -1,0 +1,9 @@
+namespace PMIS.Infrastructure
+{
+    public enum AccessID
+    {
+        CreateManual = 18,
+        EditManual = 19,
+        DeleteManual = 20
+    }
+}
