@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PMIS.Domain.Repository.Drill;
-using PMIS.Domain.Repository.QualityControl;
 
 
 namespace PMIS.Domain.Repository.ProjectInfo
@@ -43,6 +42,27 @@ namespace PMIS.Domain.Repository.ProjectInfo
                                  Name = h.ProjectPlan.Name
                              }).OrderByDescending(o => o.RowNumber).ToList();
 
+        }
+
+        public IQueryable<ProjectReplanForGrid> GetAllProjectReplanByProjectGUIDForGrid(Guid ProjectGUID)
+        {
+            return Context.ProjectReplans
+                             .Where(w => w.Project.GUID == ProjectGUID)
+                             .OrderByDescending(o => o.WpBaselineNo)
+                             .Select(s => new ProjectReplanForGrid()
+                             {
+                                 GUID = s.GUID,
+                                 Name = s.Name,
+                                 StartDate = s.StartDate,
+                                 StartShamsiDate = s.StartShamsiDate,
+                                 EndDate = s.EndDate,
+                                 EndShamsiDate = s.EndShamsiDate,
+                                 ApplayShamsiDate = s.ApplayShamsiDate,
+                                 isDraft = s.isDraft,
+                                 isActive = s.isActive,
+                                 WpBaseLineNo = s.WpBaselineNo,
+                                 UserFullName = s.User.Name + " " + s.User.Family
+                             });
         }
 
         public PMIS.Domain.Entities.ProjectInfo.ProjectReplan GetByGUID(Guid GUID)
@@ -102,7 +122,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
             int period = 0;
             period = MyType.CInt(new RepositoryProject(Context).GenerateProjectReport(_Project.GUID.Value, ProjectReplan.isActive,ProjectReplan.EndDate))-1;
 
-            var wpBaseline = new List<WorkPackageBaseline>();
+            var wpBaseline = new List<Entities.ProjectInfo.WorkPackageBaseline>();
             DateTime? _Date = null;
             DateTime? _Date2 = null;
             RepositoryWorkPackageBaseline RepositoryWorkPackageBaseline = new RepositoryWorkPackageBaseline(Context);
@@ -110,7 +130,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
             var prjWorkPackage = AllWorkPackages.Where(w => w.WorkPackageTypeID == 0).FirstOrDefault();
             if (prjWorkPackage != null)
             {
-                wpBaseline.Add(new WorkPackageBaseline()
+                wpBaseline.Add(new Entities.ProjectInfo.WorkPackageBaseline()
                 {
                     WorkPackageID = prjWorkPackage.ID,
                     WpBaselineNo = _ProjectReport.WpBaselineNo,
@@ -140,7 +160,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
                     {
                         _Date = _Date2;
                     }
-                    var _WpBaseline  = new WorkPackageBaseline() {
+                    var _WpBaseline  = new Entities.ProjectInfo.WorkPackageBaseline() {
                         WorkPackageID = item.WorkPackageID,
                         WpBaselineStart = _Date,
                         WpBaselineShamsiStart = MyType.CPersian(_Date),
@@ -156,7 +176,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
                         maxweeklyno = weeklyoldplan.WeekNo.Value;
                         if (weeklyoldplan.WeekNo <= period)
                         {
-                            _WpBaseline.WorkPackageWeeklyPlanProgresses.Add(new WorkPackageWeeklyPlanProgress()
+                            _WpBaseline.WorkPackageWeeklyPlanProgresses.Add(new Entities.ProjectInfo.WorkPackageWeeklyPlanProgress()
                             {
                                 WeekNo = weeklyoldplan.WeekNo,
                                 ReportPeriodTypeID = _Project.ReportPeriodTypeID,
@@ -168,7 +188,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
                     {
                         for (int i = maxweeklyno + 1; i <= period; i++)
                         {
-                            _WpBaseline.WorkPackageWeeklyPlanProgresses.Add(new WorkPackageWeeklyPlanProgress()
+                            _WpBaseline.WorkPackageWeeklyPlanProgresses.Add(new Entities.ProjectInfo.WorkPackageWeeklyPlanProgress()
                             {
                                 WeekNo = i,
                                 ReportPeriodTypeID = _Project.ReportPeriodTypeID,
@@ -188,7 +208,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
             #region process milestone
 
 
-            var mlBaseline = new List<MilestoneBaseline>();
+            var mlBaseline = new List<Entities.ProjectInfo.MilestoneBaseline>();
 
             RepositoryMilestoneBaseline RepositoryMilestoneBaseline = new RepositoryMilestoneBaseline(Context);
 
@@ -216,7 +236,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
                         Callendarz = MyType.CPersian(_DateMB);
                     }
                       
-                    mlBaseline.Add(new MilestoneBaseline()
+                    mlBaseline.Add(new Entities.ProjectInfo.MilestoneBaseline()
                     {
                         ProjectMilestoneID = item.ProjectMilestoneID,
                         GUID = Guid.NewGuid(),

@@ -13,7 +13,6 @@ using PMIS.Infrastructure.ViewModels.Menu;
 using PMIS.Infrastructure.ViewModels;
 using Microsoft.EntityFrameworkCore;
 using PMIS.Infrastructure.ViewModels.Athuntication.User;
-using static PMIS.Infrastructure.ViewModels.BaseTable.SSPModel;
 
 namespace PMIS.Domain.Repository.BaseTable
 {

@@ -13,7 +13,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
         IQueryable<WorkPackageForGrid> GetWorkPackageInfoByProjectGUIDFull(Guid ProjectGUID);
         IQueryable<WorkPackageForGrid> GetWorkPackageInfoByProjectGUID(Guid ProjectGUID);
         IQueryable<WorkPackageForGrid> GetWorkPackageInfoByProjectGUID(Guid ProjectGUID, Boolean IsWBS);
-        List<WorkPackageForCombo> GetAllForCombo(Guid projectGUID, bool? isWBS);
+        List<WorkPackageForCombo> GetAllForCombo(Guid projectGUID, bool? isWBS = null);
         List<WorkPackageForCombo> GetAllForCombo_WithAllProject(Guid ProjectGUID, bool? IsWBS);
     }
 }

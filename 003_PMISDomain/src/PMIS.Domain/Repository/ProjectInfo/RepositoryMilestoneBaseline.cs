@@ -8,9 +8,9 @@ namespace PMIS.Domain.Repository.ProjectInfo
 {
   public class RepositoryMilestoneBaseline: IRepositoryMilestoneBaseline
   {
-    protected readonly PMIS.Domain.Entities.PMISDBContext Context;
+    protected readonly PMISDBContext Context;
 
-    public RepositoryMilestoneBaseline(PMIS.Domain.Entities.PMISDBContext context)
+    public RepositoryMilestoneBaseline(PMISDBContext context)
     {
       Context = context;
     }
@@ -18,6 +18,39 @@ namespace PMIS.Domain.Repository.ProjectInfo
     public MilestoneBaseline GetByGUID(Guid GUID)
     {
       return Context.MilestoneBaselines.Where(w => w.GUID == GUID).FirstOrDefault();
+    }
+
+    public IQueryable<PMIS.Infrastructure.ViewModels.ProjectInfo.MilestoneBaselineForGrid> GetAllMilestoneBaselineByProjectReplaneGUIDForPlannig(Guid ProjectReplaneGUID)
+    {
+      //all milestones of the project with their baseline in this replan (if any)
+      var _ProjectReplan = Context.ProjectReplans.Where(w => w.GUID == ProjectReplaneGUID).FirstOrDefault();
+      int ProjectID = _ProjectReplan == null ? -1 : _ProjectReplan.ProjectID;
+      int BaselineNo = _ProjectReplan == null ? -1 : _ProjectReplan.WpBaselineNo;
+      return from ProjectMilestone in Context.ProjectMilestones
+             join MilestoneBaseline in Context.MilestoneBaselines.Where(w => w.BaselineNo == BaselineNo)
+             on ProjectMilestone.ID equals MilestoneBaseline.ProjectMilestoneID into MilestoneBaselines
+             from MilestoneBaseline in MilestoneBaselines.DefaultIfEmpty()
+             where ProjectMilestone.ProjectID == ProjectID
+             orderby ProjectMilestone.MilestoneOrder
+             select new PMIS.Infrastructure.ViewModels.ProjectInfo.MilestoneBaselineForGrid
+             {
+               ID = MilestoneBaseline == null ? 0 : MilestoneBaseline.ID,
+               GUID = MilestoneBaseline == null ? Guid.Empty : MilestoneBaseline.GUID,
+               MilestoneCategoryName = ProjectMilestone.MilestoneType.MilestoneSubCategory.MilestoneCategory.Name,
+               MilestoneSubCategoryName = ProjectMilestone.MilestoneType.MilestoneSubCategory.Name,
+               MilestoneTypeName = ProjectMilestone.MilestoneType.Name,
+               ProjectMilestoneGUID = ProjectMilestone.GUID.Value,
+               ProjectMilestoneName = ProjectMilestone.MilestoneTitle,
+               BaselineNo = BaselineNo,
+               BaselineFinish = MilestoneBaseline == null ? null : MilestoneBaseline.BaselineFinish,
+               BaselineShamsiFinish = MilestoneBaseline == null ? null : MilestoneBaseline.BaselineShamsiFinish
+             };
+    }
+
+    public List<MilestoneBaseline> GetAllMilestoneBaselineByProjectGUID(Guid ProjectGUID, int WpBaselineNo)
+    {
+      return Context.MilestoneBaselines.Where(w => w.ProjectMilestone.Project.GUID == ProjectGUID
+      && w.BaselineNo == WpBaselineNo).ToList();
     }
 
     public int SaveData(List<PMIS.Infrastructure.ViewModels.ProjectInfo.MilestoneBaseline> MilestoneBaselines)

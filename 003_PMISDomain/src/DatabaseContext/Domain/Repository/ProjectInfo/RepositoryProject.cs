@@ -13,15 +13,72 @@ namespace PMIS.Domain.Repository.ProjectInfo
 {
     public class RepositoryProject : IRepositoryProject
     {
-        protected readonly DbContexts.PMISDBContext Context;
+        protected readonly PMISDBContext Context;
 
-        public RepositoryProject(DbContexts.PMISDBContext context)
+        public RepositoryProject(PMISDBContext context)
         {
             Context = context;
         }
-        public Project GetByGUID(Guid GUID)
+        public Entities.ProjectInfo.Project GetByGUID(Guid GUID)
         {
             return Context.Projects.Where(w => w.GUID == GUID).FirstOrDefault();
+        }
+        public List<Entities.ProjectInfo.Project> GetByUserGUID(Guid UserGuid, int SoftwareID, int ProjectPortfolioID)
+        {
+            var User = Context.Users.Where(x => x.GUID == UserGuid).FirstOrDefault();
+            if (User == null)
+            {
+                return new List<Entities.ProjectInfo.Project>();
+            }
+            //admin and engineering deputy see all projects (as in CheckWeekIsClosed), other users their UserProjects of the software
+            return Context.Projects.Where(w => (ProjectPortfolioID == 0 || w.ProjectPortfolioID == ProjectPortfolioID)
+            && (User.UserTypeID == 1 || User.UserTypeID == 2
+            || Context.UserProjects.Any(x => x.UserID == User.ID && x.ProjectID == w.ID && x.SoftwareID == SoftwareID)))
+            .ToList();
+        }
+        public IQueryable<ProjectForGrid> GetAllProjectByUserGUIDForGrid(Guid Guid)
+        {
+            var User = Context.Users.Where(x => x.GUID == Guid).FirstOrDefault();
+            int UserID = User == null ? -1 : User.ID;
+            int UserTypeID = User == null ? -1 : User.UserTypeID;
+            return Context.Projects.Where(w => UserTypeID == 1 || UserTypeID == 2
+            || Context.UserProjects.Any(x => x.UserID == UserID && x.ProjectID == w.ID))
+            .Select(s => new ProjectForGrid()
+            {
+                GUID = s.GUID.Value,
+                ProjectSubject = s.ProjectSubject,
+                ProjectCode = s.ProjectCode,
+                AreaName = s.Area.Name,
+                ProjectTypeName = s.ProjectType.Name,
+                ExecutorNOCName = s.ClientCompany.Name,
+                ProjectBudget = s.ProjectBudget.ToString(),
+                PreStartMilestoneName = s.PreStartMilestones.Name,
+                ReportPeriodTypeName = s.ReportPeriodType.Name,
+                CurrencyName = s.Currencys.Name,
+                ProjectPlanName = s.ProjectReplans.Where(x => x.isActive == true).Select(x => x.Name).FirstOrDefault(),
+                ProjectPlanID = s.ProjectReplans.Where(x => x.isActive == true).Select(x => x.ID).FirstOrDefault(),
+                ProjectPortfolioID = s.ProjectPortfolioID,
+                CurrencyID2 = s.CurrencyID2,
+                ContractPrice2 = s.ContractPrice2 ?? 0,
+                ExchangeRate2 = s.ExchangeRate2 ?? 0
+            });
+        }
+        public PMIS.Infrastructure.ViewModels.ProjectInfo.ProjectInfo GetProjectInfoByProjectGUID(Guid ProjectGUID)
+        {
+            return Context.Projects.Where(w => w.GUID == ProjectGUID)
+                .Select(s => new PMIS.Infrastructure.ViewModels.ProjectInfo.ProjectInfo()
+                {
+                    ProjectSubject = s.ProjectSubject,
+                    ExecutorName = s.ExecutorName,
+                    ExecutorMobile = s.ExecutorMobile,
+                    ExecutorNOCName = s.ClientCompany.Name,
+                    ContractorName = s.ContractorCompany.Name,
+                    ContractorManagerName = s.ContractorManagerName,
+                    ContractorMobile = s.ContractorMobile,
+                    MCName = s.ManagmentContractorCompany.Name,
+                    MCManagerName = s.MCManagerName,
+                    MCMobile = s.MCMobile
+                }).FirstOrDefault();
         }
         public string GenerateProjectReport(Guid ProjectGUID, bool isActive, DateTime? _EndDate = null)
         {
@@ -198,7 +255,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
             var DefaultTypeList = Context.UserTypeSchedulePatterns.Where(w => w.ReportPeriodTypeID == ReportPeriodTypeID).ToList();
             foreach (var item in DefaultTypeList)
             {
-                Context.ProjectUserTypeSchedules.Add(new ProjectUserTypeSchedule()
+                Context.ProjectUserTypeSchedules.Add(new Entities.ProjectInfo.ProjectUserTypeSchedule()
                 {
                     EndDay = item.EndDay,
                     EndTime = item.EndTime,

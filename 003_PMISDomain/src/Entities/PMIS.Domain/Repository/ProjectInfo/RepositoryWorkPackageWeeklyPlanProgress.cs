@@ -1,7 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using PMIS.Domain.Repository.DataWarehouse;
-using PMIS.Infrastructure.Enums;
-using PMIS.Infrastructure.Tools;
 using PMIS.Infrastructure.ViewModels.ProjectInfo;
 using System;
 using System.Collections.Generic;
