@@ -1,0 +1,39 @@
+-- PMIS: the first administrator and the reference rows that the jobs read and no endpoint writes.
+-- Load once, after the program has created the tables: psql -h localhost -U postgres -d pmis -f seed.sql
+-- The administrator logs in with Username admin, Password admin, SoftwareID 1.
+
+INSERT INTO authbase."UserTypes" ("ID", "UserTypeName", "Version") VALUES
+  (1, 'Admin', NULL), (2, 'Engineering deputy', NULL), (3, 'Executor', 1), (4, 'Contractor', 0), (5, 'MC', 2);
+INSERT INTO authbase."Softwares" ("ID", "Name") VALUES (1, 'PMIS');
+INSERT INTO "Auth"."Users" ("ID", "GUID", "UserID", "Name", "Family", "Password", "isActive", "UserTypeID", "PasswordExpire") VALUES
+  (1, '11111111-1111-1111-1111-111111111111', 'admin', 'System', 'Administrator', '21232f297a57a5a743894a0e4a801fc3', true, 1, false);
+INSERT INTO "Auth"."UserSoftwares" ("ID", "UserID", "SoftwareID") VALUES (1, 1, 1);
+
+INSERT INTO base."PortalConfig" ("ID", "KeyParam", "KeyValue") VALUES
+  (1, 'IssueSecretaryUserID', '1'), (2, 'AppVersion', '1.0.0'), (3, 'AccountSecretaryUserID', '1');
+INSERT INTO base."Currency" ("ID", "CurrencyName", "ToRial") VALUES (1, 'Rial', 1);
+INSERT INTO public."WorkPackageType" ("WorkPackageTypeID", "WorkPackageTypeName", "IsWbs", "WorkPackageTypeDisabled") VALUES (0, 'Whole project', false, false);
+INSERT INTO public."ManualType" ("ID", "Name") VALUES (1, 'User guide'), (2, 'Procedure'), (3, 'Form'), (4, 'Training');
+INSERT INTO public."WorkEnvelope" ("ID", "Name", "RowOrder") VALUES (1, 'Site', 1), (2, 'Office', 2);
+INSERT INTO prj."ProjectPortfolio" ("ID", "Name", "isActive", "PBIURL", "PBITitle", "ShowDrilling", "ShowWP", "ShowWBS", "ShowGallery") VALUES
+  (1, 'Main portfolio', true, '', '', true, true, true, true);
+INSERT INTO acc."InvoiceType" ("ID", "Name") VALUES (1, 'Progress payment'), (2, 'Advance payment');
+INSERT INTO acc."InvoiceTitle" ("ID", "Name", "UserTypeID", "RowOrder", "WaitDay", "isActive", "isFinalStep") VALUES
+  (1, 'Contractor request', 4, 1, 0, true, false), (2, 'Executor review', 3, 2, 7, true, false),
+  (3, 'Executor approval', 3, 3, 7, true, false), (4, 'Finance review', 1, 4, 7, true, false),
+  (5, 'Manager approval', 1, 5, 7, true, false), (6, 'Payment order', 1, 6, 7, true, false),
+  (7, 'Treasury', 1, 7, 7, true, false), (8, 'Paid', 1, 8, 7, true, true);
+INSERT INTO drillbase."HoleType" ("ID", "Name") VALUES (1, 'Vertical'), (2, 'Directional');
+INSERT INTO drillbase."Reservoir" ("ID", "Name") VALUES (1, 'Asmari'), (2, 'Bangestan');
+INSERT INTO drillbase."WellDrillingStatusCategory" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
+INSERT INTO drillbase."WellMilestoneTypeGroup" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
+
+-- identity columns continue after the rows above
+DO $$
+DECLARE r record;
+BEGIN
+  FOR r IN SELECT table_schema s, table_name t, column_name c FROM information_schema.columns WHERE is_identity = 'YES' LOOP
+    EXECUTE format('SELECT setval(pg_get_serial_sequence(%L, %L), COALESCE((SELECT max(%I) FROM %I.%I), 0) + 1, false)',
+                   format('%I.%I', r.s, r.t), r.c, r.c, r.s, r.t);
+  END LOOP;
+END $$;
