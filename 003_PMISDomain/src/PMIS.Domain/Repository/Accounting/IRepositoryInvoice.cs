@@ -6,7 +6,7 @@ namespace PMIS.Domain.Repository.Accounting
 {
     public interface IRepositoryInvoice
     {
-        Invoice GetByGUID(Guid Guid);
+        Entities.Accounting.Invoice GetByGUID(Guid Guid);
         ToReturnInvoiceForGrid GetAll(FilterInvoice filterInvoice, int TakeIndex, int pageSize, string OrderColumnName, bool OrderAsc);
     }
 }

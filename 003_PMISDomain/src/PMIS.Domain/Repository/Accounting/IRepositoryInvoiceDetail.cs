@@ -7,7 +7,7 @@ namespace PMIS.Domain.Repository.Accounting
 {
     public interface IRepositoryInvoiceDetail
     {
-        InvoiceDetail GetByGUID(Guid Guid);
+        Entities.Accounting.InvoiceDetail GetByGUID(Guid Guid);
 
         List<InvoiceDetailForGrid> GetAllByInvoiceGUID(Guid InvoiceGUID);
 

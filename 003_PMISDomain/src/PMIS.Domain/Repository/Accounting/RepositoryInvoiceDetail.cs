@@ -1,6 +1,7 @@
 using PMIS.Domain.Entities.Accounting;
 using PMIS.Infrastructure.ViewModels.Accounting;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 
@@ -31,10 +32,48 @@ namespace PMIS.Domain.Repository.Accounting
                 .Where(h => h.Invoice.GUID == InvoiceGUID && h.InvoiceDetail.InvoiceTitleID > InvoiceTitleID)
                 .Select(h => h.InvoiceDetail.ID).Count() > 0 ? true : false;
         }
-        public InvoiceDetail GetByGUID(Guid GUID)
+        public Entities.Accounting.InvoiceDetail GetByGUID(Guid GUID)
         {
             return Context.InvoiceDetails.Where(w => w.GUID == GUID)
                      .FirstOrDefault();
+        }
+
+        public List<InvoiceDetailForGrid> GetAllByInvoiceGUID(Guid InvoiceGUID)
+        {
+            return (from InvoiceDetail in Context.InvoiceDetails
+                    join Invoice in Context.Invoices on InvoiceDetail.InvoiceID equals Invoice.ID
+                    join InvoiceTitle in Context.InvoiceTitles on InvoiceDetail.InvoiceTitleID equals InvoiceTitle.ID
+                    join InvoiceType in Context.InvoiceTypes on Invoice.InvoiceTypeID equals InvoiceType.ID
+                    join User in Context.Users on InvoiceDetail.CreateUserID equals User.ID
+                    join Currency in Context.Currencies on InvoiceDetail.CurrencyID equals (int?)Currency.ID into Currencies
+                    from Currency in Currencies.DefaultIfEmpty()
+                    where Invoice.GUID == InvoiceGUID
+                    orderby InvoiceTitle.RowOrder
+                    select new InvoiceDetailForGrid()
+                    {
+                        GUID = InvoiceDetail.GUID,
+                        InvoiceTitleID = InvoiceDetail.InvoiceTitleID,
+                        InvoiceTitleName = InvoiceTitle.Name,
+                        CreateUserName = User.Name + " " + User.Family,
+                        LetterNO = InvoiceDetail.LetterNO,
+                        LetterDate = InvoiceDetail.LetterDate,
+                        LetterShamsiDate = InvoiceDetail.LetterShamsiDate,
+                        Amount = InvoiceDetail.Amount,
+                        ConvertAmount = InvoiceDetail.ConvertAmount,
+                        InvoiceTypeID = Invoice.InvoiceTypeID,
+                        InvoiceTypeName = InvoiceType.Name,
+                        CurrencyID = InvoiceDetail.CurrencyID,
+                        CurrencyName = Currency.Name
+                    }).ToList();
+        }
+
+        public DateTime? GetMinLetterDate(int InvoiceID, int InvoiceTitleID)
+        {
+            int RowOrder = Context.InvoiceTitles.Where(w => w.ID == InvoiceTitleID).Select(s => s.RowOrder).FirstOrDefault();
+            return (from InvoiceDetail in Context.InvoiceDetails
+                    join InvoiceTitle in Context.InvoiceTitles on InvoiceDetail.InvoiceTitleID equals InvoiceTitle.ID
+                    where InvoiceDetail.InvoiceID == InvoiceID && InvoiceTitle.RowOrder < RowOrder
+                    select InvoiceDetail.LetterDate).Max();
         }
 
         public InvoiceDetailNextStep GetNextInvoiceTitle(Guid InvoiceGUID)
@@ -64,7 +103,7 @@ namespace PMIS.Domain.Repository.Accounting
                     .FirstOrDefault();
 
 
-            InvoiceTitle InvoiceTitle = Context.InvoiceTitles
+            Entities.Accounting.InvoiceTitle InvoiceTitle = Context.InvoiceTitles
                 .Where(w => w.RowOrder > LastInvoiceDetail.InvoiceTitle.RowOrder)
                 .FirstOrDefault();
             if (InvoiceTitle == null)
@@ -126,7 +165,7 @@ namespace PMIS.Domain.Repository.Accounting
             }
             else
             {
-                InvoiceTitle InvoiceTitle = Context.InvoiceTitles
+                Entities.Accounting.InvoiceTitle InvoiceTitle = Context.InvoiceTitles
                     .Where(w => w.RowOrder > LastInvoiceDetail.InvoiceTitle.RowOrder)
                     .FirstOrDefault();
 

@@ -44,5 +44,46 @@ namespace PMIS.Domain.Repository.Gallery
             ins.CanModify = true;
             return ins;
         }
+
+        public IQueryable<ProjectProgressImages> GetAll(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, string URL)
+        {
+            var cUser = Context.Users.Where(X => X.GUID == UserGUID).FirstOrDefault();
+            int cUserID = cUser == null ? 0 : cUser.ID;
+            bool isAdmin = cUser != null && cUser.UserTypeID == 1;
+            return from ProjectProgressImage in Context.ProjectProgressImagess
+                   join ProjectReport in Context.ProjectReports on ProjectProgressImage.ProjectReportID equals ProjectReport.ID
+                   join Project in Context.Projects on ProjectReport.ProjectID equals Project.ID
+                   join WeeklyReport in Context.WeeklyReports on ProjectReport.WeeklyReportID equals (int?)WeeklyReport.ID
+                   join User in Context.Users on ProjectProgressImage.UserID equals User.ID
+                   join UserType in Context.UserTypes on User.UserTypeID equals UserType.ID
+                   join WorkEnvelope in Context.WorkEnvelopes on ProjectProgressImage.WorkEnvelopeID equals WorkEnvelope.ID
+                   join WorkPackage in Context.WorkPackages on ProjectProgressImage.WorkPackageID equals WorkPackage.ID
+                   where Project.GUID == ProjectGUID && WeeklyReport.GUID == WeeklyReportGUID
+                   orderby ProjectProgressImage.RowOrder
+                   select new ProjectProgressImages
+                   {
+                       FileName = ProjectProgressImage.FileName,
+                       GUID = ProjectProgressImage.GUID,
+                       isActive = ProjectProgressImage.isActive,
+                       OrginalLink = URL + @"\" + ProjectReport.ProjectID.ToString() + @"\" + ProjectProgressImage.FileName,
+                       PictureLocation = ProjectProgressImage.PictureLocation,
+                       PictureTitle = ProjectProgressImage.PictureTitle,
+                       PreviewLink = URL + @"\" + ProjectReport.ProjectID.ToString() + @"\" + ProjectProgressImage.FileName,
+                       ProjectReportID = ProjectProgressImage.ProjectReportID,
+                       ReportNO = ProjectReport.ReportNO,
+                       RowOrder = ProjectProgressImage.RowOrder,
+                       UserFullName = User.Name + " " + User.Family,
+                       UserID = ProjectProgressImage.UserID,
+                       UserGUID = User.GUID,
+                       WorkEnvelopeID = ProjectProgressImage.WorkEnvelopeID,
+                       UserTypeName = UserType.Name,
+                       WorkEnvelopeName = WorkEnvelope.Name,
+                       WorkPackageGUID = WorkPackage.GUID.Value,
+                       WorkPackageName = WorkPackage.Name,
+                       WorkPackageID = WorkPackage.ID,
+                       WeeklyReportGUID = WeeklyReport.GUID,
+                       CanModify = isAdmin || ProjectProgressImage.UserID == cUserID
+                   };
+        }
     }
 }

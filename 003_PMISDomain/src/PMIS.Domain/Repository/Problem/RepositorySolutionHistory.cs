@@ -7,7 +7,6 @@ using PMIS.Infrastructure.ViewModels.Problem;
 using System;
 using System.Linq;
 using PMIS.Domain.Repository.Athuntication.User;
-using PMIS.Infrastructure.ViewModels.ProjectInfo;
 using Microsoft.AspNetCore.Http;
 
 namespace PMIS.Domain.Repository.Problem
@@ -25,9 +24,36 @@ namespace PMIS.Domain.Repository.Problem
         {
             return Context.SolutionHistories.Where(w => w.GUID == GUID).FirstOrDefault();
         }
+        public IQueryable<Infrastructure.ViewModels.Problem.SolutionHistory> GetBySolutionGUID(Guid SolutionGUID)
+        {
+            return from SolutionHistory in Context.SolutionHistories
+                   join Solution in Context.Solutions on SolutionHistory.SolutionID equals Solution.ID
+                   join ProjectReport in Context.ProjectReports on SolutionHistory.ProjectReportID equals ProjectReport.ID
+                   join SolutionStatus in Context.SolutionStatuses on SolutionHistory.SolutionStatusID equals SolutionStatus.ID
+                   join User in Context.Users on SolutionHistory.UserID equals User.ID
+                   join UserType in Context.UserTypes on User.UserTypeID equals UserType.ID
+                   where Solution.GUID == SolutionGUID
+                   select new Infrastructure.ViewModels.Problem.SolutionHistory
+                   {
+                       ID = SolutionHistory.ID,
+                       GUID = SolutionHistory.GUID,
+                       SolutionGUID = Solution.GUID,
+                       ReportNO = ProjectReport.ReportNO,
+                       EffectiveReportShamsiDate = ProjectReport.EffectiveReportShamsiDate,
+                       SolutionStatusID = SolutionHistory.SolutionStatusID,
+                       SolutionStatusName = SolutionStatus.Name,
+                       UserGUID = User.GUID,
+                       UserName = User.Name + " " + User.Family,
+                       UserTypeName = UserType.Name,
+                       CompletionDate = SolutionHistory.CompletionDate,
+                       CompletionShamsiDate = SolutionHistory.CompletionShamsiDate,
+                       isForecast = SolutionHistory.isForecast,
+                       Description = SolutionHistory.Description
+                   };
+        }
         public bool UserAllowToChangeHistory(Guid SolutionGUID, Guid UserGUID)
         {
-            Solution _Solution = Context.Solutions.Where(x=>x.GUID == SolutionGUID).FirstOrDefault();
+            Entities.Problem.Solution _Solution = Context.Solutions.Where(x=>x.GUID == SolutionGUID).FirstOrDefault();
             int ResponsibleUserTypeID = _Solution.ResponsibleCompany.UserTypeID;
             int CurrentUserTypeID = Context.Users.Where(x => x.GUID == UserGUID).FirstOrDefault().UserTypeID;
             var _ProjectUserTypeSceduleList = Context.ProjectUserTypeSchedules.Where(x => x.ProjectID == _Solution.Issue.ProjectID);

@@ -12,7 +12,7 @@ namespace PMIS.Domain.Repository.Athuntication.User
 {
     public interface IRepositoryUser
     {
-        PermisionResult UserPermission(int SoftwareOperationID, long? ProjectID);
+        PermisionResult UserPermission(int SoftwareOperationID, long? ProjectID = null);
 
         IQueryable<Infrastructure.ViewModels.Athuntication.User.User> GetAll();
 

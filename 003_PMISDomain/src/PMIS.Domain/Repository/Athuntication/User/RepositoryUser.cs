@@ -14,7 +14,6 @@ using PMIS.Infrastructure.ViewModels.Menu;
 using PMIS.Infrastructure.ViewModels;
 using Microsoft.EntityFrameworkCore;
 using PMIS.Infrastructure.ViewModels.Athuntication.User;
-using static PMIS.Infrastructure.ViewModels.BaseTable.SSPModel;
 
 namespace PMIS.Domain.Repository.Athuntication.User
 {
@@ -58,6 +57,89 @@ namespace PMIS.Domain.Repository.Athuntication.User
             return Context.Users.Where(w =>
             w.UserID == Username
             ).Count() > 0; ;
+        }
+
+        public Infrastructure.ViewModels.Athuntication.User.User GetByUsernamePassword(string Username, string Password, long SoftwareID)
+        {
+            return (from User in Context.Users
+                    join UserType in Context.UserTypes on User.UserTypeID equals UserType.ID
+                    join UserSoftware in Context.UserSoftwares on User.ID equals UserSoftware.UserID
+                    where User.UserID == Username && User.Password == Password && UserSoftware.SoftwareID == SoftwareID
+                    select new Infrastructure.ViewModels.Athuntication.User.User
+                    {
+                        ID = User.ID,
+                        GUID = User.GUID,
+                        Name = User.Name,
+                        Family = User.Family,
+                        UserID = User.UserID,
+                        isActive = User.isActive,
+                        PasswordExpire = User.PasswordExpire,
+                        Mobile = User.Mobile,
+                        Email = User.Email,
+                        Phone = User.Phone,
+
+                        UserTypeID = UserType.ID,
+                        UserTypeName = UserType.Name,
+                    }).FirstOrDefault();
+        }
+
+        public List<Guid> GetUserProjects(Guid UserGUID, int SoftwareID)
+        {
+            return (from User in Context.Users
+                    join UserProject in Context.UserProjects on User.ID equals UserProject.UserID
+                    join Project in Context.Projects on UserProject.ProjectID equals Project.ID
+                    where User.GUID == UserGUID && UserProject.SoftwareID == SoftwareID && Project.GUID != null
+                    select Project.GUID.Value).ToList();
+        }
+
+        public Infrastructure.ViewModels.Athuntication.PermisionResult UserPermission(int SoftwareOperationID, long? ProjectID = null)
+        {
+            Infrastructure.ViewModels.Athuntication.PermisionResult PermisionResult = new Infrastructure.ViewModels.Athuntication.PermisionResult();
+            PermisionResult.HasPermision = false;
+
+            string Token = null;
+            var cHttpContext = _httpContextAccessor?.HttpContext;
+            if (cHttpContext != null && AuthenticationHeaderValue.TryParse(cHttpContext.Request.Headers["Authorization"].ToString(), out AuthenticationHeaderValue Authorization))
+            {
+                Token = Authorization.Parameter ?? Authorization.Scheme;
+            }
+            var UserToken = Token == null ? null : Context.UserTokens.Where(w => w.Token == Token).OrderByDescending(o => o.ID).FirstOrDefault();
+            if (UserToken == null)
+            {
+                PermisionResult.ErrorMessage = "کاربر شناسایی نشد. لطفا مجددا وارد سیستم شوید.";
+                return PermisionResult;
+            }
+
+            int? cProjectID = (int?)ProjectID;
+
+            var UserOperations = Context.UserOperations.Where(w => w.UserID == UserToken.UserID && w.SoftwareOperationID == SoftwareOperationID
+                                                             && (cProjectID == null || w.ProjectID == null || w.ProjectID == cProjectID)).ToList();
+            if (UserOperations.Where(w => w.Granted == false).Count() > 0)
+            {
+                PermisionResult.ErrorMessage = "شما مجاز به انجام این عملیات نمی باشید.";
+                return PermisionResult;
+            }
+            if (UserOperations.Where(w => w.Granted == true).Count() > 0)
+            {
+                PermisionResult.HasPermision = true;
+                PermisionResult.ErrorMessage = "";
+                return PermisionResult;
+            }
+
+            bool HasRoleOperation = (from UserRole in Context.UserRoles
+                                     join RoleOperation in Context.RoleOperations on UserRole.RoleID equals RoleOperation.RoleID
+                                     where UserRole.UserID == UserToken.UserID && RoleOperation.SoftwareOperationID == SoftwareOperationID
+                                     && (cProjectID == null || UserRole.ProjectID == null || UserRole.ProjectID == cProjectID)
+                                     select UserRole.ID).Count() > 0;
+            if (!HasRoleOperation)
+            {
+                PermisionResult.ErrorMessage = "شما مجاز به انجام این عملیات نمی باشید.";
+                return PermisionResult;
+            }
+
+            PermisionResult.HasPermision = true;
+            PermisionResult.ErrorMessage = "";
+            return PermisionResult;
         }
         #endregion
 
@@ -145,9 +227,9 @@ namespace PMIS.Domain.Repository.Athuntication.User
             {
                 Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = ProjectReport.WeeklyReport;
                 if (
-                    (User.UserTypeID == (int)Enums.UserTypeEnum.Executor && WeeklyReport.ExecutorApproved == true) ||
-                    (User.UserTypeID == (int)Enums.UserTypeEnum.Contractor && WeeklyReport.ContractorApproved == true) ||
-                    (User.UserTypeID == (int)Enums.UserTypeEnum.MC && WeeklyReport.MCApproved == true) ||
+                    (User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Executor && WeeklyReport.ExecutorApproved == true) ||
+                    (User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Contractor && WeeklyReport.ContractorApproved == true) ||
+                    (User.UserTypeID == (int)CommonPMIS.UserTypeEnum.MC && WeeklyReport.MCApproved == true) ||
                     (WeeklyReport.ExecutorApproved == true && WeeklyReport.ManagerApproved == true)
                     )
                 {

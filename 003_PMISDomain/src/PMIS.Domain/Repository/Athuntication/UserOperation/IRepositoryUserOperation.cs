@@ -5,7 +5,7 @@ namespace PMIS.Domain.Repository.Athuntication.UserOperation
 {
     public interface IRepositoryUserOperation
     {
-        bool CheckForExist(long UserID, long SoftwareOperationID, System.Guid? ObjectID);
+        bool CheckForExist(long UserID, long SoftwareOperationID, System.Guid? ObjectID = null);
 
         /// <summary>
         /// برای حذف نمودن نقش های حذف شده برای کاربر

@@ -56,6 +56,30 @@ namespace PMIS.Domain.Repository.Athuntication.UserOperation
             return true;
         }
 
+        public IQueryable<Infrastructure.ViewModels.Athuntication.UserOperation.UserOperation> GetAll()
+        {
+            return from UserOperation in Context.UserOperations
+                   join User in Context.Users on UserOperation.UserID equals User.ID
+                   join SoftwareOperation in Context.SoftwareOperations on UserOperation.SoftwareOperationID equals SoftwareOperation.ID
+                   join SoftwareForm in Context.SoftwareForms on SoftwareOperation.SoftwareFormID equals SoftwareForm.ID
+                   join Software in Context.Softwares on SoftwareForm.SoftwareID equals Software.ID
+                   join Project in Context.Projects on UserOperation.ProjectID equals (int?)Project.ID into Projects
+                   from Project in Projects.DefaultIfEmpty()
+                   select new Infrastructure.ViewModels.Athuntication.UserOperation.UserOperation()
+                   {
+                       ID = UserOperation.ID,
+                       UserName = User.Name + " " + User.Family + " - " + User.UserID,
+                       SoftwareID = Software.ID,
+                       SoftwareName = Software.Name,
+                       SoftwareFormID = SoftwareForm.ID,
+                       SoftwareFormName = SoftwareForm.Name,
+                       SoftwareOperationID = SoftwareOperation.ID,
+                       SoftwareOperationName = SoftwareOperation.Name,
+                       ProjectName = Project.ProjectSubject,
+                       Granted = UserOperation.Granted
+                   };
+        }
+
         #endregion
     }
 }

@@ -7,7 +7,7 @@ namespace PMIS.Domain.Repository.Athuntication.UserRole
 {
     public interface IRepositoryUserRole
     {
-        bool CheckForExist(long UserID, long RoleID, Guid? ProjectGUID);
+        bool CheckForExist(long UserID, long RoleID, Guid? ProjectGUID = null);
 
         /// <summary>
         /// برای حذف نمودن نقش های حذف شده برای کاربر

@@ -3,7 +3,6 @@ using PMIS.Domain;
 using PMIS.Domain.Entities.Athuntication;
 using PMIS.Domain.Entities.ProjectInfo;
 using PMIS.Infrastructure.ViewModels.Athuntication;
-using PMIS.Infrastructure.ViewModels.Athuntication.Role;
 using PMIS.Infrastructure.ViewModels.Athuntication.UserRole;
 using System;
 using System.Collections.Generic;
@@ -58,6 +57,26 @@ namespace PMIS.Domain.Repository.Athuntication.UserRole
             }
             Context.UserRoles.RemoveRange(x);
             return true;
+        }
+
+        public IQueryable<Infrastructure.ViewModels.Athuntication.UserRole.UserRole> GetAll()
+        {
+            return from UserRole in Context.UserRoles
+                   join User in Context.Users on UserRole.UserID equals User.ID
+                   join Role in Context.Roles on UserRole.RoleID equals Role.ID
+                   join Software in Context.Softwares on Role.SoftwareID equals Software.ID
+                   join Project in Context.Projects on UserRole.ProjectID equals (int?)Project.ID into Projects
+                   from Project in Projects.DefaultIfEmpty()
+                   select new Infrastructure.ViewModels.Athuntication.UserRole.UserRole()
+                   {
+                       ID = UserRole.ID,
+                       UserName = User.Name + " " + User.Family + " - " + User.UserID,
+                       RoleID = Role.ID,
+                       RoleName = Role.Name,
+                       SoftwareID = Software.ID,
+                       SoftwareName = Software.Name,
+                       ProjectName = Project.ProjectSubject
+                   };
         }
 
         public List<int> GetUserRoles(int UserID, int SoftwareID)

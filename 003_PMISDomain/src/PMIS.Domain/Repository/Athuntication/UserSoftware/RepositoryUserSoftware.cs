@@ -3,7 +3,6 @@ using PMIS.Domain;
 using PMIS.Domain.Entities.Athuntication;
 using PMIS.Domain.Entities.Athuntication.AthunticationBaseTable;
 using PMIS.Domain.Entities.ProjectInfo;
-using PMIS.Domain.Repository.Athuntication.RoleComponentMapping;
 using PMIS.Infrastructure.ViewModels.Athuntication;
 using PMIS.Infrastructure.ViewModels.Athuntication.UserSoftware;
 using System;

@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using PMIS.Database;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
@@ -64,6 +63,27 @@ namespace PMIS.Domain.Repository.Athuntication.AthunticationBaseTable.SoftwareMe
              where RoleSoftwareMenu.SoftwareMenuID == SoftwareMenuID &&
                    Role.SoftwareID == SoftwareID
              select Role.ID).ToList();
+        }
+
+        public List<SoftwareMenuForGenerate> GetByRoleIDSoftwareID(List<int> RoleID, int SoftwareID)
+        {
+            return (from RoleSoftwareMenu in Context.RoleSoftwareMenus
+                    join SoftwareMenu in Context.SoftwareMenus on RoleSoftwareMenu.SoftwareMenuID equals SoftwareMenu.ID
+                    join SoftwareMenuGroup in Context.SoftwareMenuGroups on SoftwareMenu.SoftwareMenuGroupID equals SoftwareMenuGroup.ID
+                    where RoleID.Contains(RoleSoftwareMenu.RoleID) &&
+                          SoftwareMenuGroup.SoftwareID == SoftwareID
+                    select new SoftwareMenuForGenerate()
+                    {
+                        SoftwareMenuName = SoftwareMenu.Name,
+                        Icon = SoftwareMenu.Icon,
+                        RouteURL = SoftwareMenu.RouteURL,
+                        SortedItem = SoftwareMenu.SortedItem,
+                        SoftwareMenuGroupID = SoftwareMenuGroup.ID,
+                        SoftwareMenuGroupName = SoftwareMenuGroup.Name,
+                        SoftwareMenuGroupIcon = SoftwareMenuGroup.Icon,
+                        SoftwareMenuGroupRouteURL = SoftwareMenuGroup.RouteURL,
+                        SoftwareMenuGroupSortedItem = SoftwareMenuGroup.SortedItem
+                    }).Distinct().ToList();
         }
 
     }

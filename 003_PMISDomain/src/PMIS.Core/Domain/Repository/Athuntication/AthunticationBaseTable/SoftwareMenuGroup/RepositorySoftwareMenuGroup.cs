@@ -1,5 +1,4 @@
 using Microsoft.EntityFrameworkCore;
-using PMIS.Database;
 using System.Data.SqlClient;
 using System.Linq;
 
