@@ -76,6 +76,7 @@ namespace PMIS.Domain.Repository.Problem
                 return 0;
             }
             var OpenIssues = Context.Issues.Where(w => w.IssueStatusID == 1);
+            //admin and engineering deputy see all projects, other users their UserProjects
             if (cUser.UserTypeID != 1 && cUser.UserTypeID != 2)
             {
                 OpenIssues = OpenIssues.Where(w => Context.UserProjects.Where(x => x.UserID == cUser.ID && x.ProjectID == w.ProjectID).Count() > 0);

@@ -28,11 +28,16 @@ namespace PMIS.Domain.Repository.ProjectPortfolioInfo
 
         public List<Infrastructure.ViewModels.ProjectInfo.ProjectPortfolio> GetUserProjectPortfolio(Guid UserGUID)
         {
-            return (from User in Context.Users
-                    join UserProject in Context.UserProjects on User.ID equals UserProject.UserID
-                    join Project in Context.Projects on UserProject.ProjectID equals Project.ID
-                    join ProjectPortfolio in Context.ProjectPortfolios on Project.ProjectPortfolioID equals (int?)ProjectPortfolio.ID
-                    where User.GUID == UserGUID && ProjectPortfolio.isActive
+            var User = Context.Users.Where(x => x.GUID == UserGUID).FirstOrDefault();
+            if (User == null)
+            {
+                return new List<Infrastructure.ViewModels.ProjectInfo.ProjectPortfolio>();
+            }
+            //admin and engineering deputy see all portfolios (as they see all projects), other users those of their UserProjects
+            return (from ProjectPortfolio in Context.ProjectPortfolios
+                    where ProjectPortfolio.isActive
+                    && (User.UserTypeID == 1 || User.UserTypeID == 2
+                    || Context.Projects.Any(p => p.ProjectPortfolioID == ProjectPortfolio.ID && Context.UserProjects.Any(x => x.UserID == User.ID && x.ProjectID == p.ID)))
                     select new Infrastructure.ViewModels.ProjectInfo.ProjectPortfolio
                     {
                         ID = ProjectPortfolio.ID,
@@ -43,7 +48,7 @@ namespace PMIS.Domain.Repository.ProjectPortfolioInfo
                         ShowWP = ProjectPortfolio.ShowWP,
                         ShowWBS = ProjectPortfolio.ShowWBS,
                         ShowGallery = ProjectPortfolio.ShowGallery
-                    }).Distinct().ToList();
+                    }).ToList();
         }
     }
 }

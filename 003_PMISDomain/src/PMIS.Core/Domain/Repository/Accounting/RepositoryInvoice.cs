@@ -25,10 +25,13 @@ namespace PMIS.Domain.Repository.Accounting
         public ToReturnInvoiceForGrid GetAll(FilterInvoice filterInvoice, int TakeIndex, int pageSize, string OrderColumnName, bool OrderAsc)
         {
             var cUser = Context.Users.Where(w => w.GUID == filterInvoice.UserGUID).FirstOrDefault();
+            int UserID = cUser == null ? -1 : cUser.ID;
+            int UserTypeID = cUser == null ? -1 : cUser.UserTypeID;
             var Invoices = Context.Invoices.Where(w => w.isClosed == filterInvoice.isClosed);
-            if (cUser != null && cUser.UserTypeID != 1 && cUser.UserTypeID != 2)
+            //admin and engineering deputy see all projects, other users their UserProjects
+            if (UserTypeID != 1 && UserTypeID != 2)
             {
-                Invoices = Invoices.Where(w => Context.UserProjects.Where(x => x.UserID == cUser.ID && x.ProjectID == w.ProjectID).Count() > 0);
+                Invoices = Invoices.Where(w => Context.UserProjects.Where(x => x.UserID == UserID && x.ProjectID == w.ProjectID).Count() > 0);
             }
             if (filterInvoice.FromDate != null)
             {
