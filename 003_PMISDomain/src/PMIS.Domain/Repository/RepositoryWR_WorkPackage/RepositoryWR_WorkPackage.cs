@@ -101,6 +101,189 @@ namespace PMIS.Domain.Repository.WR_WorkPackage
             return new ErrorMessage() { Code = 0, Message = "" };
         }
 
+        public WR_WorkPackageGeneral GetAllByProjectGUIDWeeklyReportGUID(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, bool IsWBS, int ViewForUserType)
+        {
+            User User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
+            if (User == null)
+            {
+                return null;
+            }
+            int UserTypeVersion = Context.UserTypes.Where(w => w.ID == ViewForUserType).Select(s => s.Version).FirstOrDefault() ?? 1;
+
+            Project Project = Context.Projects.Where(w => w.GUID == ProjectGUID).FirstOrDefault();
+            WeeklyReport WeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
+            ProjectReport ProjectReport = WeeklyReport.ProjectReports.FirstOrDefault();
+            int WpBaselineNo = ProjectReport.ProjectReplan != null ? ProjectReport.ProjectReplan.WpBaselineNo
+                : Context.ProjectReplans.Where(w => w.ProjectID == Project.ID && w.isActive == true).Select(s => s.WpBaselineNo).OrderByDescending(o => o).FirstOrDefault();
+
+            List<WorkPackage> WorkPackages = Context.WorkPackages
+                .Where(w => w.ProjectID == Project.ID && w.WorkPackageNo != "--" && w.WpDisabled != true && w.WorkPackageType.IsWbs == IsWBS)
+                .OrderBy(o => o.WorkPackageNo)
+                .ToList();
+            List<int> WorkPackageIDs = WorkPackages.Select(s => s.ID).ToList();
+            List<WorkPackageBaseline> WorkPackageBaselines = Context.WorkPackageBaselines.Where(w => WorkPackageIDs.Contains(w.WorkPackageID) && w.WpBaselineNo == WpBaselineNo).ToList();
+            List<int> WorkPackageBaselineIDs = WorkPackageBaselines.Select(s => s.ID).ToList();
+            List<PMIS.Domain.Entities.ProjectInfo.WorkPackageWeeklyPlanProgress> WeeklyPlanProgresses = Context.WorkPackageWeeklyPlanProgress
+                .Where(w => WorkPackageBaselineIDs.Contains(w.WorkPackageBaselineID) && (w.WeekNo == WeeklyReport.WeekNo || w.WeekNo == WeeklyReport.WeekNo - 1))
+                .ToList();
+            var WR_WorkPackages = Context.WR_WorkPackages
+                .Where(w => w.WeeklyReport.ProjectID == Project.ID && w.WeeklyReport.WeekNo <= WeeklyReport.WeekNo && w.WrWpVersion == UserTypeVersion && w.WorkPackageID != null && WorkPackageIDs.Contains(w.WorkPackageID.Value))
+                .Select(s => new { WR_WorkPackage = s, s.WeeklyReport.WeekNo })
+                .ToList();
+
+            List<WR_WorkPackageForGrid> WR_WorkPackageForGrids = new List<WR_WorkPackageForGrid>();
+            foreach (WorkPackage WorkPackage in WorkPackages)
+            {
+                WorkPackageBaseline WorkPackageBaseline = WorkPackageBaselines.Where(w => w.WorkPackageID == WorkPackage.ID).FirstOrDefault();
+                decimal? PlanPercentComplete = null;
+                decimal? PrePlanPercentComplete = null;
+                if (WorkPackageBaseline != null)
+                {
+                    PlanPercentComplete = WeeklyPlanProgresses.Where(w => w.WorkPackageBaselineID == WorkPackageBaseline.ID && w.WeekNo == WeeklyReport.WeekNo).Select(s => s.PlanPercentComplete).FirstOrDefault();
+                    PrePlanPercentComplete = WeeklyPlanProgresses.Where(w => w.WorkPackageBaselineID == WorkPackageBaseline.ID && w.WeekNo == WeeklyReport.WeekNo - 1).Select(s => s.PlanPercentComplete).FirstOrDefault();
+                }
+                WR_WorkPackage Current = WR_WorkPackages.Where(w => w.WeekNo == WeeklyReport.WeekNo && w.WR_WorkPackage.WorkPackageID == WorkPackage.ID).Select(s => s.WR_WorkPackage).FirstOrDefault();
+                WR_WorkPackage Previous = WR_WorkPackages.Where(w => w.WeekNo < WeeklyReport.WeekNo && w.WR_WorkPackage.WorkPackageID == WorkPackage.ID).OrderByDescending(o => o.WeekNo).Select(s => s.WR_WorkPackage).FirstOrDefault();
+                WR_WorkPackage Source = Current ?? Previous;
+
+                WR_WorkPackageForGrids.Add(new WR_WorkPackageForGrid()
+                {
+                    ID = Current != null ? Current.ID : 0,
+                    GUID = WorkPackage.GUID.Value,
+                    WPNO = WorkPackage.WorkPackageNo,
+                    WPName = WorkPackage.Name,
+                    SPIReasone = Current != null ? Current.SPIReasone : null,
+                    WeeklyPlanPercent = PlanPercentComplete - (PrePlanPercentComplete ?? 0),
+                    PlanStartData = WorkPackageBaseline != null ? WorkPackageBaseline.WpBaselineStart : null,
+                    PlanStartPassed = WorkPackageBaseline != null && WorkPackageBaseline.WpBaselineStart <= ProjectReport.EffectiveReportDate,
+                    PlanShamsiStartData = WorkPackageBaseline != null ? WorkPackageBaseline.WpBaselineShamsiStart : null,
+                    PlanFinishData = WorkPackageBaseline != null ? WorkPackageBaseline.WpBaselineFinish : null,
+                    PlanFinishPassed = WorkPackageBaseline != null && WorkPackageBaseline.WpBaselineFinish <= ProjectReport.EffectiveReportDate,
+                    PlanShamsiFinishData = WorkPackageBaseline != null ? WorkPackageBaseline.WpBaselineShamsiFinish : null,
+                    PlanPercentComplete = PlanPercentComplete,
+                    TempStart = Source != null ? (Source.ActualStart ?? Source.ForecastStart) : null,
+                    Start = Source != null ? (Source.ActualStart ?? Source.ForecastStart) : null,
+                    ShamsiStart = Source != null ? (Source.ActualShmasiStart ?? Source.ForecastShamsiStart) : null,
+                    TempFinish = Source != null ? (Source.ActualFinish ?? Source.ForecastFinish) : null,
+                    Finish = Source != null ? (Source.ActualFinish ?? Source.ForecastFinish) : null,
+                    ShowDatePicker = Previous == null || Previous.ActualStart == null,
+                    ShowFinishDatePicker = Previous == null || Previous.ActualFinish == null,
+                    ShamsiFinish = Source != null ? (Source.ActualShmasiFinish ?? Source.ForecastShmasiFinish) : null,
+                    ActualPercentComplete = Source != null ? (Source.ActualPercentComplete ?? Source.ForecastPercentComplete) : null,
+                    MinActualPercent = (Current != null ? Current.MinActualPercent : null) ?? (Previous != null ? (Previous.ActualPercentComplete ?? Previous.ForecastPercentComplete) : null) ?? 0,
+                    MinSPI = Project.MinimumSPI,
+                    StartDateISForecast = Source != null && Source.ActualStart == null && Source.ForecastStart != null,
+                    FinishDateISForecast = Source != null && Source.ActualFinish == null && Source.ForecastFinish != null
+                });
+            }
+
+            return new WR_WorkPackageGeneral()
+            {
+                IsWBS = IsWBS,
+                ViewForUserTypeID = ViewForUserType,
+                UserGUID = UserGUID,
+                WeeklyReportGUID = WeeklyReportGUID,
+                WeekIsClose = new PMIS.Domain.Repository.ProjectInfo.RepositoryProject(Context).CheckWeekIsClosed(ProjectGUID, ProjectReport.ID, UserGUID),
+                WR_WorkPackages = WR_WorkPackageForGrids
+            };
+        }
+
+        public WR_WorkPackageGeneralAllVersion GetAllByProjectGUIDWeeklyReportGUIDAllVersion(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, bool IsWBS)
+        {
+            User User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
+            if (User == null)
+            {
+                return null;
+            }
+            //بدون پسوند: پیمانکار، پسوند 1: مجری، پسوند 2: مدیر طرح
+            WR_WorkPackageGeneral Contractor = GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, UserGUID, IsWBS, (int)CommonPMIS.UserTypeEnum.Contractor);
+            WR_WorkPackageGeneral Executor = GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, UserGUID, IsWBS, (int)CommonPMIS.UserTypeEnum.Executor);
+            WR_WorkPackageGeneral MC = GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, UserGUID, IsWBS, (int)CommonPMIS.UserTypeEnum.MC);
+
+            List<WR_WorkPackageForGridAllVersion> WR_WorkPackages = new List<WR_WorkPackageForGridAllVersion>();
+            foreach (WR_WorkPackageForGrid Item in Contractor.WR_WorkPackages)
+            {
+                WR_WorkPackageForGrid Item1 = Executor.WR_WorkPackages.Where(w => w.GUID == Item.GUID).FirstOrDefault();
+                WR_WorkPackageForGrid Item2 = MC.WR_WorkPackages.Where(w => w.GUID == Item.GUID).FirstOrDefault();
+                WR_WorkPackages.Add(new WR_WorkPackageForGridAllVersion()
+                {
+                    ID = Item.ID,
+                    GUID = Item.GUID,
+                    WPNO = Item.WPNO,
+                    WPName = Item.WPName,
+                    SPIReasone = Item.SPIReasone,
+                    WeeklyPlanPercent = Item.WeeklyPlanPercent,
+                    PlanStartData = Item.PlanStartData,
+                    PlanStartPassed = Item.PlanStartPassed,
+                    PlanShamsiStartData = Item.PlanShamsiStartData,
+                    PlanFinishData = Item.PlanFinishData,
+                    PlanFinishPassed = Item.PlanFinishPassed,
+                    PlanShamsiFinishData = Item.PlanShamsiFinishData,
+                    PlanPercentComplete = Item.PlanPercentComplete,
+
+                    TempStart = Item.TempStart,
+                    Start = Item.Start,
+                    ShamsiStart = Item.ShamsiStart,
+                    TempFinish = Item.TempFinish,
+                    Finish = Item.Finish,
+                    ShamsiFinish = Item.ShamsiFinish,
+                    ActualPercentComplete = Item.ActualPercentComplete,
+                    MinActualPercent = Item.MinActualPercent,
+                    MinSPI = Item.MinSPI,
+                    StartDateISForecast = Item.StartDateISForecast,
+                    FinishDateISForecast = Item.FinishDateISForecast,
+
+                    TempStart1 = Item1.TempStart,
+                    Start1 = Item1.Start,
+                    ShamsiStart1 = Item1.ShamsiStart,
+                    TempFinish1 = Item1.TempFinish,
+                    Finish1 = Item1.Finish,
+                    ShamsiFinish1 = Item1.ShamsiFinish,
+                    ActualPercentComplete1 = Item1.ActualPercentComplete,
+                    MinActualPercent1 = Item1.MinActualPercent,
+                    MinSPI1 = Item1.MinSPI,
+                    StartDateISForecast1 = Item1.StartDateISForecast,
+                    FinishDateISForecast1 = Item1.FinishDateISForecast,
+
+                    TempStart2 = Item2.TempStart,
+                    Start2 = Item2.Start,
+                    ShamsiStart2 = Item2.ShamsiStart,
+                    TempFinish2 = Item2.TempFinish,
+                    Finish2 = Item2.Finish,
+                    ShamsiFinish2 = Item2.ShamsiFinish,
+                    ActualPercentComplete2 = Item2.ActualPercentComplete,
+                    MinActualPercent2 = Item2.MinActualPercent,
+                    MinSPI2 = Item2.MinSPI,
+                    StartDateISForecast2 = Item2.StartDateISForecast,
+                    FinishDateISForecast2 = Item2.FinishDateISForecast
+                });
+            }
+
+            return new WR_WorkPackageGeneralAllVersion()
+            {
+                IsWBS = IsWBS,
+                ViewForUserType = User.UserTypeID,
+                UserGUID = UserGUID,
+                WeeklyReportGUID = WeeklyReportGUID,
+                WeekIsClose = Contractor.WeekIsClose,
+                WR_WorkPackages = WR_WorkPackages
+            };
+        }
+
+        public List<WR_WorkPackageExecutorValue> GetAllWeeklyReportExecutorValue(Guid ProjectGUID, bool isWBS)
+        {
+            return Context.WR_WorkPackages
+                .Join(Context.WeeklyReports, WR_WorkPackage => WR_WorkPackage.WeeklyReportID, WeeklyReport => (int?)WeeklyReport.ID, (WR_WorkPackage, WeeklyReport) => new { WR_WorkPackage, WeeklyReport })
+                .Where(h => h.WeeklyReport.Project.GUID == ProjectGUID && h.WR_WorkPackage.WrWpVersion == 1 && h.WR_WorkPackage.WorkPackage.WorkPackageType.IsWbs == isWBS)
+                .Select(h => new WR_WorkPackageExecutorValue()
+                {
+                    WorkPackageGUID = h.WR_WorkPackage.WorkPackage.GUID.Value,
+                    WeekNo = h.WeeklyReport.WeekNo,
+                    ActualPercentComplete = h.WR_WorkPackage.ActualPercentComplete
+                })
+                .ToList();
+        }
+
         public List<WR_WorkPackageExcelExport> GetAllByWeeklyReportGUIDForExcelExport(Guid WeeklyReportGUID)
         {
             int LastVersion = 52;
@@ -301,11 +484,11 @@ namespace PMIS.Domain.Repository.WR_WorkPackage
             {
                 SectionID = (int)CommentSectionStatus.WBS;
             }
-            WR_Comment Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == WeeklyReport.ID && w.SectionID == SectionID).FirstOrDefault();
+            Entities.WeeklyReport.WR_Comment Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == WeeklyReport.ID && w.SectionID == SectionID).FirstOrDefault();
             bool isWRExist = true;
             if (Comment == null)
             {
-                Comment = new WR_Comment();
+                Comment = new Entities.WeeklyReport.WR_Comment();
                 Comment.WeeklyReportID = WeeklyReport.ID;
                 Comment.SectionID = SectionID;
                 Comment.ContractorSeen = (int)CommentSeenStatus.Seen;
@@ -314,13 +497,13 @@ namespace PMIS.Domain.Repository.WR_WorkPackage
             }
             switch (WR_WorkPackageGeneral.ViewForUserTypeID)
             {
-                case (int)WeeklyReportPerson.Contractor:
+                case (int)CommonPMIS.UserTypeEnum.Contractor:
                     Comment.ContractorComment = WR_WorkPackageGeneral.Comment;
                     break;
-                case (int)WeeklyReportPerson.Executor:
+                case (int)CommonPMIS.UserTypeEnum.Executor:
                     Comment.ExecutorComment = WR_WorkPackageGeneral.Comment;
                     break;
-                case (int)WeeklyReportPerson.MC:
+                case (int)CommonPMIS.UserTypeEnum.MC:
                     Comment.MCComment = WR_WorkPackageGeneral.Comment;
                     break;
 

@@ -23,6 +23,146 @@ namespace PMIS.Domain.Repository.WR_Comment
             _httpContextAccessor = httpContextAccessor;
         }
 
+        public ErrorMessage SaveExecutorConfirm(PMIS.Infrastructure.ViewModels.WeeklyReport.WR_Comment cWR_Comment)
+        {
+            ErrorMessage ret = new ErrorMessage();
+
+            var loginUser = Context.Users.Where(w => w.GUID == cWR_Comment.UserGUID).FirstOrDefault();
+            var cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == cWR_Comment.WeeklyReportGUID).FirstOrDefault();
+            if (loginUser == null || cWeeklyReport == null)
+            {
+                ret.Code = 1;
+                ret.Message = "شما مجاز به ثبت اطلاعات نمی باشید.";
+                return ret;
+            }
+
+            ErrorMessage test = new RepositoryUser(Context, _httpContextAccessor).UserCanWorkOnReport(loginUser, cWeeklyReport.Project, cWeeklyReport.ProjectReports.FirstOrDefault());
+            if (test.Code != 0)
+            {
+                return test;
+            }
+
+            if (cWeeklyReport.ExecutorApproved == true)
+            {
+                ret.Code = 2;
+                ret.Message = "گزارش قبلا توسط شما تایید شده است";
+                return ret;
+            }
+
+            //نظر مجری----------------------------------------
+            var w_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == 0).FirstOrDefault();
+            if (w_Comment == null)
+            {
+                w_Comment = new WR_Comment();
+                w_Comment.WeeklyReportID = cWeeklyReport.ID;
+                w_Comment.SectionID = 0;
+                Context.WR_Comments.Add(w_Comment);
+            }
+            w_Comment.ExecutorComment = cWR_Comment.ExecutorComment;
+            w_Comment.DeputySeen = 0;
+            cWeeklyReport.ExecutorApproved = true;
+            cWeeklyReport.ExecutorApproveDate = MyType.CPersian(DateTime.Now);
+            Context.SaveChanges();
+
+            ret.Code = 0;
+            ret.Message = "اطلاعات شما با موفقیت در سیستم ذخیره شد.";
+            return ret;
+        }
+
+        public ErrorMessage SaveContractorConfirm(PMIS.Infrastructure.ViewModels.WeeklyReport.WR_Comment cWR_Comment)
+        {
+            ErrorMessage ret = new ErrorMessage();
+
+            var loginUser = Context.Users.Where(w => w.GUID == cWR_Comment.UserGUID).FirstOrDefault();
+            var cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == cWR_Comment.WeeklyReportGUID).FirstOrDefault();
+            if (loginUser == null || cWeeklyReport == null)
+            {
+                ret.Code = 1;
+                ret.Message = "شما مجاز به ثبت اطلاعات نمی باشید.";
+                return ret;
+            }
+
+            ErrorMessage test = new RepositoryUser(Context, _httpContextAccessor).UserCanWorkOnReport(loginUser, cWeeklyReport.Project, cWeeklyReport.ProjectReports.FirstOrDefault());
+            if (test.Code != 0)
+            {
+                return test;
+            }
+
+            if (cWeeklyReport.ContractorApproved == true)
+            {
+                ret.Code = 2;
+                ret.Message = "گزارش قبلا توسط شما تایید شده است";
+                return ret;
+            }
+
+            //نظر پیمانکار----------------------------------------
+            var w_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == 0).FirstOrDefault();
+            if (w_Comment == null)
+            {
+                w_Comment = new WR_Comment();
+                w_Comment.WeeklyReportID = cWeeklyReport.ID;
+                w_Comment.SectionID = 0;
+                Context.WR_Comments.Add(w_Comment);
+            }
+            w_Comment.ContractorComment = cWR_Comment.ContractorComment;
+            w_Comment.ExecutorSeen = 0;
+            w_Comment.DeputySeen = 0;
+            cWeeklyReport.ContractorApproved = true;
+            cWeeklyReport.ContractorApproveDate = MyType.CPersian(DateTime.Now);
+            Context.SaveChanges();
+
+            ret.Code = 0;
+            ret.Message = "اطلاعات شما با موفقیت در سیستم ذخیره شد.";
+            return ret;
+        }
+
+        public ErrorMessage SaveMCConfirm(PMIS.Infrastructure.ViewModels.WeeklyReport.WR_Comment cWR_Comment)
+        {
+            ErrorMessage ret = new ErrorMessage();
+
+            var loginUser = Context.Users.Where(w => w.GUID == cWR_Comment.UserGUID).FirstOrDefault();
+            var cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == cWR_Comment.WeeklyReportGUID).FirstOrDefault();
+            if (loginUser == null || cWeeklyReport == null)
+            {
+                ret.Code = 1;
+                ret.Message = "شما مجاز به ثبت اطلاعات نمی باشید.";
+                return ret;
+            }
+
+            ErrorMessage test = new RepositoryUser(Context, _httpContextAccessor).UserCanWorkOnReport(loginUser, cWeeklyReport.Project, cWeeklyReport.ProjectReports.FirstOrDefault());
+            if (test.Code != 0)
+            {
+                return test;
+            }
+
+            if (cWeeklyReport.MCApproved == true)
+            {
+                ret.Code = 2;
+                ret.Message = "گزارش قبلا توسط شما تایید شده است";
+                return ret;
+            }
+
+            //نظر مدیر طرح----------------------------------------
+            var w_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == 0).FirstOrDefault();
+            if (w_Comment == null)
+            {
+                w_Comment = new WR_Comment();
+                w_Comment.WeeklyReportID = cWeeklyReport.ID;
+                w_Comment.SectionID = 0;
+                Context.WR_Comments.Add(w_Comment);
+            }
+            w_Comment.MCComment = cWR_Comment.MCComment;
+            w_Comment.ExecutorSeen = 0;
+            w_Comment.DeputySeen = 0;
+            cWeeklyReport.MCApproved = true;
+            cWeeklyReport.MCApproveDate = MyType.CPersian(DateTime.Now);
+            Context.SaveChanges();
+
+            ret.Code = 0;
+            ret.Message = "اطلاعات شما با موفقیت در سیستم ذخیره شد.";
+            return ret;
+        }
+
         public ErrorMessage SaveData(WR_ProjectMilestoneGeneral WR_ProjectMilestoneGeneral, string UploadFolder, string EvidencePath)
         {
             ErrorMessage ret = new ErrorMessage();
@@ -49,12 +189,12 @@ namespace PMIS.Domain.Repository.WR_Comment
                 return test;
             }
 
-            var wPSub = new WR_ProjectMilestone();
+            var wPSub = new Entities.WeeklyReport.WR_ProjectMilestone();
             Context.WR_ProjectMilestones.RemoveRange(cWeeklyReport.WR_ProjectMilestones.Where(w => w.MilestoneVersion == UserTypeVersion));
             Context.SaveChanges();
             foreach (var item in WR_ProjectMilestoneGeneral.WR_ProjectMilestones)
             {
-                wPSub = new WR_ProjectMilestone();
+                wPSub = new Entities.WeeklyReport.WR_ProjectMilestone();
                 if (item.Finish != null)
                 {
                     var speg = Context.ProjectMilestones.Where(w => w.GUID == Guid.Parse(item.MilestoneBaselineGuid)).FirstOrDefault();

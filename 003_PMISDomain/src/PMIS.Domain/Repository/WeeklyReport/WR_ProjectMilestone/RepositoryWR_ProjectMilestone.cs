@@ -34,7 +34,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
         {
             ErrorMessage ErrorMessage = new ErrorMessage();
 
-            WeeklyReport WeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
+            Entities.WeeklyReport.WeeklyReport WeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
             if (WeeklyReport != null)
             {
                 if (PastPeriod)
@@ -122,6 +122,100 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
             };
         }
 
+        public WR_ProjectMilestoneGeneral GetAllByProjectGUIDWeeklyReportGUID(FilterWR_ProjectMilestone FilterWR_ProjectMilestone, string EvidenceDownloadURL, string PreviewDownloadURL)
+        {
+            User User = Context.Users.Where(w => w.GUID == FilterWR_ProjectMilestone.UserGUID).FirstOrDefault();
+            if (User == null)
+            {
+                return null;
+            }
+            int UserTypeVersion = Context.UserTypes.Where(w => w.ID == FilterWR_ProjectMilestone.ViewForUserTypeID).Select(s => s.Version).FirstOrDefault() ?? 1;
+
+            Project Project = Context.Projects.Where(w => w.GUID == FilterWR_ProjectMilestone.ProjectGUID).FirstOrDefault();
+            Entities.WeeklyReport.WeeklyReport WeeklyReport = Context.WeeklyReports.Where(w => w.GUID == FilterWR_ProjectMilestone.WeeklyReportGUID).FirstOrDefault();
+            ProjectReport ProjectReport = WeeklyReport.ProjectReports.FirstOrDefault();
+            int BaselineNo = ProjectReport.ProjectReplan != null ? ProjectReport.ProjectReplan.WpBaselineNo
+                : Context.ProjectReplans.Where(w => w.ProjectID == Project.ID && w.isActive == true).Select(s => s.WpBaselineNo).OrderByDescending(o => o).FirstOrDefault();
+
+            var ProjectMilestones = (
+                 from ProjectMilestone in Context.ProjectMilestones
+                 join MilestoneBaseline in Context.MilestoneBaselines on ProjectMilestone.ID equals MilestoneBaseline.ProjectMilestoneID
+
+                 where ProjectMilestone.ProjectID == Project.ID && ProjectMilestone.ProjectMilestoneDisabled != true
+                 where MilestoneBaseline.BaselineNo == BaselineNo
+                 select new
+                 {
+                     ProjectMilestone.ID,
+                     ProjectMilestone.GUID,
+                     ProjectMilestone.MilestoneTitle,
+                     MilestoneCategoryID = (int?)ProjectMilestone.MilestoneType.MilestoneSubCategory.MilestoneCategoryID,
+                     MilestoneCategoryName = ProjectMilestone.MilestoneType.MilestoneSubCategory.MilestoneCategory.Name,
+                     MilestoneSubCategoryID = (int?)ProjectMilestone.MilestoneType.MilestoneSubCategoryID,
+                     MilestoneSubCategoryName = ProjectMilestone.MilestoneType.MilestoneSubCategory.Name,
+                     MilestoneTypeName = ProjectMilestone.MilestoneType.Name,
+                     ProjectMilestone.MilestoneType.MilestoneTypeEnglishName,
+                     MilestoneBaseline.BaselineFinish,
+                     MilestoneBaseline.BaselineShamsiFinish
+                 }).OrderBy(o => o.MilestoneCategoryID).ThenBy(o => o.MilestoneSubCategoryID).ThenBy(o => o.BaselineFinish).ToList();
+
+            var WR_ProjectMilestones = Context.WR_ProjectMilestones
+                .Where(w => w.WeeklyReport.ProjectID == Project.ID && w.WeeklyReport.WeekNo <= WeeklyReport.WeekNo && w.MilestoneVersion == UserTypeVersion)
+                .Select(s => new { WR_ProjectMilestone = s, s.WeeklyReport.WeekNo })
+                .ToList();
+
+            List<WR_ProjectMilestoneForGrid> WR_ProjectMilestoneForGrids = new List<WR_ProjectMilestoneForGrid>();
+            foreach (var ProjectMilestone in ProjectMilestones)
+            {
+                PMIS.Domain.Entities.WeeklyReport.WR_ProjectMilestone Current = WR_ProjectMilestones.Where(w => w.WeekNo == WeeklyReport.WeekNo && w.WR_ProjectMilestone.ProjectMilestoneID == ProjectMilestone.ID).Select(s => s.WR_ProjectMilestone).FirstOrDefault();
+                PMIS.Domain.Entities.WeeklyReport.WR_ProjectMilestone Previous = WR_ProjectMilestones.Where(w => w.WeekNo < WeeklyReport.WeekNo && w.WR_ProjectMilestone.ProjectMilestoneID == ProjectMilestone.ID).OrderByDescending(o => o.WeekNo).Select(s => s.WR_ProjectMilestone).FirstOrDefault();
+                PMIS.Domain.Entities.WeeklyReport.WR_ProjectMilestone Source = Current ?? Previous;
+
+                if (!FilterWR_ProjectMilestone.ShowAll && FilterWR_ProjectMilestone.ToDate != null && FilterWR_ProjectMilestone.ToDate.Length > 0
+                    && Source == null && string.Compare(ProjectMilestone.BaselineShamsiFinish, FilterWR_ProjectMilestone.ToDate) > 0)
+                {
+                    continue;
+                }
+
+                string SavedDocument = Source != null ? Source.EvidenceFileName : "";
+                string SavedDownloadURL = (SavedDocument != null && SavedDocument.Length > 0) ? EvidenceDownloadURL + Project.ID.ToString() + "/" + SavedDocument : "";
+                WR_ProjectMilestoneForGrids.Add(new WR_ProjectMilestoneForGrid()
+                {
+                    GUID = Current != null ? Current.GUID.ToString() : "",
+                    ProjectMilestoneGUID = ProjectMilestone.GUID.ToString(),
+                    MilestoneBaselineGuid = ProjectMilestone.GUID.ToString(),
+                    MilestoneCategoryID = ProjectMilestone.MilestoneCategoryID ?? 0,
+                    MilestoneCategoryName = ProjectMilestone.MilestoneCategoryName,
+                    MilestoneSubCategoryID = ProjectMilestone.MilestoneSubCategoryID ?? 0,
+                    MilestoneSubCategoryName = ProjectMilestone.MilestoneSubCategoryName,
+                    MilestoneTypeName = ProjectMilestone.MilestoneTypeName,
+                    MilestoneTypeEnglishName = ProjectMilestone.MilestoneTypeEnglishName,
+                    ProjectMilestoneID = ProjectMilestone.ID,
+                    MilestoneTitle = ProjectMilestone.MilestoneTitle,
+                    BaselineFinish = ProjectMilestone.BaselineFinish,
+                    BaselineShamsiFinish = ProjectMilestone.BaselineShamsiFinish,
+                    Finish = Source != null ? (Source.ActualFinish ?? Source.ForecastFinish) : null,
+                    ShamsiFinish = Source != null ? (Source.ActualShmasiFinish ?? Source.ForecastShamsiFinish) : null,
+                    ActualFinish = Source != null ? Source.ActualShmasiFinish : null,
+                    SavedDocument = SavedDocument,
+                    NewDocument = "",
+                    IsDone = Previous != null && Previous.ActualFinish != null,
+                    NewDownloadURL = PreviewDownloadURL,
+                    SavedDownloadURL = SavedDownloadURL,
+                    FinalDownloadURL = SavedDownloadURL,
+                    NotStarted = Source == null
+                });
+            }
+
+            return new WR_ProjectMilestoneGeneral()
+            {
+                ViewForUserTypeID = FilterWR_ProjectMilestone.ViewForUserTypeID,
+                UserGUID = FilterWR_ProjectMilestone.UserGUID,
+                WeeklyReportGUID = FilterWR_ProjectMilestone.WeeklyReportGUID,
+                WeekIsClose = new PMIS.Domain.Repository.ProjectInfo.RepositoryProject(Context).CheckWeekIsClosed(FilterWR_ProjectMilestone.ProjectGUID, ProjectReport.ID, FilterWR_ProjectMilestone.UserGUID),
+                WR_ProjectMilestones = WR_ProjectMilestoneForGrids
+            };
+        }
+
         #endregion Get Milestone for Report
 
         #region Save Data
@@ -130,7 +224,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
         {
             ErrorMessage ErrorMessage = new ErrorMessage();
             User User = Context.Users.Where(w => w.GUID == WR_ProjectMilestoneGeneral.UserGUID).FirstOrDefault();
-            if (User.UserTypeID != (int)PMIS.CommonPMIS.UserTypeEnum.Admin && User.UserTypeID != (int)PMIS.CommonPMIS.UserTypeEnum.Supervisor && User.UserTypeID != (int)PMIS.CommonPMIS.UserTypeEnum.Executor && User.UserTypeID != (int)PMIS.CommonPMIS.UserTypeEnum.Department_Admin)
+            if (User.UserTypeID != (int)PMIS.CommonPMIS.UserTypeEnum.Admin && User.UserTypeID != (int)PMIS.CommonPMIS.UserTypeEnum.MC && User.UserTypeID != (int)PMIS.CommonPMIS.UserTypeEnum.Executor && User.UserTypeID != (int)PMIS.CommonPMIS.UserTypeEnum.Contractor)
             {
                 ErrorMessage.Code = 1;
                 ErrorMessage.Message = "شما مجاز به ثبت اطلاعات نمی باشید.";
@@ -147,7 +241,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
                 UserTypeVersion = User.UserType.Version.Value;
             }
 
-            WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WR_ProjectMilestoneGeneral.WeeklyReportGUID).FirstOrDefault();
+            Entities.WeeklyReport.WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WR_ProjectMilestoneGeneral.WeeklyReportGUID).FirstOrDefault();
             ProjectReport ProjectReport = cWeeklyReport.ProjectReports.FirstOrDefault();
 
             Project cProject = cWeeklyReport.Project;
@@ -224,12 +318,12 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
             }
 
             int SectionID = 5;
-            WR_Comment WR_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == SectionID).FirstOrDefault();
+            Entities.WeeklyReport.WR_Comment WR_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == SectionID).FirstOrDefault();
             bool WR_CommentExist = true;
 
             if (WR_Comment == null)
             {
-                WR_Comment = new WR_Comment();
+                WR_Comment = new Entities.WeeklyReport.WR_Comment();
                 WR_Comment.WeeklyReportID = cWeeklyReport.ID;
                 WR_Comment.SectionID = SectionID;
                 WR_Comment.ContractorSeen = 1;
@@ -239,7 +333,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
 
             switch (WR_ProjectMilestoneGeneral.ViewForUserTypeID)
             {
-                case (int)CommonPMIS.UserTypeEnum.Department_Admin:
+                case (int)CommonPMIS.UserTypeEnum.Contractor:
                     WR_Comment.ContractorComment = WR_ProjectMilestoneGeneral.Comment;
                     break;
 
@@ -247,7 +341,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
                     WR_Comment.ExecutorComment = WR_ProjectMilestoneGeneral.Comment;
                     break;
 
-                case (int)CommonPMIS.UserTypeEnum.Supervisor:
+                case (int)CommonPMIS.UserTypeEnum.MC:
                     break;
             }
 
