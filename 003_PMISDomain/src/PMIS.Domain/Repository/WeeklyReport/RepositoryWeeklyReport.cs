@@ -105,7 +105,7 @@ namespace PMIS.Domain.Repository.WeeklyReport
                 .Where(h => h.Project.GUID == ProjectGUID && (( h.ProjectReport.ReportStartDate <= Today && Today <= h.ProjectReport.ReportEndDate) || Today >= h.ProjectReport.ReportEndDate) && !h.ProjectReport.isGenerated)
                 .Select(h => new PMIS.Infrastructure.ViewModels.WeeklyReport.WeeklyReportForGrid()
                 {
-                     GUID = Guid.Empty
+                     GUID = new Guid()
                     ,WeekNo = h.ProjectReport.ReportNO
                     ,WeeklyReportNo = h.Project.ProjectCode + "-WR-" + h.ProjectReport.ReportNO.ToString().PadLeft(3,'0')
                     ,ReportShamsiDate = ""
