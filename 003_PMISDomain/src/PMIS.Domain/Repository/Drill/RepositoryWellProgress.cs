@@ -6,11 +6,9 @@ using PMIS.Domain.Entities.Drill;
 using PMIS.Domain.Entities.DrillBase;
 using PMIS.Domain.Entities.ProjectInfo;
 using PMIS.Domain.Entities.WeeklyReport;
-using PMIS.Domain.Infrastructure.ProjectInfraInfra.Services;
 using PMIS.Domain.Repository.Athuntication.User;
 using PMIS.Infrastructure.ViewModels;
 using PMIS.Infrastructure.ViewModels.Drill;
-using PMIS.Infrastructure.ViewModels.ProjectInfoViewModel;
 using System;
 using System.Linq;
 
@@ -26,6 +24,57 @@ namespace PMIS.Domain.Repository.Drill
         {
             Context = context;
             _httpContextAccessor = httpContextAccessor;
+        }
+
+        public WellDrillProgressGeneral GetAllByProjectGUIDWeeklyReportGUID(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, int ViewForUserType)
+        {
+            User cUser = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
+            Entities.WeeklyReport.WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
+            if (cUser == null || cWeeklyReport == null)
+            {
+                return null;
+            }
+            ProjectReport cProjectReport = cWeeklyReport.ProjectReports.FirstOrDefault();
+            if (cProjectReport == null)
+            {
+                return null;
+            }
+
+            int UserTypeVersion = 0;
+            UserTypeVersion = cUser.UserType.Version ?? (Context.UserTypes.Where(w => w.ID == ViewForUserType).FirstOrDefault()).Version.Value;
+
+            ProjectReplan cProjectReplan = cProjectReport.ProjectReplan ?? Context.ProjectReplans.Where(w => w.ProjectID == cProjectReport.ProjectID && w.isActive).OrderByDescending(o => o.WpBaselineNo).FirstOrDefault();
+            int ProjectReplanID = cProjectReplan == null ? 0 : cProjectReplan.ID;
+            var WellDrillPlans = Context.WellDrillPlans.Where(w => w.ProjectReplanID == ProjectReplanID && w.ReportNO == cProjectReport.ReportNO).ToList();
+            var WellDrillProgresses = cProjectReport.WellDrillProgresses.Where(w => w.UserTypeVersion == UserTypeVersion).ToList();
+            var Wells = Context.Wells.Where(w => w.WorkPackage.Project.GUID == ProjectGUID).OrderBy(o => o.Name).ToList();
+
+            WellDrillProgressGeneral cWellDrillProgressGeneral = new WellDrillProgressGeneral();
+            cWellDrillProgressGeneral.ViewForUserTypeID = ViewForUserType;
+            cWellDrillProgressGeneral.UserGUID = UserGUID;
+            cWellDrillProgressGeneral.WeeklyReportGUID = WeeklyReportGUID;
+            cWellDrillProgressGeneral.WeekIsClose = new PMIS.Domain.Repository.ProjectInfo.RepositoryProject(Context).CheckWeekIsClosed(ProjectGUID, cProjectReport.ID, UserGUID);
+            cWellDrillProgressGeneral.WellDrillProgresses = new System.Collections.Generic.List<WellDrillProgressForGrid>();
+            foreach (Well cWell in Wells)
+            {
+                Entities.Drill.WellDrillProgress cWellDrillProgress = WellDrillProgresses.Where(w => w.WellID == cWell.ID).FirstOrDefault();
+                cWellDrillProgressGeneral.WellDrillProgresses.Add(new WellDrillProgressForGrid()
+                {
+                    ID = cWellDrillProgress == null ? 0 : cWellDrillProgress.ID,
+                    GUID = cWellDrillProgress == null ? Guid.Empty : cWellDrillProgress.GUID,
+                    WellGUID = cWell.GUID,
+                    WellName = cWell.Name,
+                    DrilledDepth = cWellDrillProgress == null ? (decimal?)null : cWellDrillProgress.DrilledDepth,
+                    PlanDrilledDepth = WellDrillPlans.Where(w => w.WellID == cWell.ID).Select(p => (decimal?)p.DrilledDepth).FirstOrDefault(),
+                    NTPValue = cWellDrillProgress == null ? 0 : cWellDrillProgress.NTPValue,
+                    WellTypeID = cWell.WellTypeID,
+                    WellTypeName = cWell.WellType == null ? null : cWell.WellType.Name,
+                    RigID = cWell.RigID ?? 0,
+                    RigName = cWell.Rig == null ? null : cWell.Rig.Name,
+                    MaxDepth = (int?)cWell.WellHoles.Select(h => (decimal?)h.HoleDepthEnd).Max()
+                });
+            }
+            return cWellDrillProgressGeneral;
         }
 
         public CurrentWeekPercent GetCurrentWeekPercents(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID)
@@ -46,7 +95,7 @@ namespace PMIS.Domain.Repository.Drill
             
             int UserTypeVersion = 0;
             UserTypeVersion = cUser.UserType.Version ?? (Context.UserTypes.Where(w => w.ID == WellDrillProgressGeneral.ViewForUserTypeID).FirstOrDefault()).Version.Value;
-            WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WellDrillProgressGeneral.WeeklyReportGUID).FirstOrDefault();
+            Entities.WeeklyReport.WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WellDrillProgressGeneral.WeeklyReportGUID).FirstOrDefault();
 
             ProjectReport cProjectReport = cWeeklyReport.ProjectReports.FirstOrDefault();
 
@@ -61,7 +110,7 @@ namespace PMIS.Domain.Repository.Drill
                 return cErrorMessage;
             }
 
-            WellDrillProgress cWellDrillProgress = new WellDrillProgress();
+            Entities.Drill.WellDrillProgress cWellDrillProgress = new Entities.Drill.WellDrillProgress();
 
             if (cProjectReport.WellDrillProgresses.Where(w => w.UserTypeVersion == UserTypeVersion).Count() > 0)
             {
@@ -76,7 +125,7 @@ namespace PMIS.Domain.Repository.Drill
                         cWellDrillProgress = cProjectReport.WellDrillProgresses.Where(w => w.GUID == cWellDrillProgressForGrid.GUID && w.UserTypeVersion == UserTypeVersion).FirstOrDefault();
                         if (cWellDrillProgress == null)
                         {
-                            cWellDrillProgress = new WellDrillProgress();
+                            cWellDrillProgress = new Entities.Drill.WellDrillProgress();
                             cWellDrillProgress.GUID = Guid.NewGuid();
                             cWellDrillProgress.WellID = cWell.ID;
                             cWellDrillProgress.ProjectReportID = cProjectReport.ID;
@@ -98,7 +147,7 @@ namespace PMIS.Domain.Repository.Drill
             }
             else
             {
-                cWellDrillProgress = new WellDrillProgress();
+                cWellDrillProgress = new Entities.Drill.WellDrillProgress();
 
                 foreach (var cWellDrillProgressForGrid in WellDrillProgressGeneral.WellDrillProgresses)
                 {
@@ -107,7 +156,7 @@ namespace PMIS.Domain.Repository.Drill
                     Well cWell = Context.Wells.Where(w => w.GUID == WellGUID).FirstOrDefault();
                     if (cWellDrillProgressForGrid.DrilledDepth != null)
                     {
-                        cWellDrillProgress = new WellDrillProgress();
+                        cWellDrillProgress = new Entities.Drill.WellDrillProgress();
                         cWellDrillProgress.GUID = Guid.NewGuid();
                         cWellDrillProgress.WellID = cWell.ID;
                         cWellDrillProgress.ProjectReportID = cProjectReport.ID;
@@ -120,11 +169,11 @@ namespace PMIS.Domain.Repository.Drill
                 }
             }
             int SectionID = 8;
-            WR_Comment WR_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == SectionID).FirstOrDefault();
+            Entities.WeeklyReport.WR_Comment WR_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == SectionID).FirstOrDefault();
             bool IS_NEW = true;
             if (WR_Comment == null)
             {
-                WR_Comment = new WR_Comment();
+                WR_Comment = new Entities.WeeklyReport.WR_Comment();
                 WR_Comment.WeeklyReportID = cWeeklyReport.ID;
                 WR_Comment.SectionID = SectionID;
                 WR_Comment.ContractorSeen = 1;

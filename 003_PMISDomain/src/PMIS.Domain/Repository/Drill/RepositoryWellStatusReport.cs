@@ -22,12 +22,80 @@ namespace PMIS.Domain.Repository.Drill
             _httpContextAccessor = httpContextAccessor;
         }
 
+        public WellStatusReportGeneral GetAllByProjectGUIDWeeklyReportGUID(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, int ViewForUserType)
+        {
+            var User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
+            var UserTypeVersion = 0;
+            if (User.UserType.Version == null)
+                UserTypeVersion = Context.UserTypes.Where(w => w.ID == ViewForUserType).FirstOrDefault().Version.Value;
+            else
+                UserTypeVersion = User.UserType.Version.Value;
+            var cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
+            var cProjectReport = cWeeklyReport.ProjectReports.FirstOrDefault();
+            var cProjectReplan = cProjectReport.ProjectReplan ?? Context.ProjectReplans.Where(w => w.ProjectID == cProjectReport.ProjectID && w.isActive).OrderByDescending(o => o.WpBaselineNo).FirstOrDefault();
+            var ProjectReplanID = cProjectReplan == null ? 0 : cProjectReplan.ID;
+
+            var WellStatusReports = cProjectReport.WellStatusReports.Where(w => w.UserTypeVersion == UserTypeVersion).ToList();
+            var LastWellStatusReports = Context.WellStatusReports.Where(w => w.ProjectReport.ProjectID == cProjectReport.ProjectID
+                && w.ProjectReport.ReportNO < cProjectReport.ReportNO && w.UserTypeVersion == UserTypeVersion)
+                .Select(s => new
+                {
+                    s.WellID,
+                    s.ProjectReport.ReportNO,
+                    s.PreWellDrillingStautsID,
+                    s.CurrentWellDrillingStautsID,
+                    s.PostWellDrillingStautsID
+                }).ToList();
+            var WellDrillPlans = Context.WellDrillPlans.Where(w => w.ProjectReplanID == ProjectReplanID && w.ReportNO == cProjectReport.ReportNO).ToList();
+            var WellDrillProgresses = cProjectReport.WellDrillProgresses.Where(w => w.UserTypeVersion == UserTypeVersion).ToList();
+            var Wells = Context.Wells.Where(w => w.WorkPackage.Project.GUID == ProjectGUID).OrderBy(o => o.Name).ToList();
+
+            var cWellStatusReportGeneral = new WellStatusReportGeneral();
+            cWellStatusReportGeneral.ViewForUserTypeID = ViewForUserType;
+            cWellStatusReportGeneral.UserGUID = UserGUID;
+            cWellStatusReportGeneral.WeeklyReportGUID = WeeklyReportGUID;
+            cWellStatusReportGeneral.WeekIsClose = new PMIS.Domain.Repository.ProjectInfo.RepositoryProject(Context).CheckWeekIsClosed(ProjectGUID, cProjectReport.ID, UserGUID);
+            cWellStatusReportGeneral.WellStatusReports = new List<WellStatusReportForGrid>();
+            foreach (var cWell in Wells)
+            {
+                var cWellStatusReport = WellStatusReports.Where(w => w.WellID == cWell.ID).FirstOrDefault();
+                var cLastWellStatusReport = LastWellStatusReports.Where(w => w.WellID == cWell.ID).OrderByDescending(o => o.ReportNO).FirstOrDefault();
+                cWellStatusReportGeneral.WellStatusReports.Add(new WellStatusReportForGrid()
+                {
+                    ID = cWellStatusReport == null ? 0 : cWellStatusReport.ID,
+                    GUID = cWellStatusReport == null ? Guid.Empty : cWellStatusReport.GUID,
+                    WellGUID = cWell.GUID,
+                    WellName = cWell.Name,
+                    WellTypeName = cWell.WellType == null ? null : cWell.WellType.Name,
+                    WellLocation = cWell.WellLocation,
+                    RigName = cWell.Rig == null ? null : cWell.Rig.Name,
+                    DrillDepthPlan = WellDrillPlans.Where(w => w.WellID == cWell.ID).Select(p => (decimal?)p.DrilledDepth).FirstOrDefault(),
+                    DrillDepthProgress = WellDrillProgresses.Where(w => w.WellID == cWell.ID).Select(p => (decimal?)p.DrilledDepth).FirstOrDefault(),
+                    EstimatedDrillingDuration = cWell.EstimatedDrillingDuration,
+                    RealizedCapacity = cWell.RealizedCapacity,
+                    HasHole = cWell.WellHoles.Count > 0,
+                    HasMilestone = cWell.WellMilestones.Count > 0,
+                    HasDrilling = cWell.WellDrillProgresses.Count > 0,
+                    PreWellDrillingStautsID = cWellStatusReport == null ? null : cWellStatusReport.PreWellDrillingStautsID,
+                    CurrentWellDrillingStautsID = cWellStatusReport == null ? null : cWellStatusReport.CurrentWellDrillingStautsID,
+                    PostWellDrillingStautsID = cWellStatusReport == null ? null : cWellStatusReport.PostWellDrillingStautsID,
+                    PreWellDrillingStautsName = cWellStatusReport == null || cWellStatusReport.PreWellDrillingStauts == null ? null : cWellStatusReport.PreWellDrillingStauts.Name,
+                    CurrentWellDrillingStautsName = cWellStatusReport == null || cWellStatusReport.CurrentWellDrillingStauts == null ? null : cWellStatusReport.CurrentWellDrillingStauts.Name,
+                    PostWellDrillingStautsName = cWellStatusReport == null || cWellStatusReport.PostWellDrillingStauts == null ? null : cWellStatusReport.PostWellDrillingStauts.Name,
+                    LastPreWellDrillingStautsID = cLastWellStatusReport == null ? null : cLastWellStatusReport.PreWellDrillingStautsID,
+                    LastCurrentWellDrillingStautsID = cLastWellStatusReport == null ? null : cLastWellStatusReport.CurrentWellDrillingStautsID,
+                    LastPostWellDrillingStautsID = cLastWellStatusReport == null ? null : cLastWellStatusReport.PostWellDrillingStautsID
+                });
+            }
+            return cWellStatusReportGeneral;
+        }
+
         public CurrentWeekPercent GetCurrentWeekPercents(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID)
         {
             var Project = Context.Projects.Where(w => w.GUID == ProjectGUID).FirstOrDefault();
-            var ViewForUserTypeID = Project.ViewForUserTypeID;
             var User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
-            var currentUserFlow = Context.ProjectUserTypeSchedule.Where(w => w.ProjectTypeID == Project.ProjectTypeID
+            var ViewForUserTypeID = User.UserTypeID;
+            var currentUserFlow = Context.ProjectUserTypeSchedules.Where(w => w.ProjectID == Project.ID
             && w.UserTypeID == ViewForUserTypeID).FirstOrDefault().FlowLevel;
             var UserTypeVersion = 0;
 
@@ -35,7 +103,7 @@ namespace PMIS.Domain.Repository.Drill
                 UserTypeVersion = Context.UserTypes.Where(w => w.ID == ViewForUserTypeID).FirstOrDefault().Version.Value;
             else
                 UserTypeVersion = User.UserType.Version.Value;
-            var ProjectUserTypeSchedules = Context.ProjectUserTypeSchedule.Where(w => w.ProjectTypeID == Project.ProjectTypeID
+            var ProjectUserTypeSchedules = Context.ProjectUserTypeSchedules.Where(w => w.ProjectID == Project.ID
             && w.UserTypeID == User.UserTypeID).ToList();
             var ProjectReport = (Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault()).ProjectReports.FirstOrDefault();
 
@@ -128,10 +196,10 @@ namespace PMIS.Domain.Repository.Drill
         {
             ErrorMessage cErrorMessage = new ErrorMessage();
             var User = Context.Users.Where(w => w.GUID == WellStatusReportGeneral.UserGUID).FirstOrDefault();
-            if (User.UserTypeID != (int)EnumLibrary.USER_TYPE.CONTRACTOR_REPRESENTATIVE &&
-                User.UserTypeID != (int)EnumLibrary.USER_TYPE.CONTRACTOR_ADMIN &&
-                User.UserTypeID != (int)EnumLibrary.USER_TYPE.EVROFEN &&
-                User.UserTypeID != (int)EnumLibrary.USER_TYPE.CONSULTANT)
+            if (User.UserTypeID != (int)CommonPMIS.UserTypeEnum.Contractor &&
+                User.UserTypeID != (int)CommonPMIS.UserTypeEnum.Admin &&
+                User.UserTypeID != (int)CommonPMIS.UserTypeEnum.Executor &&
+                User.UserTypeID != (int)CommonPMIS.UserTypeEnum.MC)
             {
                 cErrorMessage.Code = 1;
                 cErrorMessage.Message = "شما مجاز به ثبت اطلاعات نمی باشید.";
@@ -149,7 +217,7 @@ namespace PMIS.Domain.Repository.Drill
             cErrorMessage = cRepositoryUser.UserCanWorkOnReport(User, cProject, cProjectReport);
             if (cErrorMessage.Code != 0)
                 return cErrorMessage;
-            var cWellStatusReport = new WellStatusReport();
+            var cWellStatusReport = new Entities.Drill.WellStatusReport();
 
             if (cProjectReport.WellStatusReports.Where(w => w.UserTypeVersion == UserTypeVersion).Count() > 0)
             {
@@ -162,7 +230,7 @@ namespace PMIS.Domain.Repository.Drill
                     cWellStatusReport = cProjectReport.WellStatusReports.Where(w => w.GUID == cWellStatusReportForGrid.GUID && w.UserTypeVersion == UserTypeVersion).FirstOrDefault();
                     if (cWellStatusReport == null)
                     {
-                        cWellStatusReport = new WellStatusReport();
+                        cWellStatusReport = new Entities.Drill.WellStatusReport();
                         cWellStatusReport.GUID = Guid.NewGuid();
                         cWellStatusReport.WellID = cWell.ID;
                         cWellStatusReport.ProjectReportID = cProjectReport.ID;
@@ -179,12 +247,12 @@ namespace PMIS.Domain.Repository.Drill
             }
             else
             {
-                cWellStatusReport = new WellStatusReport();
+                cWellStatusReport = new Entities.Drill.WellStatusReport();
                 foreach (var cWellStatusReportForGrid in WellStatusReportGeneral.WellStatusReports)
                 {
                     var WellGUID = cWellStatusReportForGrid.WellGUID;
                     var cWell = Context.Wells.Where(w => w.GUID == WellGUID).FirstOrDefault();
-                    cWellStatusReport = new WellStatusReport();
+                    cWellStatusReport = new Entities.Drill.WellStatusReport();
                     cWellStatusReport.GUID = Guid.NewGuid();
                     cWellStatusReport.WellID = cWell.ID;
                     cWellStatusReport.ProjectReportID = cProjectReport.ID;
@@ -201,6 +269,83 @@ namespace PMIS.Domain.Repository.Drill
             return cErrorMessage;
         }
 
+        private WellForReport GetWellForReport(Guid ProjectGUID, Guid WeeklyReportGUID, int WellID, Guid UserGUID)
+        {
+            var Project = Context.Projects.Where(w => w.GUID == ProjectGUID).FirstOrDefault();
+            var ProjectReport = (Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault()).ProjectReports.FirstOrDefault();
+            var VersionFlowLevels = (from ProjectUserTypeSchedule in Context.ProjectUserTypeSchedules
+                                     join UserType in Context.UserTypes on ProjectUserTypeSchedule.UserTypeID equals UserType.ID
+                                     where ProjectUserTypeSchedule.ProjectID == Project.ID
+                                     select new
+                                     {
+                                         UserType.Version,
+                                         ProjectUserTypeSchedule.FlowLevel
+                                     }).ToList();
+            var WellStatusReports = Context.WellStatusReports.Where(w => w.ProjectReportID == ProjectReport.ID
+                && (WellID == 0 || w.WellID == WellID)).ToList();
 
+            var cWellForReport = new WellForReport();
+            foreach (var cWellStatusReportGroup in WellStatusReports.GroupBy(g => g.WellID))
+            {
+                var WellDrillingStautses = new List<WellDrillingStautsForReport>();
+                foreach (var cWellStatusReport in cWellStatusReportGroup)
+                {
+                    var FlowLevel = VersionFlowLevels.Where(w => w.Version == cWellStatusReport.UserTypeVersion).Select(s => s.FlowLevel).FirstOrDefault();
+                    foreach (var cWellDrillingStauts in new[] { cWellStatusReport.PreWellDrillingStauts, cWellStatusReport.CurrentWellDrillingStauts, cWellStatusReport.PostWellDrillingStauts }.Where(w => w != null))
+                    {
+                        WellDrillingStautses.Add(new WellDrillingStautsForReport()
+                        {
+                            ID = cWellDrillingStauts.ID,
+                            WellDrillingStatusCategoryID = cWellDrillingStauts.WellDrillingStatusCategoryID,
+                            FlowLevel = FlowLevel,
+                            StepStatus = cWellDrillingStauts.StepStatus
+                        });
+                    }
+                }
+                //a category without any reported status counts as not started (-1)
+                foreach (var WellDrillingStatusCategoryID in new[] { 1, 2, 3 })
+                {
+                    if (WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == WellDrillingStatusCategoryID).Count() == 0)
+                    {
+                        WellDrillingStautses.Add(new WellDrillingStautsForReport()
+                        {
+                            ID = 0,
+                            WellDrillingStatusCategoryID = WellDrillingStatusCategoryID,
+                            FlowLevel = 0,
+                            StepStatus = -1
+                        });
+                    }
+                }
+                cWellForReport.Wells.Add(new WellForReportItem()
+                {
+                    WellDrillingStautses = WellDrillingStautses,
+                    CurrentStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 1).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => s.StepStatus ?? 0).FirstOrDefault(),
+                    PostStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 2).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => s.StepStatus ?? 0).FirstOrDefault(),
+                    PreStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 3).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => s.StepStatus ?? 0).FirstOrDefault()
+                });
+            }
+            return cWellForReport;
+        }
+
+        private class WellForReport
+        {
+            public List<WellForReportItem> Wells { get; set; } = new List<WellForReportItem>();
+        }
+
+        private class WellForReportItem
+        {
+            public List<WellDrillingStautsForReport> WellDrillingStautses { get; set; }
+            public int PreStatus { get; set; }
+            public int PostStatus { get; set; }
+            public int CurrentStatus { get; set; }
+        }
+
+        private class WellDrillingStautsForReport
+        {
+            public int ID { get; set; }
+            public int WellDrillingStatusCategoryID { get; set; }
+            public int FlowLevel { get; set; }
+            public int? StepStatus { get; set; }
+        }
     }
 }

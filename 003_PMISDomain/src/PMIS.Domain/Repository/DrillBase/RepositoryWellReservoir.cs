@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using PMIS.Domain.Entities.DrillBase;
-using PMIS.Domain.Infrastructure.AdministrationInfra.Services;
 using PMIS.Infrastructure.ViewModels;
 using System;
 using System.Collections.Generic;

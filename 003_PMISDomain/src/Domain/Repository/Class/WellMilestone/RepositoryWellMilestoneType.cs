@@ -3,10 +3,6 @@ using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Storage;
 
-using DbInfo = PMIS.Domain.Entities.DbInfo;
-using ErrorLogs = PMIS.Domain.Entities.ErrorLogs;
-using Persons = PMIS.Domain.Entities.Persons;
-using RecyclableLog = PMIS.Domain.Entities.RecyclableLog;
 using WellMilestoneType = PMIS.Domain.Entities.DrillBase.WellMilestoneType;
 
 using ProjectInfo = PMIS.Domain.Entities.ProjectInfo;

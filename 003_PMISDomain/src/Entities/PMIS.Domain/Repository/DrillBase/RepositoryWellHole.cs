@@ -3,11 +3,8 @@ using Microsoft.EntityFrameworkCore;
 using System;
 using System.Linq;
 using PMIS.Infrastructure;
-using PMIS.Infrastructure.Enums;
 using DM = PMIS.Domain.Entities.DrillBase;
-using VM = PMIS.Infrastructure.ViewModels.SiteBase;
 
-using PMIS.Domain.Entities.LogInfo;
 
 namespace PMIS.Domain.Repository.DrillBase
 {
@@ -21,6 +18,83 @@ namespace PMIS.Domain.Repository.DrillBase
         public DM.WellHole GetByGUID(Guid GUID)
         {
             return Context.WellHoles.Where(w => w.GUID == GUID).FirstOrDefault();
+        }
+
+        public IQueryable<PMIS.Infrastructure.ViewModels.DrillBase.WellHole> GetByWellGUID(Guid WellGUID)
+        {
+            return Context.WellHoles.Where(w => w.Well.GUID == WellGUID)
+                .Select(s => new PMIS.Infrastructure.ViewModels.DrillBase.WellHole()
+                {
+                    ID = s.ID,
+                    GUID = s.GUID,
+                    WellGUID = s.Well.GUID,
+                    WellName = s.Well.Name,
+                    WellLocation = s.Well.WellLocation,
+                    HoleID = s.HoleID,
+                    HoleName = s.Hole.HoleDiameter,
+                    CasingID = s.CasingID,
+                    CasingName = s.Casing.CasingDiameter,
+                    HoleTypeID = s.HoleTypeID,
+                    HoleTypeName = s.HoleType.Name,
+                    HoleDepthEnd = s.HoleDepthEnd,
+                    StartDate = s.StartDate,
+                    StartShamsiDate = s.StartShamsiDate,
+                    StartTime = s.StartTime,
+                    EndDate = s.EndDate,
+                    EndShamsiDate = s.EndShamsiDate,
+                    EndTime = s.EndTime,
+                    RealExactDepth = s.RealExactDepth,
+                    NonProductiveTime = s.NonProductiveTime,
+                    EntryDate = s.EntryDate,
+                    EntryShamsiDate = s.EntryShamsiDate,
+                    ApproveDate = s.ApproveDate,
+                    ApproveShamsiDate = s.ApproveShamsiDate,
+                    isApprove = s.isApprove,
+                    CanEdit = s.isApprove != true,
+                    IsStarted = s.StartDate != null
+                });
+        }
+
+        public IQueryable<PMIS.Infrastructure.ViewModels.DrillBase.WellHole> GetByProjectGUID(Guid ProjectGUID, Guid UserGUID)
+        {
+            var User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
+            var IsAdmin = User != null && User.UserTypeID == (int)PMIS.CommonPMIS.UserTypeEnum.Admin;
+            var IsContractor = User != null && User.UserTypeID == (int)PMIS.CommonPMIS.UserTypeEnum.Contractor;
+            var IsApprover = User != null && (User.UserTypeID == (int)PMIS.CommonPMIS.UserTypeEnum.Executor || User.UserTypeID == (int)PMIS.CommonPMIS.UserTypeEnum.MC);
+            return Context.WellHoles.Where(w => w.Well.WorkPackage.Project.GUID == ProjectGUID)
+                .OrderBy(o => o.Well.Name).ThenBy(o => o.HoleDepthEnd)
+                .Select(s => new PMIS.Infrastructure.ViewModels.DrillBase.WellHole()
+                {
+                    ID = s.ID,
+                    GUID = s.GUID,
+                    WellGUID = s.Well.GUID,
+                    WellName = s.Well.Name,
+                    WellLocation = s.Well.WellLocation,
+                    HoleID = s.HoleID,
+                    HoleName = s.Hole.HoleDiameter,
+                    CasingID = s.CasingID,
+                    CasingName = s.Casing.CasingDiameter,
+                    HoleTypeID = s.HoleTypeID,
+                    HoleTypeName = s.HoleType.Name,
+                    HoleDepthEnd = s.HoleDepthEnd,
+                    StartDate = s.StartDate,
+                    StartShamsiDate = s.StartShamsiDate,
+                    StartTime = s.StartTime,
+                    EndDate = s.EndDate,
+                    EndShamsiDate = s.EndShamsiDate,
+                    EndTime = s.EndTime,
+                    RealExactDepth = s.RealExactDepth,
+                    NonProductiveTime = s.NonProductiveTime,
+                    EntryDate = s.EntryDate,
+                    EntryShamsiDate = s.EntryShamsiDate,
+                    ApproveDate = s.ApproveDate,
+                    ApproveShamsiDate = s.ApproveShamsiDate,
+                    isApprove = s.isApprove,
+                    CanEdit = IsAdmin || (IsContractor && s.isApprove != true),
+                    CanApprove = (IsAdmin || IsApprover) && s.isApprove != true && s.StartDate != null,
+                    IsAdmin = IsAdmin,
+                    IsStarted = s.StartDate != null
+                });
         }
     }
 }

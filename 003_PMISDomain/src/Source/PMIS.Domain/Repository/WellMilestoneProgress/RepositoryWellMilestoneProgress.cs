@@ -4,13 +4,11 @@ using PMIS.Domain.Entities.Drill;
 using PMIS.Domain.Entities.DrillBase;
 using PMIS.Domain.Entities.ProjectInfo;
 using PMIS.Domain.Entities.WeeklyReport;
-using PMIS.Domain.Entities.WellInformation;
 using PMIS.Domain.Repository.Athuntication.User;
 using PMIS.Infrastructure;
 using PMIS.Infrastructure.ViewModels;
 using PMIS.Infrastructure.ViewModels.Athuntication;
 using PMIS.Infrastructure.ViewModels.Drill;
-using PMIS.Infrastructure.ViewModels.Synergy;
 using PMIS.Infrastructure.ViewModels.WeeklyReport;
 using System;
 using System.Collections.Generic;
@@ -33,12 +31,133 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
 
 
 
+        public WellMilestoneProgressGeneral GetAllByProjectGUIDWeeklyReportGUID(FilterWellMilestoneProgress FilterWellMilestoneProgress, String DownloadURL, String PreviewDownloadURL)
+        {
+            User CurrentUser = Context.Users.Where(w => w.GUID == FilterWellMilestoneProgress.UserGUID).FirstOrDefault();
+            int UserTypeVersion = 0;
+            if (CurrentUser.UserType.Version == null)
+            {
+                UserTypeVersion = Context.UserTypes.Where
+                        (w => w.ID == FilterWellMilestoneProgress.ViewForUserTypeID).FirstOrDefault().Version.Value;
+            }
+            else
+                UserTypeVersion = CurrentUser.UserType.Version.Value;
+
+            Entities.WeeklyReport.WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == FilterWellMilestoneProgress.WeeklyReportGUID).FirstOrDefault();
+            ProjectReport ProjectReport = cWeeklyReport.ProjectReports.FirstOrDefault();
+            Project Project = cWeeklyReport.Project;
+            ProjectReplan ProjectReplan = ProjectReport.ProjectReplan ?? Context.ProjectReplans.Where(w => w.ProjectID == Project.ID && w.isActive).OrderByDescending(o => o.WpBaselineNo).FirstOrDefault();
+            int ProjectReplanID = ProjectReplan == null ? 0 : ProjectReplan.ID;
+
+            DateTime? ToDate = null;
+            if (FilterWellMilestoneProgress.ToDate != null && FilterWellMilestoneProgress.ToDate != "null" && FilterWellMilestoneProgress.ToDate != "")
+            {
+                DateTime tToDate;
+                if (DateTime.TryParse(MyType.CGregorian(FilterWellMilestoneProgress.ToDate), out tToDate) || DateTime.TryParse(FilterWellMilestoneProgress.ToDate, out tToDate))
+                    ToDate = tToDate;
+            }
+
+            var WellMilestones = (from WellMilestone in Context.WellMilestones
+                                  join Well in Context.Wells on WellMilestone.WellID equals Well.ID
+                                  join WellMilestoneType in Context.WellMilestoneTypes on WellMilestone.WellMilestoneTypeID equals WellMilestoneType.ID
+                                  where Well.WorkPackage.ProjectID == Project.ID
+                                  && (FilterWellMilestoneProgress.WellMilestoneTypeCategoryID == 0 || WellMilestoneType.WellDrillingStatusCategoryID == FilterWellMilestoneProgress.WellMilestoneTypeCategoryID)
+                                  select new
+                                  {
+                                      WellMilestoneID = WellMilestone.ID,
+                                      WellMilestoneGUID = WellMilestone.GUID,
+                                      WellMilestoneTypeID = WellMilestoneType.ID,
+                                      WellMilestoneName = WellMilestoneType.Name,
+                                      WellMilestoneTypeDescription = WellMilestoneType.Description,
+                                      RowOrder = WellMilestoneType.RowOrder,
+                                      WellMilestoneTypeCategoryID = WellMilestoneType.WellDrillingStatusCategoryID,
+                                      WellMilestoneTypeCategoryName = WellMilestoneType.WellDrillingStatusCategory.Name,
+                                      WellGUID = Well.GUID,
+                                      WellName = Well.Name
+                                  }).ToList().OrderBy(o => o.WellName).ThenBy(o => o.RowOrder).ToList();
+            List<int> WellMilestoneIDs = WellMilestones.Select(s => s.WellMilestoneID).ToList();
+
+            var WellMilestonePlans = Context.WellMilestonePlans.Where(w => w.ProjectReplanID == ProjectReplanID && WellMilestoneIDs.Contains(w.WellMilestoneID)).ToList();
+            var WellMilestoneProgresses = (from WellMilestoneProgress in Context.WellMilestoneProgresses
+                                           join PReport in Context.ProjectReports on WellMilestoneProgress.ProjectReportID equals PReport.ID
+                                           where PReport.ProjectID == Project.ID
+                                           && PReport.ReportNO <= ProjectReport.ReportNO
+                                           && WellMilestoneProgress.UserTypeVersion == UserTypeVersion
+                                           && WellMilestoneIDs.Contains(WellMilestoneProgress.WellMilestoneID)
+                                           select new
+                                           {
+                                               WellMilestoneProgress.GUID,
+                                               WellMilestoneProgress.WellMilestoneID,
+                                               WellMilestoneProgress.ProjectReportID,
+                                               PReport.ReportNO,
+                                               WellMilestoneProgress.Finish,
+                                               WellMilestoneProgress.ShamsiFinish,
+                                               WellMilestoneProgress.EvidenceFileName,
+                                               WellMilestoneProgress.isForecast
+                                           }).ToList();
+
+            WellMilestoneProgressGeneral result = new WellMilestoneProgressGeneral();
+            result.ViewForUserTypeID = FilterWellMilestoneProgress.ViewForUserTypeID;
+            result.UserGUID = FilterWellMilestoneProgress.UserGUID;
+            result.WeeklyReportGUID = FilterWellMilestoneProgress.WeeklyReportGUID;
+            result.WeekIsClose = new PMIS.Domain.Repository.ProjectInfo.RepositoryProject(Context).CheckWeekIsClosed(Project.GUID.Value, ProjectReport.ID, FilterWellMilestoneProgress.UserGUID);
+            result.WellMilestoneProgresses = new List<WellMilestoneProgressForGrid>();
+
+            foreach (var item in WellMilestones)
+            {
+                var tWellMilestonePlan = WellMilestonePlans.Where(w => w.WellMilestoneID == item.WellMilestoneID).FirstOrDefault();
+                var tCurrentProgress = WellMilestoneProgresses.Where(w => w.WellMilestoneID == item.WellMilestoneID && w.ProjectReportID == ProjectReport.ID).FirstOrDefault();
+                var tLastProgress = WellMilestoneProgresses.Where(w => w.WellMilestoneID == item.WellMilestoneID && w.ReportNO < ProjectReport.ReportNO).OrderByDescending(o => o.ReportNO).FirstOrDefault();
+                var tProgress = tCurrentProgress ?? tLastProgress;
+                bool IsDone = tLastProgress != null && tLastProgress.isForecast == false;
+
+                if (!FilterWellMilestoneProgress.ShowAll)
+                {
+                    if (IsDone)
+                        continue;
+                    if (ToDate != null && tWellMilestonePlan != null && tWellMilestonePlan.Finish > ToDate)
+                        continue;
+                }
+
+                string SavedDocument = tProgress == null ? "" : tProgress.EvidenceFileName;
+                result.WellMilestoneProgresses.Add(new WellMilestoneProgressForGrid()
+                {
+                    GUID = tCurrentProgress == null ? "" : tCurrentProgress.GUID.ToString(),
+                    MilestoneBaselineGuid = item.WellMilestoneGUID.ToString(),
+                    WellMilestoneID = item.WellMilestoneID,
+                    WellMilestoneName = item.WellMilestoneName,
+                    BaselineFinish = tWellMilestonePlan == null ? null : tWellMilestonePlan.Finish,
+                    BaselineShamsiFinish = tWellMilestonePlan == null ? null : tWellMilestonePlan.ShamsiFinish,
+                    Finish = tProgress == null ? null : tProgress.Finish,
+                    ShamsiFinish = tProgress == null ? null : tProgress.ShamsiFinish,
+                    ActualFinish = tProgress != null && tProgress.isForecast == false ? tProgress.ShamsiFinish : "",
+                    SavedDocument = SavedDocument,
+                    NewDocument = "",
+                    IsDone = IsDone,
+                    NewDownloadURL = PreviewDownloadURL,
+                    SavedDownloadURL = DownloadURL + Project.ID + "/",
+                    FinalDownloadURL = SavedDocument != null && SavedDocument.Length > 0 ? DownloadURL + Project.ID + "/" + SavedDocument : "",
+                    NotStarted = tProgress == null,
+                    WellMilestoneTypeCategoryID = item.WellMilestoneTypeCategoryID,
+                    WellMilestoneTypeCategoryName = item.WellMilestoneTypeCategoryName,
+                    WellName = item.WellName,
+                    WellGUID = item.WellGUID,
+                    RowOrder = item.RowOrder,
+                    WellMilestoneTypeID = item.WellMilestoneTypeID,
+                    WellMilestonGUID = item.WellMilestoneGUID,
+                    WellMilestoneTypeDescription = item.WellMilestoneTypeDescription
+                });
+            }
+
+            return result;
+        }
+
         public ErrorMessage FillDataForExecutor(Guid ProjectGUID, Guid WeeklyReportGUID)
         {
             ErrorMessage result = new ErrorMessage();
 
 
-            WeeklyReport WeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
+            Entities.WeeklyReport.WeeklyReport WeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
             Project Project = Context.Projects.Where(w => w.GUID == ProjectGUID).FirstOrDefault();
 
             result.Code = 0;
@@ -76,7 +195,7 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
             else
                 UserTypeVersion = CurrentUser.UserType.Version.Value;
 
-            WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WellMilestoneProgressGeneral.WeeklyReportGUID).FirstOrDefault();
+            Entities.WeeklyReport.WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WellMilestoneProgressGeneral.WeeklyReportGUID).FirstOrDefault();
 
             ProjectReport ProjectReport = cWeeklyReport.ProjectReports.FirstOrDefault();
             Project Project = cWeeklyReport.Project;
@@ -176,13 +295,13 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
 
             int SectionID = 9;
 
-            WR_Comment WR_Comment = Context.WR_Comments.Where(w =>
+            Entities.WeeklyReport.WR_Comment WR_Comment = Context.WR_Comments.Where(w =>
                                 w.WeeklyReportID == cWeeklyReport.ID
                             && w.SectionID == SectionID).FirstOrDefault();
             bool WR_Commentexists = true;
             if (WR_Comment == null)
             {
-                WR_Comment = new WR_Comment();
+                WR_Comment = new Entities.WeeklyReport.WR_Comment();
                 WR_Comment.WeeklyReportID = cWeeklyReport.ID;
                 WR_Comment.SectionID = SectionID;
                 WR_Comment.ContractorSeen = 1;
