@@ -40,8 +40,7 @@ namespace PMIS.Domain.Repository.Drill
                 return null;
             }
 
-            int UserTypeVersion = 0;
-            UserTypeVersion = cUser.UserType.Version ?? (Context.UserTypes.Where(w => w.ID == ViewForUserType).FirstOrDefault()).Version.Value;
+            int UserTypeVersion = Context.UserTypes.Where(w => w.ID == ViewForUserType).Select(s => s.Version).FirstOrDefault() ?? 1;
 
             ProjectReplan cProjectReplan = cProjectReport.ProjectReplan ?? Context.ProjectReplans.Where(w => w.ProjectID == cProjectReport.ProjectID && w.isActive).OrderByDescending(o => o.WpBaselineNo).FirstOrDefault();
             int ProjectReplanID = cProjectReplan == null ? 0 : cProjectReplan.ID;

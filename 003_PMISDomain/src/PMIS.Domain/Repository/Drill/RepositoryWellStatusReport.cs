@@ -24,12 +24,7 @@ namespace PMIS.Domain.Repository.Drill
 
         public WellStatusReportGeneral GetAllByProjectGUIDWeeklyReportGUID(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, int ViewForUserType)
         {
-            var User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
-            var UserTypeVersion = 0;
-            if (User.UserType.Version == null)
-                UserTypeVersion = Context.UserTypes.Where(w => w.ID == ViewForUserType).FirstOrDefault().Version.Value;
-            else
-                UserTypeVersion = User.UserType.Version.Value;
+            var UserTypeVersion = Context.UserTypes.Where(w => w.ID == ViewForUserType).Select(s => s.Version).FirstOrDefault() ?? 1;
             var cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
             var cProjectReport = cWeeklyReport.ProjectReports.FirstOrDefault();
             var cProjectReplan = cProjectReport.ProjectReplan ?? Context.ProjectReplans.Where(w => w.ProjectID == cProjectReport.ProjectID && w.isActive).OrderByDescending(o => o.WpBaselineNo).FirstOrDefault();

@@ -33,29 +33,13 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
 
         public WellMilestoneProgressGeneral GetAllByProjectGUIDWeeklyReportGUID(FilterWellMilestoneProgress FilterWellMilestoneProgress, String DownloadURL, String PreviewDownloadURL)
         {
-            User CurrentUser = Context.Users.Where(w => w.GUID == FilterWellMilestoneProgress.UserGUID).FirstOrDefault();
-            int UserTypeVersion = 0;
-            if (CurrentUser.UserType.Version == null)
-            {
-                UserTypeVersion = Context.UserTypes.Where
-                        (w => w.ID == FilterWellMilestoneProgress.ViewForUserTypeID).FirstOrDefault().Version.Value;
-            }
-            else
-                UserTypeVersion = CurrentUser.UserType.Version.Value;
+            int UserTypeVersion = Context.UserTypes.Where(w => w.ID == FilterWellMilestoneProgress.ViewForUserTypeID).Select(s => s.Version).FirstOrDefault() ?? 1;
 
             Entities.WeeklyReport.WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == FilterWellMilestoneProgress.WeeklyReportGUID).FirstOrDefault();
             ProjectReport ProjectReport = cWeeklyReport.ProjectReports.FirstOrDefault();
             Project Project = cWeeklyReport.Project;
             ProjectReplan ProjectReplan = ProjectReport.ProjectReplan ?? Context.ProjectReplans.Where(w => w.ProjectID == Project.ID && w.isActive).OrderByDescending(o => o.WpBaselineNo).FirstOrDefault();
             int ProjectReplanID = ProjectReplan == null ? 0 : ProjectReplan.ID;
-
-            DateTime? ToDate = null;
-            if (FilterWellMilestoneProgress.ToDate != null && FilterWellMilestoneProgress.ToDate != "null" && FilterWellMilestoneProgress.ToDate != "")
-            {
-                DateTime tToDate;
-                if (DateTime.TryParse(MyType.CGregorian(FilterWellMilestoneProgress.ToDate), out tToDate) || DateTime.TryParse(FilterWellMilestoneProgress.ToDate, out tToDate))
-                    ToDate = tToDate;
-            }
 
             var WellMilestones = (from WellMilestone in Context.WellMilestones
                                   join Well in Context.Wells on WellMilestone.WellID equals Well.ID
@@ -111,15 +95,12 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
                 var tProgress = tCurrentProgress ?? tLastProgress;
                 bool IsDone = tLastProgress != null && tLastProgress.isForecast == false;
 
-                if (!FilterWellMilestoneProgress.ShowAll)
-                {
-                    if (IsDone)
-                        continue;
-                    if (ToDate != null && tWellMilestonePlan != null && tWellMilestonePlan.Finish > ToDate)
-                        continue;
-                }
+                if (!FilterWellMilestoneProgress.ShowAll && FilterWellMilestoneProgress.ToDate != null && FilterWellMilestoneProgress.ToDate.Length > 0
+                    && tProgress == null && tWellMilestonePlan != null && string.Compare(tWellMilestonePlan.ShamsiFinish, FilterWellMilestoneProgress.ToDate) > 0)
+                    continue;
 
                 string SavedDocument = tProgress == null ? "" : tProgress.EvidenceFileName;
+                string SavedDownloadURL = SavedDocument != null && SavedDocument.Length > 0 ? DownloadURL + Project.ID + "/" + SavedDocument : "";
                 result.WellMilestoneProgresses.Add(new WellMilestoneProgressForGrid()
                 {
                     GUID = tCurrentProgress == null ? "" : tCurrentProgress.GUID.ToString(),
@@ -130,13 +111,13 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
                     BaselineShamsiFinish = tWellMilestonePlan == null ? null : tWellMilestonePlan.ShamsiFinish,
                     Finish = tProgress == null ? null : tProgress.Finish,
                     ShamsiFinish = tProgress == null ? null : tProgress.ShamsiFinish,
-                    ActualFinish = tProgress != null && tProgress.isForecast == false ? tProgress.ShamsiFinish : "",
+                    ActualFinish = tProgress != null && tProgress.isForecast == false ? tProgress.ShamsiFinish : null,
                     SavedDocument = SavedDocument,
                     NewDocument = "",
                     IsDone = IsDone,
                     NewDownloadURL = PreviewDownloadURL,
-                    SavedDownloadURL = DownloadURL + Project.ID + "/",
-                    FinalDownloadURL = SavedDocument != null && SavedDocument.Length > 0 ? DownloadURL + Project.ID + "/" + SavedDocument : "",
+                    SavedDownloadURL = SavedDownloadURL,
+                    FinalDownloadURL = SavedDownloadURL,
                     NotStarted = tProgress == null,
                     WellMilestoneTypeCategoryID = item.WellMilestoneTypeCategoryID,
                     WellMilestoneTypeCategoryName = item.WellMilestoneTypeCategoryName,
