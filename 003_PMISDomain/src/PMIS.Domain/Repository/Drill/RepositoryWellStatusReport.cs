@@ -268,14 +268,17 @@ namespace PMIS.Domain.Repository.Drill
         {
             var Project = Context.Projects.Where(w => w.GUID == ProjectGUID).FirstOrDefault();
             var ProjectReport = (Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault()).ProjectReports.FirstOrDefault();
+            var User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
             var VersionFlowLevels = (from ProjectUserTypeSchedule in Context.ProjectUserTypeSchedules
                                      join UserType in Context.UserTypes on ProjectUserTypeSchedule.UserTypeID equals UserType.ID
                                      where ProjectUserTypeSchedule.ProjectID == Project.ID
                                      select new
                                      {
+                                         ProjectUserTypeSchedule.UserTypeID,
                                          UserType.Version,
                                          ProjectUserTypeSchedule.FlowLevel
                                      }).ToList();
+            var UserFlowLevel = VersionFlowLevels.Where(w => w.UserTypeID == User.UserTypeID).Select(s => (int?)s.FlowLevel).FirstOrDefault() ?? int.MaxValue;
             var WellStatusReports = Context.WellStatusReports.Where(w => w.ProjectReportID == ProjectReport.ID
                 && (WellID == 0 || w.WellID == WellID)).ToList();
 
@@ -297,7 +300,17 @@ namespace PMIS.Domain.Repository.Drill
                         });
                     }
                 }
-                //a category without any reported status counts as not started (-1)
+                //only the wells whose status the user can see (reported at or below his flow level)
+                if (WellDrillingStautses.Where(w => w.FlowLevel <= UserFlowLevel).Count() == 0)
+                    continue;
+                var cWellForReportItem = new WellForReportItem()
+                {
+                    WellDrillingStautses = WellDrillingStautses,
+                    CurrentStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 1).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => (int?)s.ID).FirstOrDefault() ?? -1,
+                    PostStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 2).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => (int?)s.ID).FirstOrDefault() ?? -1,
+                    PreStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 3).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => (int?)s.ID).FirstOrDefault() ?? -1
+                };
+                //a category without any reported status counts as not started (StepStatus -1)
                 foreach (var WellDrillingStatusCategoryID in new[] { 1, 2, 3 })
                 {
                     if (WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == WellDrillingStatusCategoryID).Count() == 0)
@@ -311,13 +324,7 @@ namespace PMIS.Domain.Repository.Drill
                         });
                     }
                 }
-                cWellForReport.Wells.Add(new WellForReportItem()
-                {
-                    WellDrillingStautses = WellDrillingStautses,
-                    CurrentStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 1).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => s.StepStatus ?? 0).FirstOrDefault(),
-                    PostStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 2).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => s.StepStatus ?? 0).FirstOrDefault(),
-                    PreStatus = WellDrillingStautses.Where(w => w.WellDrillingStatusCategoryID == 3).OrderByDescending(o => o.FlowLevel).ThenByDescending(o => o.ID).Select(s => s.StepStatus ?? 0).FirstOrDefault()
-                });
+                cWellForReport.Wells.Add(cWellForReportItem);
             }
             return cWellForReport;
         }
