@@ -5,6 +5,10 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
+using System.Net;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Npgsql;
 using Xunit;
@@ -36,6 +40,19 @@ namespace PMIS.Tests
             using var db = new NpgsqlConnection(Connection);
             db.Open();
             new NpgsqlCommand(File.ReadAllText(Path.Combine(ApiDir, "seed.sql")), db).ExecuteNonQuery();
+        }
+
+        // The test server has no remote address; Login records the caller's, as a real connection has one.
+        protected override void ConfigureWebHost(IWebHostBuilder builder) => builder.UseContentRoot(ApiDir)
+            .ConfigureServices(s => s.AddSingleton<IStartupFilter, LoopbackAddress>());
+
+        class LoopbackAddress : IStartupFilter
+        {
+            public Action<IApplicationBuilder> Configure(Action<IApplicationBuilder> next) => app =>
+            {
+                app.Use((context, nextMiddleware) => { context.Connection.RemoteIpAddress = IPAddress.Loopback; return nextMiddleware(); });
+                next(app);
+            };
         }
 
         public async Task<(HttpClient client, JsonElement login)> LoginAsync(string user = Admin, string password = AdminPassword)
