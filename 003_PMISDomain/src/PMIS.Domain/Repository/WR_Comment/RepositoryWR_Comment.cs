@@ -25,98 +25,40 @@ namespace PMIS.Domain.Repository.WR_Comment
 
         public ErrorMessage SaveExecutorConfirm(PMIS.Infrastructure.ViewModels.WeeklyReport.WR_Comment cWR_Comment)
         {
-            ErrorMessage ret = new ErrorMessage();
-
-            var loginUser = Context.Users.Where(w => w.GUID == cWR_Comment.UserGUID).FirstOrDefault();
-            var cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == cWR_Comment.WeeklyReportGUID).FirstOrDefault();
-            if (loginUser == null || cWeeklyReport == null)
-            {
-                ret.Code = 1;
-                ret.Message = "شما مجاز به ثبت اطلاعات نمی باشید.";
-                return ret;
-            }
-
-            ErrorMessage test = new RepositoryUser(Context, _httpContextAccessor).UserCanWorkOnReport(loginUser, cWeeklyReport.Project, cWeeklyReport.ProjectReports.FirstOrDefault());
-            if (test.Code != 0)
-            {
-                return test;
-            }
-
-            if (cWeeklyReport.ExecutorApproved == true)
-            {
-                ret.Code = 2;
-                ret.Message = "گزارش قبلا توسط شما تایید شده است";
-                return ret;
-            }
-
             //نظر مجری----------------------------------------
-            var w_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == 0).FirstOrDefault();
-            if (w_Comment == null)
+            return SaveConfirm(cWR_Comment, r => r.ExecutorApproved, (c, r) =>
             {
-                w_Comment = new WR_Comment();
-                w_Comment.WeeklyReportID = cWeeklyReport.ID;
-                w_Comment.SectionID = 0;
-                Context.WR_Comments.Add(w_Comment);
-            }
-            w_Comment.ExecutorComment = cWR_Comment.ExecutorComment;
-            w_Comment.DeputySeen = 0;
-            cWeeklyReport.ExecutorApproved = true;
-            cWeeklyReport.ExecutorApproveDate = MyType.CPersian(DateTime.Now);
-            Context.SaveChanges();
-
-            ret.Code = 0;
-            ret.Message = "اطلاعات شما با موفقیت در سیستم ذخیره شد.";
-            return ret;
+                c.ExecutorComment = cWR_Comment.ExecutorComment;
+                r.ExecutorApproved = true;
+                r.ExecutorApproveDate = MyType.CPersian(DateTime.Now);
+            });
         }
 
         public ErrorMessage SaveContractorConfirm(PMIS.Infrastructure.ViewModels.WeeklyReport.WR_Comment cWR_Comment)
         {
-            ErrorMessage ret = new ErrorMessage();
-
-            var loginUser = Context.Users.Where(w => w.GUID == cWR_Comment.UserGUID).FirstOrDefault();
-            var cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == cWR_Comment.WeeklyReportGUID).FirstOrDefault();
-            if (loginUser == null || cWeeklyReport == null)
-            {
-                ret.Code = 1;
-                ret.Message = "شما مجاز به ثبت اطلاعات نمی باشید.";
-                return ret;
-            }
-
-            ErrorMessage test = new RepositoryUser(Context, _httpContextAccessor).UserCanWorkOnReport(loginUser, cWeeklyReport.Project, cWeeklyReport.ProjectReports.FirstOrDefault());
-            if (test.Code != 0)
-            {
-                return test;
-            }
-
-            if (cWeeklyReport.ContractorApproved == true)
-            {
-                ret.Code = 2;
-                ret.Message = "گزارش قبلا توسط شما تایید شده است";
-                return ret;
-            }
-
             //نظر پیمانکار----------------------------------------
-            var w_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == 0).FirstOrDefault();
-            if (w_Comment == null)
+            return SaveConfirm(cWR_Comment, r => r.ContractorApproved, (c, r) =>
             {
-                w_Comment = new WR_Comment();
-                w_Comment.WeeklyReportID = cWeeklyReport.ID;
-                w_Comment.SectionID = 0;
-                Context.WR_Comments.Add(w_Comment);
-            }
-            w_Comment.ContractorComment = cWR_Comment.ContractorComment;
-            w_Comment.ExecutorSeen = 0;
-            w_Comment.DeputySeen = 0;
-            cWeeklyReport.ContractorApproved = true;
-            cWeeklyReport.ContractorApproveDate = MyType.CPersian(DateTime.Now);
-            Context.SaveChanges();
-
-            ret.Code = 0;
-            ret.Message = "اطلاعات شما با موفقیت در سیستم ذخیره شد.";
-            return ret;
+                c.ContractorComment = cWR_Comment.ContractorComment;
+                c.ExecutorSeen = 0;
+                r.ContractorApproved = true;
+                r.ContractorApproveDate = MyType.CPersian(DateTime.Now);
+            });
         }
 
         public ErrorMessage SaveMCConfirm(PMIS.Infrastructure.ViewModels.WeeklyReport.WR_Comment cWR_Comment)
+        {
+            //نظر مدیر طرح----------------------------------------
+            return SaveConfirm(cWR_Comment, r => r.MCApproved, (c, r) =>
+            {
+                c.MCComment = cWR_Comment.MCComment;
+                c.ExecutorSeen = 0;
+                r.MCApproved = true;
+                r.MCApproveDate = MyType.CPersian(DateTime.Now);
+            });
+        }
+
+        private ErrorMessage SaveConfirm(PMIS.Infrastructure.ViewModels.WeeklyReport.WR_Comment cWR_Comment, Func<Entities.WeeklyReport.WeeklyReport, bool?> Approved, Action<WR_Comment, Entities.WeeklyReport.WeeklyReport> Confirm)
         {
             ErrorMessage ret = new ErrorMessage();
 
@@ -135,14 +77,13 @@ namespace PMIS.Domain.Repository.WR_Comment
                 return test;
             }
 
-            if (cWeeklyReport.MCApproved == true)
+            if (Approved(cWeeklyReport) == true)
             {
                 ret.Code = 2;
                 ret.Message = "گزارش قبلا توسط شما تایید شده است";
                 return ret;
             }
 
-            //نظر مدیر طرح----------------------------------------
             var w_Comment = Context.WR_Comments.Where(w => w.WeeklyReportID == cWeeklyReport.ID && w.SectionID == 0).FirstOrDefault();
             if (w_Comment == null)
             {
@@ -151,11 +92,8 @@ namespace PMIS.Domain.Repository.WR_Comment
                 w_Comment.SectionID = 0;
                 Context.WR_Comments.Add(w_Comment);
             }
-            w_Comment.MCComment = cWR_Comment.MCComment;
-            w_Comment.ExecutorSeen = 0;
             w_Comment.DeputySeen = 0;
-            cWeeklyReport.MCApproved = true;
-            cWeeklyReport.MCApproveDate = MyType.CPersian(DateTime.Now);
+            Confirm(w_Comment, cWeeklyReport);
             Context.SaveChanges();
 
             ret.Code = 0;
