@@ -304,6 +304,121 @@ namespace PMIS.APIService
 
             #endregion
 
+            #region CriticalTaskType
+
+            MappingExtend.IgnoreAllNonExisting<CriticalTaskType, VM.BaseTable.CriticalTaskType>
+                (CreateMap<CriticalTaskType, VM.BaseTable.CriticalTaskType>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.CriticalTaskType, CriticalTaskType>
+                (CreateMap<VM.BaseTable.CriticalTaskType, CriticalTaskType>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region OrderType
+
+            MappingExtend.IgnoreAllNonExisting<OrderType, VM.BaseTable.OrderType>
+                (CreateMap<OrderType, VM.BaseTable.OrderType>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.OrderType, OrderType>
+                (CreateMap<VM.BaseTable.OrderType, OrderType>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region PaymentType
+
+            MappingExtend.IgnoreAllNonExisting<PaymentType, VM.BaseTable.PaymentType>
+                (CreateMap<PaymentType, VM.BaseTable.PaymentType>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.PaymentType, PaymentType>
+                (CreateMap<VM.BaseTable.PaymentType, PaymentType>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region PaymentType to Currency (CurrencyController.Put takes a PaymentType)
+
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.PaymentType, Currency>
+                (CreateMap<VM.BaseTable.PaymentType, Currency>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region ProblemStatus
+
+            MappingExtend.IgnoreAllNonExisting<ProblemStatus, VM.BaseTable.ProblemStatus>
+                (CreateMap<ProblemStatus, VM.BaseTable.ProblemStatus>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.ProblemStatus, ProblemStatus>
+                (CreateMap<VM.BaseTable.ProblemStatus, ProblemStatus>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region ProblemType
+
+            MappingExtend.IgnoreAllNonExisting<ProblemType, VM.BaseTable.ProblemType>
+                (CreateMap<ProblemType, VM.BaseTable.ProblemType>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.ProblemType, ProblemType>
+                (CreateMap<VM.BaseTable.ProblemType, ProblemType>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region ProductComponent
+
+            MappingExtend.IgnoreAllNonExisting<ProductComponent, VM.BaseTable.ProductComponent>
+                (CreateMap<ProductComponent, VM.BaseTable.ProductComponent>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.ProductComponent, ProductComponent>
+                (CreateMap<VM.BaseTable.ProductComponent, ProductComponent>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region RBS
+
+            MappingExtend.IgnoreAllNonExisting<RBS, VM.BaseTable.RBS>
+                (CreateMap<RBS, VM.BaseTable.RBS>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.RBS, RBS>
+                (CreateMap<VM.BaseTable.RBS, RBS>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region RiskConsequence
+
+            MappingExtend.IgnoreAllNonExisting<RiskConsequence, VM.BaseTable.RiskConsequence>
+                (CreateMap<RiskConsequence, VM.BaseTable.RiskConsequence>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.RiskConsequence, RiskConsequence>
+                (CreateMap<VM.BaseTable.RiskConsequence, RiskConsequence>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region RiskProbablity
+
+            MappingExtend.IgnoreAllNonExisting<RiskProbablity, VM.BaseTable.RiskProbablity>
+                (CreateMap<RiskProbablity, VM.BaseTable.RiskProbablity>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.RiskProbablity, RiskProbablity>
+                (CreateMap<VM.BaseTable.RiskProbablity, RiskProbablity>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region RiskStatus
+
+            MappingExtend.IgnoreAllNonExisting<RiskStatus, VM.BaseTable.RiskStatus>
+                (CreateMap<RiskStatus, VM.BaseTable.RiskStatus>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.RiskStatus, RiskStatus>
+                (CreateMap<VM.BaseTable.RiskStatus, RiskStatus>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region RiskType
+
+            MappingExtend.IgnoreAllNonExisting<RiskType, VM.BaseTable.RiskType>
+                (CreateMap<RiskType, VM.BaseTable.RiskType>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.RiskType, RiskType>
+                (CreateMap<VM.BaseTable.RiskType, RiskType>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
+            #region Section
+
+            MappingExtend.IgnoreAllNonExisting<Section, VM.BaseTable.Section>
+                (CreateMap<Section, VM.BaseTable.Section>());
+            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.Section, Section>
+                (CreateMap<VM.BaseTable.Section, Section>()).ForMember(x => x.ID, I => I.Ignore());
+
+            #endregion
+
             #endregion
 
             #region Manual
