@@ -28,6 +28,10 @@ INSERT INTO drillbase."Reservoir" ("ID", "Name") VALUES (1, 'Asmari'), (2, 'Bang
 INSERT INTO drillbase."WellDrillingStatusCategory" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 INSERT INTO drillbase."WellMilestoneTypeGroup" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 
+-- drilling (issue 11): the WR_Comment sections that the well weekly reports hard-code
+-- (WellDrillProgress SectionID 8, WellMilestoneProgress SectionID 9)
+INSERT INTO public."Section" ("SectionID", "SectionName", "SectionDisabled") VALUES (8, 'Drilling', false), (9, 'Well milestones', false);
+
 -- identity columns continue after the rows above
 DO $$
 DECLARE r record;

@@ -221,7 +221,7 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
                         Directory.CreateDirectory(EvidencePath + Project.ID);
 
                         string p = UploadFolder + item.NewDocument;
-                        string p2 = EvidencePath + Project.ID + "\\" + item.NewDocument;
+                        string p2 = EvidencePath + Project.ID + "/" + item.NewDocument;
 
                         if (System.IO.File.Exists(p))
                             System.IO.File.Move(p, p2);
@@ -243,7 +243,7 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
                     tWellMilestoneProgress.ProjectReportID = cWeeklyReport.ID;
                     tWellMilestoneProgress.WellMilestoneID = tWM.ID;
 
-                    tWellMilestoneProgress.EvidencePath = EvidencePath + "\\" + Project.ID;
+                    tWellMilestoneProgress.EvidencePath = EvidencePath + "/" + Project.ID;
 
                     if (item.Finish <= ProjectReport.EffectiveReportDate)
                         tWellMilestoneProgress.isForecast = false;
@@ -256,12 +256,12 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
             }
 
             List<string> NewFiles = ProjectReport.WellMilestoneProgresses.Where(w => w.EvidenceFileName != null && w.EvidenceFileName.Length > 0)
-                    .Select(s => EvidencePath + Project.ID + "\\" + s.EvidenceFileName).Distinct().ToList();
+                    .Select(s => EvidencePath + Project.ID + "/" + s.EvidenceFileName).Distinct().ToList();
 
             List<string> StoredFile = new List<string>();
             if (Directory.Exists(EvidencePath + Project.ID))
                 StoredFile = Directory.GetFiles(EvidencePath + Project.ID).Where
-                    (w => w.StartsWith(EvidencePath + Project.ID + "\\"
+                    (w => w.StartsWith(EvidencePath + Project.ID + "/"
                     + cWeeklyReport.WeekNo.ToString()
                     + "_" + UserTypeVersion.ToString() + "_")).ToList();
 
