@@ -543,7 +543,8 @@ namespace PMIS.APIService
                 (CreateMap<WellMilestoneType, VM.DrillBase.WellMilestoneType>());
 
             MappingExtend.IgnoreAllNonExisting<VM.DrillBase.WellMilestoneType, WellMilestoneType>
-                (CreateMap<VM.DrillBase.WellMilestoneType, WellMilestoneType>()).ForMember(x => x.ID, I => I.Ignore());
+                (CreateMap<VM.DrillBase.WellMilestoneType, WellMilestoneType>()).ForMember(x => x.ID, I => I.Ignore())
+                .ForMember(x => x.WellDrillingStatusCategoryID, I => I.MapFrom(m => m.WellMilestoneTypeCategoryID));
 
             MappingExtend.IgnoreAllNonExisting<Well, VM.DrillBase.Well>
                 (CreateMap<Well, VM.DrillBase.Well>());

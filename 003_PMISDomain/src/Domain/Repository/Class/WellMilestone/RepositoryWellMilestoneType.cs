@@ -30,6 +30,9 @@ namespace PMIS.Domain.Repository.DrillBase
                     ID = wellMilestoneType.ID,
                     Name = wellMilestoneType.Name,
                     RowOrder = wellMilestoneType.RowOrder,
+                    WellMilestoneTypeCategoryID = wellMilestoneType.WellDrillingStatusCategoryID,
+                    WellMilestoneTypeCategoryName = wellMilestoneType.WellDrillingStatusCategory.Name,
+                    Description = wellMilestoneType.Description,
                 }).AsQueryable();
         }        
     }
