@@ -28,6 +28,18 @@ INSERT INTO drillbase."Reservoir" ("ID", "Name") VALUES (1, 'Asmari'), (2, 'Bang
 INSERT INTO drillbase."WellDrillingStatusCategory" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 INSERT INTO drillbase."WellMilestoneTypeGroup" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 
+-- Reference data (issue 8): the operations that MilestoneCategory (7-11), MilestoneSubCategory (13-17) and
+-- Manual (AccessID 18-20) check with UserPermission; the code hard-codes their ids. Grants go through the
+-- UserOperation/RoleOperation endpoints.
+WITH f AS (INSERT INTO authbase."SoftwareForms" ("SoftwareID", "Name") VALUES (1, 'Milestone categories and manuals') RETURNING "ID")
+INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name")
+SELECT v.id, f."ID", v.name FROM f, (VALUES
+  (7, 'MilestoneCategory list'), (8, 'MilestoneCategory create'), (9, 'MilestoneCategory edit'),
+  (10, 'MilestoneCategory delete'), (11, 'MilestoneCategory view'),
+  (13, 'MilestoneSubCategory create'), (14, 'MilestoneSubCategory edit'), (15, 'MilestoneSubCategory view'),
+  (16, 'MilestoneSubCategory delete'), (17, 'MilestoneSubCategory list'),
+  (18, 'CreateManual'), (19, 'EditManual'), (20, 'DeleteManual')) v(id, name);
+
 -- identity columns continue after the rows above
 DO $$
 DECLARE r record;

@@ -150,7 +150,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 Directory.CreateDirectory(_ManualPath + Manual.ManualTypeID.ToString());
 
                 String FileTempDestination = _TempPath + Manual.ManualFileName;
-                String FileNewDestination = _ManualPath + Manual.ManualTypeID.ToString() + "\\" + Manual.ManualFileName;
+                String FileNewDestination = _ManualPath + Manual.ManualTypeID.ToString() + "/" + Manual.ManualFileName;
                 if (System.IO.File.Exists(FileTempDestination))
                 {
                     System.IO.File.Move(FileTempDestination, FileNewDestination);
