@@ -28,6 +28,18 @@ INSERT INTO drillbase."Reservoir" ("ID", "Name") VALUES (1, 'Asmari'), (2, 'Bang
 INSERT INTO drillbase."WellDrillingStatusCategory" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 INSERT INTO drillbase."WellMilestoneTypeGroup" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 
+-- Project set-up and planning (issue 9): the default user-type schedule pattern that
+-- SetDefaultUserTypeSchedulePattern and GetDefualtUserTypeSchedulePatternListByProjectGUID read (no endpoint writes it);
+-- it needs its report period type, so a weekly type 1 is seeded with it.
+INSERT INTO prj."ReportPeriodType" ("ReportPeriodTypeID", "ReportPeriodTypeName", "DayCount", "isPersian") VALUES (1, 'Weekly', 7, true);
+INSERT INTO prj."UserTypeSchedulePattern" ("ID", "ReportPeriodTypeID", "UserTypeID", "StartDay", "StartTime", "EndDay", "EndTime", "FinalApproved", "FlowLevel") VALUES
+  (1, 1, 4, 1, '08:00', 2, '14:00', false, 1), (2, 1, 5, 3, '08:00', 4, '14:00', false, 2), (3, 1, 3, 5, '08:00', 7, '14:00', true, 3);
+-- The operations that MilestoneCategory (create 8) and MilestoneSubCategory (create 13) check by hard-coded id, which
+-- SoftwareOperation's POST cannot give; the planning tests grant them to a user of their own (ON CONFLICT: other areas may seed them too).
+INSERT INTO authbase."SoftwareForms" ("ID", "SoftwareID", "Name") VALUES (1, 1, 'Milestones') ON CONFLICT DO NOTHING;
+INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name") VALUES
+  (8, 1, 'Create milestone category'), (13, 1, 'Create milestone subcategory') ON CONFLICT DO NOTHING;
+
 -- identity columns continue after the rows above
 DO $$
 DECLARE r record;

@@ -280,6 +280,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                                             Milestone = new ProjectMilestone();
                                             
                                             Milestone.ProjectID = ProjectID;
+                                            Milestone.GUID = Guid.NewGuid();
 
                                             if (worksheet.Cells[Row, 1].Value != null)
                                             {

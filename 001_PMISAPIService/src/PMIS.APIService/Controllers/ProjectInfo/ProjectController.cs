@@ -83,6 +83,7 @@ namespace PMIS.APIService.Controllers.ProjectInfo
             try
             {
                 _Result = _unitofWork.ProjectExtend.GenerateProjectReport(ProjectGUID, true, null);
+                _unitofWork.Complete(true);
             }
             catch(Exception e)
             {

@@ -64,6 +64,7 @@ namespace PMIS.APIService.Controllers.ProjectInfo
         {
             DateTime _EndDate = Convert.ToDateTime(EndDate.Replace("*","/"));
             string _AllProjectReplan = _unitofWork.ProjectReplanExtend.ProjectExtendtCurrentPlan(ProjectReplaneGUID,UserGUID,EndDate);
+            _unitofWork.Complete(true);
 
             if (_AllProjectReplan == "OK") 
                 return await Task.Run(() => Json("بازه برنامه فعال به تاریخ" + MyType.CPersian(_EndDate) + " تغییر پیدا کرد"));
