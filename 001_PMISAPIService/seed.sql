@@ -44,6 +44,13 @@ SELECT v.id, f."ID", v.name FROM f, (VALUES
   (16, 'MilestoneSubCategory delete'), (17, 'MilestoneSubCategory list'),
   (18, 'CreateManual'), (19, 'EditManual'), (20, 'DeleteManual')) v(id, name);
 
+-- Project set-up and planning (issue 9): the default user-type schedule pattern that
+-- SetDefaultUserTypeSchedulePattern and GetDefualtUserTypeSchedulePatternListByProjectGUID read (no endpoint writes it);
+-- it needs its report period type, so a weekly type 1 is seeded with it.
+INSERT INTO prj."ReportPeriodType" ("ReportPeriodTypeID", "ReportPeriodTypeName", "DayCount", "isPersian") VALUES (1, 'Weekly', 7, true);
+INSERT INTO prj."UserTypeSchedulePattern" ("ID", "ReportPeriodTypeID", "UserTypeID", "StartDay", "StartTime", "EndDay", "EndTime", "FinalApproved", "FlowLevel") VALUES
+  (1, 1, 4, 1, '08:00', 2, '14:00', false, 1), (2, 1, 5, 3, '08:00', 4, '14:00', false, 2), (3, 1, 3, 5, '08:00', 7, '14:00', true, 3);
+
 -- identity columns continue after the rows above
 DO $$
 DECLARE r record;
