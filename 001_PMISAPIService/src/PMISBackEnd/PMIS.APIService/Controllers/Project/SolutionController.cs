@@ -148,7 +148,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 Solution.FileName = Solution.FileName.Replace(_PreviewIssuePath, "");
                 System.IO.Directory.CreateDirectory(IssuePath + ProjectObj.ID.ToString());
                 var FromPath = IssuePathTemp + Solution.FileName;
-                var ToPath = IssuePath + ProjectObj.ID.ToString() + "\\" + Solution.FileName;
+                var ToPath = IssuePath + ProjectObj.ID.ToString() + "/" + Solution.FileName;
                 if (System.IO.File.Exists(FromPath))
                 {
                     System.IO.File.Move(FromPath, ToPath);
@@ -224,10 +224,10 @@ namespace PMIS.APIService.Controllers.BaseTable
                     System.IO.Directory.CreateDirectory(IssuePath + ProjectObj.ID.ToString());
 
                     var FromPath = IssuePathTemp + Solution.FileName;
-                    var ToPath = IssuePath + ProjectObj.ID.ToString() + "\\" +
+                    var ToPath = IssuePath + ProjectObj.ID.ToString() + "/" +
                         Solution.FileName;
 
-                    var fileForDelete = IssuePath + ProjectObj.ID.ToString() + "\\" + _FileName;
+                    var fileForDelete = IssuePath + ProjectObj.ID.ToString() + "/" + _FileName;
                     // delete prev file
                     if (System.IO.File.Exists(fileForDelete))
                     {
@@ -246,7 +246,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             else
             {
                 // delete prev file
-                var fileForDelete = IssuePath + ProjectObj.ID.ToString() + "\\" + _FileName;
+                var fileForDelete = IssuePath + ProjectObj.ID.ToString() + "/" + _FileName;
                 if (System.IO.File.Exists(fileForDelete))
                 {
                     System.IO.File.Delete(fileForDelete);

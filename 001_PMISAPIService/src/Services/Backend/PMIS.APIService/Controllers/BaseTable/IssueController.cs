@@ -243,7 +243,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 Issue.FileName = Issue.FileName.Replace(_PreviewIssuePath, "");
                 Directory.CreateDirectory(destinationPath + Project.ID.ToString());
                 var sourceFile = sourcePath + Issue.FileName;
-                var destinationFile = destinationPath + Project.ID.ToString() + "\\" + Issue.FileName;
+                var destinationFile = destinationPath + Project.ID.ToString() + "/" + Issue.FileName;
                 if (System.IO.File.Exists(sourceFile))
                 {
                     System.IO.File.Move(sourceFile, destinationFile);
@@ -319,8 +319,8 @@ namespace PMIS.APIService.Controllers.BaseTable
                 {
                     Directory.CreateDirectory(destinationPath + Project.ID.ToString());
                     var sourceFile = sourcePath + Issue.FileName;
-                    var destinationFile = destinationPath + Project.ID.ToString() + "\\" + Issue.FileName;
-                    var DBDestinationFile = destinationPath + Project.ID.ToString() + "\\" + DBFileName;
+                    var destinationFile = destinationPath + Project.ID.ToString() + "/" + Issue.FileName;
+                    var DBDestinationFile = destinationPath + Project.ID.ToString() + "/" + DBFileName;
                     if (System.IO.File.Exists(DBDestinationFile))
                     {
                         System.IO.File.Delete(DBDestinationFile);
@@ -334,7 +334,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             }
             else
             {
-                var path = destinationPath + Project.ID.ToString() + "\\" + DBFileName;
+                var path = destinationPath + Project.ID.ToString() + "/" + DBFileName;
                 if (System.IO.File.Exists(path))
                 {
                     System.IO.File.Delete(path);
