@@ -28,6 +28,19 @@ INSERT INTO drillbase."Reservoir" ("ID", "Name") VALUES (1, 'Asmari'), (2, 'Bang
 INSERT INTO drillbase."WellDrillingStatusCategory" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 INSERT INTO drillbase."WellMilestoneTypeGroup" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 
+-- weekly reporting (issue 10): the WR comment sections the code hard-codes (0 general, 1 work packages, 2 WBS,
+-- 5 milestones, 8 drilling, 9 well milestones) and the permission points WR_WorkPackage checks
+-- (61 save / 62 view work packages, 67 save / 68 view WBS) and the two that create milestone categories and
+-- sub-categories (8, 13; a weekly milestone needs one), with a form they belong to.
+INSERT INTO public."Section" ("SectionID", "SectionName", "SectionDisabled") VALUES
+  (0, 'General', false), (1, 'Work packages', false), (2, 'WBS', false), (5, 'Milestones', false),
+  (8, 'Drilling', false), (9, 'Well milestones', false) ON CONFLICT DO NOTHING;
+INSERT INTO authbase."SoftwareForms" ("ID", "SoftwareID", "Name") VALUES (10, 1, 'Weekly report') ON CONFLICT DO NOTHING;
+INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name") VALUES
+  (61, 10, 'Save work package progress'), (62, 10, 'View work package progress'),
+  (67, 10, 'Save WBS progress'), (68, 10, 'View WBS progress'),
+  (8, 10, 'Create milestone category'), (13, 10, 'Create milestone sub-category') ON CONFLICT DO NOTHING;
+
 -- identity columns continue after the rows above
 DO $$
 DECLARE r record;

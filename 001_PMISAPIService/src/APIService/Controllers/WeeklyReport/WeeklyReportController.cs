@@ -185,7 +185,7 @@ namespace PMIS.APIService.Controllers.WeeklyReport
         [HttpGet("ExportWeeklyReport/{WeeklyReportGUID}")]
         public async Task<FileResult> ExportWeeklyReport(Guid WeeklyReportGUID)
         {
-            var path = new FileInfo(@"ExcelTemplate\WorkPakcageTemplate.xlsx");
+            var path = new FileInfo(@"ExcelTemplate/WorkPakcageTemplate.xlsx");
             ExcelPackage Ep = new ExcelPackage(path);
             var workSheets = new List<xlsWorksheet>();
             xlsWorksheet work = new xlsWorksheet();

@@ -138,7 +138,7 @@ namespace PMIS.APIService.Controllers.ProjectProgressImages
                 System.IO.Directory.CreateDirectory(ProjectGalleryPath + ProjectReport.ProjectID.ToString());
 
                 string SourcePath = TempPath + ProjectProgressImages.FileName;
-                String DestinationPath = ProjectGalleryPath + ProjectReport.ProjectID.ToString() + "\\" + ProjectProgressImages.FileName;
+                String DestinationPath = ProjectGalleryPath + ProjectReport.ProjectID.ToString() + "/" + ProjectProgressImages.FileName;
                 if (System.IO.File.Exists(SourcePath))
                 {
                     System.IO.File.Move(SourcePath, DestinationPath);
@@ -152,7 +152,7 @@ namespace PMIS.APIService.Controllers.ProjectProgressImages
                 {
                     var thumbNail = img.GetThumbnailImage(170, 110, new Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);
 
-                    thumbNail.Save(System.IO.Path.Combine(ProjectGalleryPath + ProjectReport.ProjectID.ToString() + "\\", OldFileName + "_thumb" + FileExtention), GetExtntionConvert(FileExtention));
+                    thumbNail.Save(System.IO.Path.Combine(ProjectGalleryPath + ProjectReport.ProjectID.ToString() + "/", OldFileName + "_thumb" + FileExtention), GetExtntionConvert(FileExtention));
                 }
             }
 

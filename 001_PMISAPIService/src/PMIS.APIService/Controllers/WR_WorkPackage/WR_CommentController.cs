@@ -308,7 +308,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
                     break;
             }
             string FileName = "";
-            FileUploadPath = FileUploadPath + WeeklyReport.Project.ID.ToString() + "\\" + WeeklyReport.WeekNo.ToString() + "\\";
+            FileUploadPath = FileUploadPath + WeeklyReport.Project.ID.ToString() + "/" + WeeklyReport.WeekNo.ToString() + "/";
             Directory.CreateDirectory(FileUploadPath);
             foreach (var file in Request.Form.Files)
             {

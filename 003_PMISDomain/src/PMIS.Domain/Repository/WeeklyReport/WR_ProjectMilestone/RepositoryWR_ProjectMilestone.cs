@@ -271,7 +271,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
                     {
                         System.IO.Directory.CreateDirectory(EvidencePath + cProject.ID.ToString());
                         string UploadedFile = UploadFolder + WR_ProjectMilestoneForGrid.NewDocument;
-                        string NewFileName = EvidencePath + cProject.ID.ToString() + "\\" + WR_ProjectMilestoneForGrid.NewDocument;
+                        string NewFileName = EvidencePath + cProject.ID.ToString() + "/" + WR_ProjectMilestoneForGrid.NewDocument;
                         if (System.IO.File.Exists(UploadedFile))
                         {
                             System.IO.File.Move(UploadedFile, NewFileName);
@@ -301,16 +301,16 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
                     WR_ProjectMilestone.GUID = Guid.NewGuid();
                     WR_ProjectMilestone.WeeklyReportID = cWeeklyReport.ID;
                     WR_ProjectMilestone.ProjectMilestoneID = ProjectMilestone.ID;
-                    WR_ProjectMilestone.EvidencePath = EvidencePath + "\\" + cProject.ID.ToString();
+                    WR_ProjectMilestone.EvidencePath = EvidencePath + "/" + cProject.ID.ToString();
                     WR_ProjectMilestone.MilestoneVersion = UserTypeVersion;
                     cWeeklyReport.WR_ProjectMilestones.Add(WR_ProjectMilestone);
                 }
             }
 
-            List<string> EvidencesFileName = cWeeklyReport.WR_ProjectMilestones.Where(w => w.EvidenceFileName != null && w.EvidenceFileName.Length > 0).Select(s => EvidencePath + cProject.ID.ToString() + "\\" + s.EvidenceFileName).Distinct().ToList();
+            List<string> EvidencesFileName = cWeeklyReport.WR_ProjectMilestones.Where(w => w.EvidenceFileName != null && w.EvidenceFileName.Length > 0).Select(s => EvidencePath + cProject.ID.ToString() + "/" + s.EvidenceFileName).Distinct().ToList();
             if (EvidencesFileName.Count > 0)//وجود حداقل 1 فایل با پیشوند این هفته
             {
-                foreach (string FileInFolder in System.IO.Directory.GetFiles(EvidencePath + cProject.ID.ToString()).Where(w => w.StartsWith(EvidencePath + cProject.ID.ToString() + "\\" + cWeeklyReport.WeekNo.ToString() + "_" + UserTypeVersion.ToString() + "_")).ToList())
+                foreach (string FileInFolder in System.IO.Directory.GetFiles(EvidencePath + cProject.ID.ToString()).Where(w => w.StartsWith(EvidencePath + cProject.ID.ToString() + "/" + cWeeklyReport.WeekNo.ToString() + "_" + UserTypeVersion.ToString() + "_")).ToList())
                 {
                     if (!EvidencesFileName.Contains(FileInFolder))
                         System.IO.File.Delete(FileInFolder);
