@@ -386,6 +386,11 @@ namespace PMIS.Tests
             Assert.Equal(HttpStatusCode.OK, (await p.Admin.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", new { WeeklyReportGUID = week4, UserGUID = AdminGuid })).StatusCode);
             Assert.Equal("تایید شده توسط مدیر سیستم", (await Json(await p.Admin.GetAsync("/api/WR_Comment/GetAllComments/" + week4))).GetProperty("executorComment").GetString());
             Assert.True((await Json(await p.Contractor.GetAsync($"/api/WR_WorkPackage/GetAllByProjectGUIDWeeklyReportGUID/{p.ProjectGuid}/{week4}/{p.Contractor4}/false/4"))).GetProperty("weekIsClose").GetBoolean());
+            // but only the manager's and the executor's approvals together stop every role from saving
+            await Json(await p.Contractor.PostAsJsonAsync("/api/WR_WorkPackage", WpRows(p, p.Contractor4, 4, week4, 30, 10)));
+            await Json(await p.Executor.PostAsync($"/api/WR_Comment/UploadFile/{week4}/{p.Executor3}", FileForm("e.pdf", new byte[] { 1 })));
+            Assert.Equal(HttpStatusCode.OK, (await p.Executor.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", new { WeeklyReportGUID = week4, UserGUID = p.Executor3, ExecutorComment = "exec" })).StatusCode);
+            Assert.Contains("تایید شده", await Refusal(await p.Contractor.PostAsJsonAsync("/api/WR_WorkPackage", WpRows(p, p.Contractor4, 4, week4, 30, 10))));
         }
 
         [Fact]
