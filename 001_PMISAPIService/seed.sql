@@ -28,21 +28,16 @@ INSERT INTO drillbase."Reservoir" ("ID", "Name") VALUES (1, 'Asmari'), (2, 'Bang
 INSERT INTO drillbase."WellDrillingStatusCategory" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 INSERT INTO drillbase."WellMilestoneTypeGroup" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 
--- drilling (issue 11): the WR_Comment sections that the well weekly reports hard-code
--- (WellDrillProgress SectionID 8, WellMilestoneProgress SectionID 9)
-INSERT INTO public."Section" ("SectionID", "SectionName", "SectionDisabled") VALUES (8, 'Drilling', false), (9, 'Well milestones', false);
-
 -- Reference data (issue 8): the operations that MilestoneCategory (7-11), MilestoneSubCategory (13-17) and
 -- Manual (AccessID 18-20) check with UserPermission; the code hard-codes their ids. Grants go through the
 -- UserOperation/RoleOperation endpoints.
-WITH f AS (INSERT INTO authbase."SoftwareForms" ("SoftwareID", "Name") VALUES (1, 'Milestone categories and manuals') RETURNING "ID")
-INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name")
-SELECT v.id, f."ID", v.name FROM f, (VALUES
-  (7, 'MilestoneCategory list'), (8, 'MilestoneCategory create'), (9, 'MilestoneCategory edit'),
-  (10, 'MilestoneCategory delete'), (11, 'MilestoneCategory view'),
-  (13, 'MilestoneSubCategory create'), (14, 'MilestoneSubCategory edit'), (15, 'MilestoneSubCategory view'),
-  (16, 'MilestoneSubCategory delete'), (17, 'MilestoneSubCategory list'),
-  (18, 'CreateManual'), (19, 'EditManual'), (20, 'DeleteManual')) v(id, name);
+INSERT INTO authbase."SoftwareForms" ("ID", "SoftwareID", "Name") VALUES (1, 1, 'Milestone categories and manuals');
+INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name") VALUES
+  (7, 1, 'MilestoneCategory list'), (8, 1, 'MilestoneCategory create'), (9, 1, 'MilestoneCategory edit'),
+  (10, 1, 'MilestoneCategory delete'), (11, 1, 'MilestoneCategory view'),
+  (13, 1, 'MilestoneSubCategory create'), (14, 1, 'MilestoneSubCategory edit'), (15, 1, 'MilestoneSubCategory view'),
+  (16, 1, 'MilestoneSubCategory delete'), (17, 1, 'MilestoneSubCategory list'),
+  (18, 1, 'CreateManual'), (19, 1, 'EditManual'), (20, 1, 'DeleteManual');
 
 -- Project set-up and planning (issue 9): the default user-type schedule pattern that
 -- SetDefaultUserTypeSchedulePattern and GetDefualtUserTypeSchedulePatternListByProjectGUID read (no endpoint writes it);
@@ -50,6 +45,17 @@ SELECT v.id, f."ID", v.name FROM f, (VALUES
 INSERT INTO prj."ReportPeriodType" ("ReportPeriodTypeID", "ReportPeriodTypeName", "DayCount", "isPersian") VALUES (1, 'Weekly', 7, true);
 INSERT INTO prj."UserTypeSchedulePattern" ("ID", "ReportPeriodTypeID", "UserTypeID", "StartDay", "StartTime", "EndDay", "EndTime", "FinalApproved", "FlowLevel") VALUES
   (1, 1, 4, 1, '08:00', 2, '14:00', false, 1), (2, 1, 5, 3, '08:00', 4, '14:00', false, 2), (3, 1, 3, 5, '08:00', 7, '14:00', true, 3);
+
+-- weekly reporting (issue 10) and drilling (issue 11): the WR comment sections the code hard-codes (0 general,
+-- 1 work packages, 2 WBS, 5 milestones, 8 drilling, 9 well milestones) and the permission points WR_WorkPackage
+-- checks (61 save / 62 view work packages, 67 save / 68 view WBS), with a form they belong to.
+INSERT INTO public."Section" ("SectionID", "SectionName", "SectionDisabled") VALUES
+  (0, 'General', false), (1, 'Work packages', false), (2, 'WBS', false), (5, 'Milestones', false),
+  (8, 'Drilling', false), (9, 'Well milestones', false);
+INSERT INTO authbase."SoftwareForms" ("ID", "SoftwareID", "Name") VALUES (10, 1, 'Weekly report');
+INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name") VALUES
+  (61, 10, 'Save work package progress'), (62, 10, 'View work package progress'),
+  (67, 10, 'Save WBS progress'), (68, 10, 'View WBS progress');
 
 -- identity columns continue after the rows above
 DO $$
