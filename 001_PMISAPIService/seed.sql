@@ -57,6 +57,10 @@ INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name") VALUE
   (61, 10, 'Save work package progress'), (62, 10, 'View work package progress'),
   (67, 10, 'Save WBS progress'), (68, 10, 'View WBS progress');
 
+-- issues (issue 12): the statuses the code hard-codes (an issue is opened with 1 and closed with 2; a new solution gets 1)
+INSERT INTO prj."IssueStatus" ("IssueStatusID", "Name") VALUES (1, 'Open'), (2, 'Closed');
+INSERT INTO prj."SolutionStatus" ("SolutionStatusID", "Name", "OrderItem") VALUES (1, 'In progress', 1), (2, 'Done', 2);
+
 -- identity columns continue after the rows above
 DO $$
 DECLARE r record;

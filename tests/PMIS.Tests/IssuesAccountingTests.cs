@@ -49,9 +49,6 @@ namespace PMIS.Tests
                 w.Priority = await PostId(c, "/api/IssuePriority", new { Name = w.Name + " high" });
                 w.IssueType = await PostId(c, "/api/IssueType", new { Name = w.Name + " technical" });
                 w.IssueCategory = await PostId(c, "/api/IssueCategory", new { Name = w.Name + " design", RowOrder = 1 });
-                // the code hard-codes issue status 1 (open) and 2 (closed) and solution status 1: make sure both ids exist
-                while (await PostId(c, "/api/IssueStatus", new { Name = w.Name + " status" }) < 2) { }
-                while (await PostId(c, "/api/SolutionStatus", new { Name = w.Name + " status" }) < 2) { }
                 var wpType = w.WorkPackageType = await PostId(c, "/api/WorkPackageType", new { Name = w.Name + " civil", IsWbs = false, WorkPackageTypeDisabled = false });
 
                 w.Executor = await UserAsync(c, w.Name + "ex", 3);
