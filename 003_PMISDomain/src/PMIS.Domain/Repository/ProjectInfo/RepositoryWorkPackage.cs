@@ -37,18 +37,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
 
         public IQueryable<PMIS.Infrastructure.ViewModels.ProjectInfo.WorkPackageForGrid> GetWorkPackageInfoByProjectGUIDFull(Guid ProjectGUID)
         {
-            return Context.WorkPackages.Where(w => w.Project.GUID == ProjectGUID)
-                .OrderBy(o => o.WorkPackageNo)
-                .Select(s => new PMIS.Infrastructure.ViewModels.ProjectInfo.WorkPackageForGrid()
-                {
-                    ID = s.ID,
-                    GUID = s.GUID.Value,
-                    WorkPackageNo = s.WorkPackageNo,
-                    Name = s.Name,
-                    WorkPackageTypeID = s.WorkPackageTypeID.Value,
-                    WorkPackageTypeName = s.WorkPackageType.Name,
-                    WpDisabled = s.WpDisabled ?? false
-                });
+            return ToGrid(Context.WorkPackages.Where(w => w.Project.GUID == ProjectGUID));
         }
 
         public IQueryable<PMIS.Infrastructure.ViewModels.ProjectInfo.WorkPackageForGrid> GetWorkPackageInfoByProjectGUID(Guid ProjectGUID)
@@ -59,9 +48,14 @@ namespace PMIS.Domain.Repository.ProjectInfo
 
         public IQueryable<PMIS.Infrastructure.ViewModels.ProjectInfo.WorkPackageForGrid> GetWorkPackageInfoByProjectGUID(Guid ProjectGUID, bool IsWBS)
         {
-            return Context.WorkPackages.Where(w => w.Project.GUID == ProjectGUID
+            return ToGrid(Context.WorkPackages.Where(w => w.Project.GUID == ProjectGUID
                 && w.WorkPackageTypeID != 0
-                && w.WorkPackageType.IsWbs == IsWBS)
+                && w.WorkPackageType.IsWbs == IsWBS));
+        }
+
+        private IQueryable<PMIS.Infrastructure.ViewModels.ProjectInfo.WorkPackageForGrid> ToGrid(IQueryable<WorkPackage> WorkPackages)
+        {
+            return WorkPackages
                 .OrderBy(o => o.WorkPackageNo)
                 .Select(s => new PMIS.Infrastructure.ViewModels.ProjectInfo.WorkPackageForGrid()
                 {
