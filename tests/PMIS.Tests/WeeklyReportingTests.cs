@@ -236,16 +236,19 @@ namespace PMIS.Tests
         }
 
         [Fact]
-        public async Task ExportWeeklyReport_returns_the_template_sheet_after_a_hidden_raw_data_sheet()
+        public async Task ExportWeeklyReport_returns_the_template_sheet_after_a_hidden_raw_data_sheet_of_the_weeks_rows()
         {
             var p = await NewPlanAsync();
             var week5 = await ReportAsync(p, 5);
+            await Json(await p.Contractor.PostAsJsonAsync("/api/WR_WorkPackage", WpRows(p, p.Contractor4, 4, week5, 35, 20, "note")));
             var response = await p.Admin.GetAsync("/api/WeeklyReport/ExportWeeklyReport/" + week5);
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             var strings = SheetStrings(await response.Content.ReadAsByteArrayAsync(), out var workbook);
             Assert.Matches("name=\"Raw Data\"[^>]*state=\"hidden\"", workbook);
             Assert.Contains("name=\"WorkPackages\"", workbook);
             Assert.Contains("شماره بسته کاری", strings);
+            Assert.Contains("WP2", strings);
+            Assert.Contains("Contractor", strings);
         }
 
         [Fact]

@@ -286,9 +286,42 @@ namespace PMIS.Domain.Repository.WR_WorkPackage
 
         public List<WR_WorkPackageExcelExport> GetAllByWeeklyReportGUIDForExcelExport(Guid WeeklyReportGUID)
         {
-            int LastVersion = 52;
+            WeeklyReport WeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
+            ProjectReport ProjectReport = WeeklyReport.ProjectReports.FirstOrDefault();
+            int WpBaselineNo = ProjectReport.ProjectReplan != null ? ProjectReport.ProjectReplan.WpBaselineNo
+                : Context.ProjectReplans.Where(w => w.ProjectID == WeeklyReport.ProjectID && w.isActive == true).Select(s => s.WpBaselineNo).OrderByDescending(o => o).FirstOrDefault();
+            var UserTypes = Context.UserTypes.Where(w => w.Version != null).ToList();
 
-            return new List<WR_WorkPackageExcelExport>() { new WR_WorkPackageExcelExport() { ActualPercentComplete = LastVersion, Finish = DateTime.Now, } };
+            List<WR_WorkPackageExcelExport> WR_WorkPackageExcelExports = new List<WR_WorkPackageExcelExport>();
+            foreach (WR_WorkPackage WR_WorkPackage in WeeklyReport.WR_WorkPackages.OrderBy(o => o.WrWpVersion).ThenBy(o => o.WorkPackage.WorkPackageNo))
+            {
+                WorkPackageBaseline WorkPackageBaseline = WR_WorkPackage.WorkPackage.WorkPackageBaselines.Where(w => w.WpBaselineNo == WpBaselineNo).FirstOrDefault();
+                var WeeklyPlanProgresses = WorkPackageBaseline == null ? new List<PMIS.Domain.Entities.ProjectInfo.WorkPackageWeeklyPlanProgress>() : WorkPackageBaseline.WorkPackageWeeklyPlanProgresses.ToList();
+                decimal? PlanPercentComplete = WeeklyPlanProgresses.Where(w => w.WeekNo == WeeklyReport.WeekNo).Select(s => s.PlanPercentComplete).FirstOrDefault();
+                decimal? PrePlanPercentComplete = WeeklyPlanProgresses.Where(w => w.WeekNo == WeeklyReport.WeekNo - 1).Select(s => s.PlanPercentComplete).FirstOrDefault();
+                WR_WorkPackageExcelExports.Add(new WR_WorkPackageExcelExport()
+                {
+                    WPNO = WR_WorkPackage.WorkPackage.WorkPackageNo,
+                    WPName = WR_WorkPackage.WorkPackage.Name,
+                    PlanShamsiStartData = WorkPackageBaseline?.WpBaselineShamsiStart,
+                    PlanStartData = WorkPackageBaseline?.WpBaselineStart?.ToString("yyyy-MM-dd"),
+                    PlanShamsiFinishData = WorkPackageBaseline?.WpBaselineShamsiFinish,
+                    PlanFinishData = WorkPackageBaseline?.WpBaselineFinish?.ToString("yyyy-MM-dd"),
+                    PlanPercentComplete = PlanPercentComplete,
+                    WeeklyPlanPercent = PlanPercentComplete - (PrePlanPercentComplete ?? 0),
+                    ShamsiStart = WR_WorkPackage.ActualShmasiStart,
+                    Start = WR_WorkPackage.ActualStart,
+                    ShamsiFinish = WR_WorkPackage.ActualShmasiFinish,
+                    Finish = WR_WorkPackage.ActualFinish,
+                    ForecastShamsiStart = WR_WorkPackage.ForecastShamsiStart,
+                    ForecastStart = WR_WorkPackage.ForecastStart,
+                    ForecastShamsiFinish = WR_WorkPackage.ForecastShmasiFinish,
+                    ForecastFinish = WR_WorkPackage.ForecastFinish,
+                    ActualPercentComplete = WR_WorkPackage.ActualPercentComplete ?? WR_WorkPackage.ForecastPercentComplete,
+                    UserTypeName = UserTypes.Where(w => w.Version == WR_WorkPackage.WrWpVersion).Select(s => s.Name).FirstOrDefault()
+                });
+            }
+            return WR_WorkPackageExcelExports;
         }
 
         public CurrentWeekPercent GetCurrentWeekPercents(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, bool isWBS, int ViewForUserTypeID)
