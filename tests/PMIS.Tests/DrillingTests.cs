@@ -265,7 +265,9 @@ namespace PMIS.Tests
             var sheet = await Excel(await c.GetAsync($"/api/WellDrillProgress/DownloadExcelFile/{s.ProjectGUID}/{s.WeeklyReport}/{Admin}/4"));
             Assert.StartsWith("Project " + s.Tag, sheet.Cells[1, 1].Text);
             Assert.Equal(new[] { "A-" + s.Tag, "800", "760", "6" }, new[] { sheet.Cells[3, 2].Text, sheet.Cells[3, 4].Text, sheet.Cells[3, 5].Text, sheet.Cells[3, 6].Text });
-            Assert.Equal(HttpStatusCode.OK, (await c.GetAsync($"/api/WellDrillProgress/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{Admin}")).StatusCode);
+            // depth reached by the contractor's rows (760 + 10) and by the plan (800), over the plan's final depth (800)
+            var percents = (await GetJson(c, $"/api/WellDrillProgress/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{s.Contractor}")).GetProperty("currentWeekPercents");
+            Assert.Equal((100m, 96.25m), (percents.GetProperty("plan").GetDecimal(), percents.GetProperty("actual").GetDecimal()));
         }
 
         [Fact]
@@ -308,6 +310,8 @@ namespace PMIS.Tests
             percents = (await GetJson(c, $"/api/WellStatusReport/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{s.Contractor}")).GetProperty("currentWeekPercents");
             var done = Assert.Single(percents.GetProperty("currentCategoryCurrentWeekPercent")[0].GetProperty("wells").EnumerateArray());
             Assert.Equal(("Done", 100d, 2), (done.GetProperty("title").GetString(), done.GetProperty("percent").GetDouble(), done.GetProperty("countOfWell").GetInt32()));
+            // the administrator, who has no version, sees them as the executor does
+            Assert.Equal(HttpStatusCode.OK, (await c.GetAsync($"/api/WellStatusReport/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{Admin}")).StatusCode);
 
             var sheet = await Excel(await c.GetAsync($"/api/WellStatusReport/DownloadExcelFile/{s.ProjectGUID}/{s.WeeklyReport}/{Admin}/4"));
             Assert.Equal("A-" + s.Tag, sheet.Cells[3, 1].Text);

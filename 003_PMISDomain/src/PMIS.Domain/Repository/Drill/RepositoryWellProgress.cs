@@ -78,7 +78,31 @@ namespace PMIS.Domain.Repository.Drill
 
         public CurrentWeekPercent GetCurrentWeekPercents(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID)
         {
-            return null;
+            User cUser = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
+            Entities.WeeklyReport.WeeklyReport cWeeklyReport = Context.WeeklyReports.Where(w => w.GUID == WeeklyReportGUID).FirstOrDefault();
+            ProjectReport cProjectReport = cWeeklyReport == null ? null : cWeeklyReport.ProjectReports.FirstOrDefault();
+            if (cUser == null || cProjectReport == null)
+            {
+                return null;
+            }
+            int UserTypeVersion = cUser.UserType.Version ?? 1;
+            ProjectReplan cProjectReplan = cProjectReport.ProjectReplan ?? Context.ProjectReplans.Where(w => w.ProjectID == cProjectReport.ProjectID && w.isActive).OrderByDescending(o => o.WpBaselineNo).FirstOrDefault();
+            int ProjectReplanID = cProjectReplan == null ? 0 : cProjectReplan.ID;
+
+            //عمق رسیده هر چاه تا این دوره، نسبت به عمق نهایی برنامه چاه ها
+            var WellDrillPlans = Context.WellDrillPlans.Where(w => w.ProjectReplanID == ProjectReplanID).ToList();
+            var WellDrillProgresses = Context.WellDrillProgresses.Where(w => w.ProjectReport.ProjectID == cProjectReport.ProjectID
+                && w.ProjectReport.ReportNO <= cProjectReport.ReportNO && w.UserTypeVersion == UserTypeVersion)
+                .Select(s => new { s.WellID, s.ProjectReport.ReportNO, s.DrilledDepth }).ToList();
+            decimal TotalDepth = WellDrillPlans.GroupBy(g => g.WellID).Sum(s => s.Max(m => m.DrilledDepth));
+            decimal PlanDepth = WellDrillPlans.Where(w => w.ReportNO <= cProjectReport.ReportNO).GroupBy(g => g.WellID).Sum(s => s.OrderByDescending(o => o.ReportNO).First().DrilledDepth);
+            decimal ActualDepth = WellDrillProgresses.GroupBy(g => g.WellID).Sum(s => s.OrderByDescending(o => o.ReportNO).First().DrilledDepth);
+
+            return new CurrentWeekPercent()
+            {
+                Plan = TotalDepth == 0 ? 0 : Math.Round(PlanDepth * 100 / TotalDepth, 2),
+                Actual = TotalDepth == 0 ? 0 : Math.Round(ActualDepth * 100 / TotalDepth, 2)
+            };
         }
 
         public ErrorMessage SaveData(WellDrillProgressGeneral WellDrillProgressGeneral)

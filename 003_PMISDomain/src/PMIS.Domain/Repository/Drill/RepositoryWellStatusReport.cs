@@ -89,7 +89,8 @@ namespace PMIS.Domain.Repository.Drill
         {
             var Project = Context.Projects.Where(w => w.GUID == ProjectGUID).FirstOrDefault();
             var User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
-            var ViewForUserTypeID = User.UserTypeID;
+            //کاربر بدون نسخه (مدیر سیستم) گزارش را از دید مجری می بیند
+            var ViewForUserTypeID = User.UserType.Version == null ? (int)CommonPMIS.UserTypeEnum.Executor : User.UserTypeID;
             var currentUserFlow = Context.ProjectUserTypeSchedules.Where(w => w.ProjectID == Project.ID
             && w.UserTypeID == ViewForUserTypeID).FirstOrDefault().FlowLevel;
             var UserTypeVersion = 0;
