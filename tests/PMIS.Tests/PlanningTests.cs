@@ -246,6 +246,20 @@ namespace PMIS.Tests
             Assert.StartsWith("Step1 =>", await Refused(plan.Client.GetAsync("/api/Project/GenerateProjectReport/" + Guid.NewGuid())));
         }
 
+        // Its answer is the next period number, of any length: a plan of six weekly periods answers "7".
+        [Fact]
+        public async Task GenerateProjectReport_answers_the_next_period_number_of_any_length()
+        {
+            var (client, _) = await _factory.LoginAsync();
+            var (lookups, period) = await LookupsAsync(client);
+            var project = await CreateProjectAsync(client, Unique("short"), lookups, period);
+            var wpType = (await Post(client, "/api/WorkPackageType", new { Name = Unique("wpt"), IsWbs = false })).GetInt32();
+            await Post(client, "/api/WorkPackage", new { ProjectGUID = project, WorkPackageNo = "WP1", Name = "Package WP1", WorkPackageTypeID = wpType });
+            var replan = (await Post(client, "/api/ProjectReplan", new { ProjectGUID = project, UserGUID = AdminGuid, Name = "Plan S", StartDate = Start, EndDate = Start.AddDays(41), isDraft = true, isActive = false })).GetString();
+            await Json(await client.GetAsync("/api/ProjectReplan/ChangeState/" + replan));
+            Assert.Equal("7", (await Get(client, "/api/Project/GenerateProjectReport/" + project)).GetString());
+        }
+
         // ---------- J-AppVersion, J-ProjectPortfolio ----------
 
         [Fact]

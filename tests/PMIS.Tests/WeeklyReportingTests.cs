@@ -383,7 +383,7 @@ namespace PMIS.Tests
             Assert.Equal(HttpStatusCode.OK, (await p.Admin.GetAsync($"/api/WR_Comment/ExecutorReject/{week5}/{AdminGuid}")).StatusCode);
             await Json(await p.Executor.PostAsJsonAsync("/api/WR_WorkPackage", WpRows(p, p.Executor3, 3, week5, 50, 20)));
 
-            // the admin approves without a file (copying the week before, which must exist); the week is then closed to the other roles
+            // the admin approves without a file (copying the week before); the week is then closed to the other roles
             await ReportAsync(p, 3);
             var week4 = await ReportAsync(p, 4);
             Assert.Equal(HttpStatusCode.OK, (await p.Admin.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", new { WeeklyReportGUID = week4, UserGUID = AdminGuid })).StatusCode);
@@ -394,6 +394,39 @@ namespace PMIS.Tests
             await Json(await p.Executor.PostAsync($"/api/WR_Comment/UploadFile/{week4}/{p.Executor3}", FileForm("e.pdf", new byte[] { 1 })));
             Assert.Equal(HttpStatusCode.OK, (await p.Executor.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", new { WeeklyReportGUID = week4, UserGUID = p.Executor3, ExecutorComment = "exec" })).StatusCode);
             Assert.Contains("تایید شده", await Refusal(await p.Contractor.PostAsJsonAsync("/api/WR_WorkPackage", WpRows(p, p.Contractor4, 4, week4, 30, 10))));
+        }
+
+        // The executor who entered no rows gets the contractor's WBS rows and package rows copied into its version.
+        [Fact]
+        public async Task WR_Comment_executor_approval_copies_the_contractors_WBS_and_package_rows()
+        {
+            var p = await NewPlanAsync();
+            var week5 = await ReportAsync(p, 5);
+            await Json(await p.Contractor.PostAsJsonAsync("/api/WR_WorkPackage", WpRows(p, p.Contractor4, 4, week5, 35, 20)));
+            await Json(await p.Contractor.PostAsJsonAsync("/api/WR_WorkPackage", new
+            {
+                IsWBS = true, ViewForUserTypeID = 4, UserGUID = p.Contractor4, WeeklyReportGUID = week5, Comment = "",
+                WR_WorkPackages = new[] { new { ID = 0, GUID = p.Wbs, Start = (DateTime?)DateTime.Today.AddDays(-27), ActualPercentComplete = (decimal?)45, MinActualPercent = (decimal?)0 } }
+            }));
+            await Json(await p.Executor.PostAsync($"/api/WR_Comment/UploadFile/{week5}/{p.Executor3}", FileForm("e.pdf", new byte[] { 1 })));
+            Assert.Equal(HttpStatusCode.OK, (await p.Executor.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", new { WeeklyReportGUID = week5, UserGUID = p.Executor3, ExecutorComment = "exec" })).StatusCode);
+            foreach (var (wbs, actual) in new[] { ("true", 45m), ("false", 35m) })
+            {
+                var view = await Json(await p.Executor.GetAsync($"/api/WR_WorkPackage/GetAllByProjectGUIDWeeklyReportGUID/{p.ProjectGuid}/{week5}/{p.Executor3}/{wbs}/3"));
+                Assert.True(view.GetProperty("weekIsClose").GetBoolean());
+                Assert.Equal(actual, view.GetProperty("resultObj")[0].GetProperty("actualPercentComplete").GetDecimal());
+            }
+        }
+
+        // The administrator's approval copies the week before; when that week has no report there is nothing to copy.
+        [Fact]
+        public async Task WR_Comment_admin_approval_goes_through_when_the_week_before_has_no_report()
+        {
+            var p = await NewPlanAsync();
+            var week5 = await ReportAsync(p, 5);
+            await ReportAsync(p, 3);
+            Assert.Equal(HttpStatusCode.OK, (await p.Admin.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", new { WeeklyReportGUID = week5, UserGUID = AdminGuid })).StatusCode);
+            Assert.True((await Json(await p.Contractor.GetAsync($"/api/WR_WorkPackage/GetAllByProjectGUIDWeeklyReportGUID/{p.ProjectGuid}/{week5}/{p.Contractor4}/false/4"))).GetProperty("weekIsClose").GetBoolean());
         }
 
         [Fact]

@@ -148,7 +148,7 @@ namespace PMIS.APIService.Controllers.ProjectInfo
                 });
                 return output;
             }
-            if(_Result.Length == 2)
+            if(int.TryParse(_Result, out _))
             {
                 var output = await Task.Run(() =>
                 {

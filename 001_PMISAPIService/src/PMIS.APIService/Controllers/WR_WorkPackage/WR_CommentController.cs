@@ -147,11 +147,12 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
                     }
                 case 3:
                     {
+                        bool NoWorkPackageRows = WeeklyReport.WR_WorkPackages.Where(w => w.WrWpVersion == 1 && !w.WorkPackage.WorkPackageType.IsWbs.Value).Count() == 0;
                         if (WeeklyReport.WR_WorkPackages.Where(w => w.WrWpVersion == 1 && w.WorkPackage.WorkPackageType.IsWbs.Value).Count() == 0)
                         {
                             Error3 = _unitofWork.WR_WorkPackageExtend.FillDataForExecutor(Project.GUID.Value, WeeklyReport.GUID, true, false);
                         }
-                        if (WeeklyReport.WR_WorkPackages.Where(w => w.WrWpVersion == 1 && !w.WorkPackage.WorkPackageType.IsWbs.Value).Count() == 0)
+                        if (NoWorkPackageRows)
                         {
                             Error4 = _unitofWork.WR_WorkPackageExtend.FillDataForExecutor(Project.GUID.Value, WeeklyReport.GUID, false, false);
                         }

@@ -51,6 +51,10 @@ namespace PMIS.Domain.Repository.WR_WorkPackage
                     }
                     var _ProjectThisPeriod = Entity.ProjectID;
                     Entity = Context.WeeklyReports.Where(w => w.ProjectID == _ProjectThisPeriod && w.WeekNo == _LastWeekNoThisPeriod).FirstOrDefault();
+                    if (Entity == null)
+                    {
+                        return new ErrorMessage() { Code = 11, Message = "هیچ اطلاعاتی وجود ندارد" };
+                    }
                 }
             }
             int VersionForDuplicate = -1;

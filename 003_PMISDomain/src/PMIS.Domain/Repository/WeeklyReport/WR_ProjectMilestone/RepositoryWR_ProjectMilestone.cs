@@ -44,6 +44,8 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
                         _LastWeekNoThisPeriod = 1;
                     int _ProjectThisPeriod = WeeklyReport.ProjectID;
                     WeeklyReport = Context.WeeklyReports.Where(w => w.ProjectID == _ProjectThisPeriod && w.WeekNo == _LastWeekNoThisPeriod).FirstOrDefault();
+                    if (WeeklyReport == null)
+                        return new ErrorMessage() { Code = 11, Message = "هیچ اطلاعاتی وجود ندارد" };
                 }
             }
 
