@@ -143,7 +143,7 @@ namespace PMIS.Tests
         }
 
         [Fact]
-        public async Task UserOperation_grants_and_denies_lists_and_removes_without_a_token()
+        public async Task UserOperation_grants_and_denies_lists_and_removes_and_needs_a_token()
         {
             var (client, _) = await _factory.LoginAsync();
             var tag = Tag();
@@ -152,17 +152,18 @@ namespace PMIS.Tests
             var o1 = await PostId(client, "/api/SoftwareOperation", new { Name = "O1" + tag, SoftwareFormID = form });
             var o2 = await PostId(client, "/api/SoftwareOperation", new { Name = "O2" + tag, SoftwareFormID = form });
 
-            var anonymous = _factory.CreateClient();   // the controller has no [Authorize]
-            await PostOk(anonymous, "/api/UserOperation", new { UserGUID = user, SoftwareOperationIDs = new[] { o1 }, Granted = true });
-            await PostOk(anonymous, "/api/UserOperation", new { UserGUID = user, SoftwareOperationIDs = new[] { o2 }, Granted = false });
-            var list = await PostJson(anonymous, "/api/UserOperation/GetAllUserOperation", new { UserID = login, SoftwareFormID = form });
+            var anonymous = _factory.CreateClient();
+            Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.PostAsJsonAsync("/api/UserOperation", new { UserGUID = user, SoftwareOperationIDs = new[] { o1 }, Granted = true })).StatusCode);
+            await PostOk(client, "/api/UserOperation", new { UserGUID = user, SoftwareOperationIDs = new[] { o1 }, Granted = true });
+            await PostOk(client, "/api/UserOperation", new { UserGUID = user, SoftwareOperationIDs = new[] { o2 }, Granted = false });
+            var list = await PostJson(client, "/api/UserOperation/GetAllUserOperation", new { UserID = login, SoftwareFormID = form });
             Assert.Equal(2, list.GetProperty("totalCount").GetInt32());
-            var denied = (await PostJson(anonymous, "/api/UserOperation/GetAllUserOperation", new { UserID = login, SoftwareOperationID = o2 })).GetProperty("payload")[0];
+            var denied = (await PostJson(client, "/api/UserOperation/GetAllUserOperation", new { UserID = login, SoftwareOperationID = o2 })).GetProperty("payload")[0];
             Assert.False(denied.GetProperty("granted").GetBoolean());
             Assert.Equal("F" + tag, denied.GetProperty("softwareFormName").GetString());
 
-            Assert.Equal(HttpStatusCode.OK, (await anonymous.DeleteAsync($"/api/UserOperation/{denied.GetProperty("id").GetInt32()}")).StatusCode);
-            Assert.Equal(1, (await PostJson(anonymous, "/api/UserOperation/GetAllUserOperation", new { UserID = login })).GetProperty("totalCount").GetInt32());
+            Assert.Equal(HttpStatusCode.OK, (await client.DeleteAsync($"/api/UserOperation/{denied.GetProperty("id").GetInt32()}")).StatusCode);
+            Assert.Equal(1, (await PostJson(client, "/api/UserOperation/GetAllUserOperation", new { UserID = login })).GetProperty("totalCount").GetInt32());
         }
 
         [Fact]

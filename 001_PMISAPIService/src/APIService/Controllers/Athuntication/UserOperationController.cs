@@ -1,4 +1,5 @@
 using AutoMapper;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -15,6 +16,7 @@ namespace PMIS.APIService.Controllers.Athuntication
     [Route("api/[controller]")]
     [ApiController]
     [EnableCors("PMISPolicy")]
+    [Authorize]
     public class UserOperationController : Controller
     {
         private readonly IUnitOfWork _unitofWork;
