@@ -44,7 +44,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             //Paging
             if (HeaderHelper.pageSize > 0)
             {
-                allCasings = allCasings.OrderBy(o => o.CasingDiameter).Skip(HeaderHelper.TakeIndex).Take(HeaderHelper.pageSize);
+                allCasings = (HeaderHelper.sortColumnName == "CasingDiameter" && HeaderHelper.sortOrder != "asc" ? allCasings.OrderByDescending(o => o.CasingDiameter) : allCasings.OrderBy(o => o.CasingDiameter)).Skip(HeaderHelper.TakeIndex).Take(HeaderHelper.pageSize);
 
             }
 
