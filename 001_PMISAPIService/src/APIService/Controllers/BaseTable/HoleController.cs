@@ -44,7 +44,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             //Paging
             if (HeaderHelper.pageSize > 0)
             {
-                allHoles = allHoles.OrderBy(o => o.HoleDiameter).Skip(HeaderHelper.TakeIndex).Take(HeaderHelper.pageSize);
+                allHoles = (HeaderHelper.sortColumnName == "HoleDiameter" && HeaderHelper.sortOrder != "asc" ? allHoles.OrderByDescending(o => o.HoleDiameter) : allHoles.OrderBy(o => o.HoleDiameter)).Skip(HeaderHelper.TakeIndex).Take(HeaderHelper.pageSize);
 
             }
 
