@@ -44,7 +44,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             //Paging
             if (HeaderHelper.pageSize > 0)
             {
-                allHoleTypes = allHoleTypes.OrderBy(o => o.Name).Skip(HeaderHelper.TakeIndex).Take(HeaderHelper.pageSize);
+                allHoleTypes = (HeaderHelper.sortColumnName == "Name" && HeaderHelper.sortOrder != "asc" ? allHoleTypes.OrderByDescending(o => o.Name) : allHoleTypes.OrderBy(o => o.Name)).Skip(HeaderHelper.TakeIndex).Take(HeaderHelper.pageSize);
 
             }
 
