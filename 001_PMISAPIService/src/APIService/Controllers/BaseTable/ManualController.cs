@@ -146,7 +146,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             if (Manual.ManualFileName != null && Manual.ManualFileName.Length > 0)
             {
-                Manual.ManualFileName = Manual.ManualFileName.Replace(_PreviewManualPath, "");
+                Manual.ManualFileName = Path.GetFileName(Manual.ManualFileName.Replace(_PreviewManualPath, ""));
                 Directory.CreateDirectory(_ManualPath + Manual.ManualTypeID.ToString());
 
                 String FileTempDestination = _TempPath + Manual.ManualFileName;
@@ -221,7 +221,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             if (Issue.FileName != null && Issue.FileName.Length > 0)
             {
-                Issue.FileName = Issue.FileName.Replace(PreviewIssuePath, "");
+                Issue.FileName = Path.GetFileName(Issue.FileName.Replace(PreviewIssuePath, ""));
 
                 //اگر فایل جدیدی آپلود شده باشد بایستی قبلی حذف و فایل جدید جایگزین میشود
                 if (Issue.FileName != TempIssueFileName)
