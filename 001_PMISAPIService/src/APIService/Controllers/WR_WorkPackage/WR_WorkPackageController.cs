@@ -105,6 +105,15 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpGet("GetAllByProjectGUIDWeeklyReportGUIDAllVersion/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}/{IsWBS}")]
         public async Task<IActionResult> GetAllByProjectGUIDWeeklyReportGUIDAllVersion(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, bool IsWBS)
         {
+            var PermisionResult = _unitofWork.UserExtend.UserPermission(IsWBS ? 68 : 62, null);
+            if (PermisionResult.HasPermision == false)
+            {
+                return await Task.Run(() =>
+                {
+                    return BadRequest(PermisionResult.ErrorMessage);
+                });
+
+            }
             WR_WorkPackageGeneralAllVersion WR_WorkPackages = _unitofWork.WR_WorkPackageExtend.GetAllByProjectGUIDWeeklyReportGUIDAllVersion(ProjectGUID, WeeklyReportGUID, UserGUID, IsWBS);
             int SectionID = 1;
             if (IsWBS)
