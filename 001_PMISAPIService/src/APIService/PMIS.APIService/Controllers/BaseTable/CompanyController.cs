@@ -143,7 +143,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         public async Task<IActionResult> Put(int ID, [FromBody] Infrastructure.ViewModels.BaseTable.Company Company)
         {
             Company.Abbreviation = Company.Abbreviation;
-            Company.isDisable = false;
+            Company.isDisable = Company.isDisable;
             Company.UserTypeID = Company.UserTypeID;
             if (!ModelState.IsValid)
             {
