@@ -33,10 +33,6 @@ namespace PMIS.APIService.Controllers.BaseTable
                 at = at.Where(w => w.Name.Contains(HeaderHelper.filter));
             }
             var TotalCount = at.Count();
-            if (HeaderHelper.pageSize > 0)
-            {
-                at = at.OrderBy(o => o.Name).Skip(HeaderHelper.TakeIndex).Take(HeaderHelper.pageSize);
-            }
             if (HeaderHelper.sortColumnName == "Name")
             {
                 if (HeaderHelper.sortOrder == "asc")
@@ -47,6 +43,10 @@ namespace PMIS.APIService.Controllers.BaseTable
                 {
                     at = at.OrderByDescending(o => o.Name);
                 }
+            }
+            if (HeaderHelper.pageSize > 0)
+            {
+                at = (HeaderHelper.sortColumnName == "Name" ? at : at.OrderBy(o => o.Name)).Skip(HeaderHelper.TakeIndex).Take(HeaderHelper.pageSize);
             }
             var AllReservoir = at.Select(s => new PMIS.Infrastructure.ViewModels.DrillBase.Reservoir()
             {
