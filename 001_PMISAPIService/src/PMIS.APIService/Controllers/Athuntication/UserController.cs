@@ -90,6 +90,10 @@ namespace PMIS.APIService.Controllers.Athuntication
             {
                 UserTmp.UserProjects = UserTmp.UserProjects.Where(w => w.SoftwareID != UserProjects.SoftwareID).ToList();
             }
+            else
+            {
+                UserTmp.UserProjects = new List<Domain.Entities.Athuntication.UserProject>();
+            }
             foreach (var item in UserProjects.ProjectGUIDs)
             {
                 var ProjectTMP = _unitofWork.ProjectExtend.GetByGUID(item);
