@@ -99,7 +99,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
         // PUT api/Currency/5
         [HttpPut("{ID}")]
-        public async Task<IActionResult> Put(int ID, [FromBody]PMIS.Infrastructure.ViewModels.BaseTable.PaymentType Currency)
+        public async Task<IActionResult> Put(int ID, [FromBody]PMIS.Infrastructure.ViewModels.BaseTable.Currency Currency)
         {
             if (!ModelState.IsValid)
             {

@@ -331,13 +331,6 @@ namespace PMIS.APIService
 
             #endregion
 
-            #region PaymentType to Currency (CurrencyController.Put takes a PaymentType)
-
-            MappingExtend.IgnoreAllNonExisting<VM.BaseTable.PaymentType, Currency>
-                (CreateMap<VM.BaseTable.PaymentType, Currency>()).ForMember(x => x.ID, I => I.Ignore());
-
-            #endregion
-
             #region ProblemStatus
 
             MappingExtend.IgnoreAllNonExisting<ProblemStatus, VM.BaseTable.ProblemStatus>
