@@ -33,7 +33,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         {
             var AllWellReservoir = _unitofWork.WellReservoirExtend.GetByWellGUID(WellGUID);
 
-            int TargetReservoirID = AllWellReservoir.Select(s => s.TargerReservoirID).Max();
+            int TargetReservoirID = AllWellReservoir.Select(s => s.TargerReservoirID).DefaultIfEmpty().Max();
 
             int TotalCount = AllWellReservoir.Count();
 
