@@ -542,8 +542,9 @@ namespace PMIS.Tests
                     await Json(await c.PostAsJsonAsync("/api/WellDrillPlan", new { ProjectReplanGUID = plan, WellDrillPlans = new[] { 1, 2, 3 }.Select(n => new { WellID = well, ReportNO = n, DrilledDepth = 100m * n * well }) }));
             });
 
-            Assert.Equal("hello NONO", await anonymous.GetStringAsync("/checkservice/Get2"));
-            Assert.Equal("hello NONO", await anonymous.GetStringAsync("/checkservice/Get2")); // rebuilds, does not add twice
+            Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.GetAsync("/checkservice/Get2")).StatusCode);
+            Assert.Equal("hello NONO", await c.GetStringAsync("/checkservice/Get2"));
+            Assert.Equal("hello NONO", await c.GetStringAsync("/checkservice/Get2")); // rebuilds, does not add twice
             using (var db = new NpgsqlConnection(_factory.Connection))
             {
                 db.Open();
@@ -556,7 +557,7 @@ namespace PMIS.Tests
 
             // its T-SQL runs on SQL Server only: on the stand-in SQLCommandHelper's catch ends it without effect
             await Json(await c.PostAsJsonAsync("/api/ProjectReplan", new { ProjectGUID = w.Project, UserGUID = AdminGUID, Name = "Plan 2", StartDate = DateTime.Today.AddDays(-30), EndDate = DateTime.Today.AddDays(90), isDraft = true, isActive = false }));
-            Assert.Equal("hello NONO", await anonymous.GetStringAsync("/checkservice/CalcTimeBehind"));
+            Assert.Equal("hello NONO", await c.GetStringAsync("/checkservice/CalcTimeBehind"));
             using (var db = new NpgsqlConnection(_factory.Connection))
             {
                 db.Open();

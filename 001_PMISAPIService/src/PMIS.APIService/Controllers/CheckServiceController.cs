@@ -1,5 +1,6 @@
 using PMIS.Domain.Entities.BaseTable;
 using AutoMapper;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Cors;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -47,6 +48,7 @@ namespace PMIS.APIService.Controllers
         }
 
 
+        [Authorize]
         [HttpGet("Get2")]
         public async Task<IActionResult> Get2([FromHeader] HeaderHelper HeaderHelper)
         {
@@ -55,6 +57,7 @@ namespace PMIS.APIService.Controllers
         }
 
 
+        [Authorize]
         [HttpGet("CalcTimeBehind")]
         public async Task<IActionResult> CalcTimeBehind([FromHeader] HeaderHelper HeaderHelper)
         {
