@@ -213,7 +213,12 @@ namespace PMIS.APIService.Controllers.ProjectInfo
                 });
                 return o;
             }
-            DateTime? StartDate = _unitofWork.ProjectExtend.GetByGUID(ProjectGUID).ProjectActualStart;
+            var _StartProject = _unitofWork.ProjectExtend.GetByGUID(ProjectGUID);
+            if (_StartProject == null)
+            {
+                return BadRequest();
+            }
+            DateTime? StartDate = _StartProject.ProjectActualStart;
             var output = await Task.Run(() =>
             {
                 return Json(StartDate);
@@ -234,6 +239,10 @@ namespace PMIS.APIService.Controllers.ProjectInfo
         public async Task<IActionResult> Get(Guid GUID)
         {
             Project _Project = _unitofWork.ProjectExtend.GetByGUID(GUID);
+            if (_Project == null)
+            {
+                return NotFound();
+            }
 
             var Project = new Infrastructure.ViewModels.ProjectInfo.Project
             {
