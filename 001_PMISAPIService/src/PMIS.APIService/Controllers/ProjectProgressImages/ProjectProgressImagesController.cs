@@ -133,7 +133,7 @@ namespace PMIS.APIService.Controllers.ProjectProgressImages
 
             if (ProjectProgressImages.FileName != null && ProjectProgressImages.FileName.Length > 0)
             {
-                ProjectProgressImages.FileName = ProjectProgressImages.FileName.Replace(DownloadTempPath, "");
+                ProjectProgressImages.FileName = System.IO.Path.GetFileName(ProjectProgressImages.FileName.Replace(DownloadTempPath, ""));
 
                 System.IO.Directory.CreateDirectory(ProjectGalleryPath + ProjectReport.ProjectID.ToString());
 
