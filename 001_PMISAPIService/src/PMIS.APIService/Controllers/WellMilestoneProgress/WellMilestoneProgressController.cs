@@ -135,7 +135,7 @@ namespace PMIS.APIService.Controllers.WellMilestoneProgress
             string filename = Guid.Empty.ToString();
             foreach (var file in Request.Form.Files)
             {
-                FileExtention = file.FileName.Substring(file.FileName.LastIndexOf('.'), (file.FileName.Length - file.FileName.LastIndexOf('.'))).ToLower();
+                FileExtention = file.FileName.LastIndexOf('.') < 0 ? "" : file.FileName.Substring(file.FileName.LastIndexOf('.'), (file.FileName.Length - file.FileName.LastIndexOf('.'))).ToLower();
                 filename = Report.WeekNo.ToString() + "_" + UserTypeID.ToString() + "_" + Guid.NewGuid().ToString();
                 if (file.Length > 0)
                 {
