@@ -145,7 +145,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             if (Solution.FileName != null && Solution.FileName.Length > 0)
             {
-                Solution.FileName = Solution.FileName.Replace(_PreviewIssuePath, "");
+                Solution.FileName = Path.GetFileName(Solution.FileName.Replace(_PreviewIssuePath, ""));
                 System.IO.Directory.CreateDirectory(IssuePath + ProjectObj.ID.ToString());
                 var FromPath = IssuePathTemp + Solution.FileName;
                 var ToPath = IssuePath + ProjectObj.ID.ToString() + "/" + Solution.FileName;
@@ -218,7 +218,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             if (Solution.FileName != null && Solution.FileName.Length > 0)
             {
-                Solution.FileName = Solution.FileName.Replace(_PreviewIssuePath, "");
+                Solution.FileName = Path.GetFileName(Solution.FileName.Replace(_PreviewIssuePath, ""));
                 if (Solution.FileName != _FileName)
                 {
                     System.IO.Directory.CreateDirectory(IssuePath + ProjectObj.ID.ToString());
@@ -319,7 +319,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             foreach (var file in Request.Form.Files)
             {
-                FileExtention = file.FileName.Substring(file.FileName.LastIndexOf('.'), file.FileName.Length - file.FileName.LastIndexOf('.')).ToLower();
+                FileExtention = Path.GetExtension(file.FileName).ToLower();
                 filename = Guid.NewGuid().ToString();
 
                 if (file.Length > 0)
