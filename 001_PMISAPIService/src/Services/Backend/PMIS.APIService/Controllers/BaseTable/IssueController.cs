@@ -240,7 +240,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             if ((Issue.FileName != null) && (Issue.FileName.Length > 0))
             {
-                Issue.FileName = Issue.FileName.Replace(_PreviewIssuePath, "");
+                Issue.FileName = Path.GetFileName(Issue.FileName.Replace(_PreviewIssuePath, ""));
                 Directory.CreateDirectory(destinationPath + Project.ID.ToString());
                 var sourceFile = sourcePath + Issue.FileName;
                 var destinationFile = destinationPath + Project.ID.ToString() + "/" + Issue.FileName;
@@ -282,7 +282,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             }
 
             var _Issue = _unitofWork.IssueExtend.GetByGUID(GUID);
-            var Project = _unitofWork.ProjectExtend.GetByGUID(Issue.ProjectGUID);
+            var Project = _Issue.Project;
             var User = _unitofWork.UserExtend.GetByGUID(Issue.UserGUID);
             var issueSecretaryUserID = MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
 
@@ -314,7 +314,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             if ((Issue.FileName != null) && (Issue.FileName.Length > 0))
             {
-                Issue.FileName = Issue.FileName.Replace(_PreviewIssuePath, "");
+                Issue.FileName = Path.GetFileName(Issue.FileName.Replace(_PreviewIssuePath, ""));
                 if (Issue.FileName != DBFileName)
                 {
                     Directory.CreateDirectory(destinationPath + Project.ID.ToString());
