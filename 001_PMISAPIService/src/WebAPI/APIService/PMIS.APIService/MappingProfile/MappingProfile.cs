@@ -62,7 +62,7 @@ namespace PMIS.APIService
             #region User
 
             MappingExtend.IgnoreAllNonExisting<User, VM.Athuntication.User.User>
-               (CreateMap<User, VM.Athuntication.User.User>());
+               (CreateMap<User, VM.Athuntication.User.User>()).ForMember(x => x.Password, I => I.Ignore());
             MappingExtend.IgnoreAllNonExisting<VM.Athuntication.User.User, User>
                 (CreateMap<VM.Athuntication.User.User, User>()).ForMember(x => x.ID, I => I.Ignore());
 
@@ -588,7 +588,7 @@ namespace PMIS.APIService
             #region User
 
             MappingExtend.IgnoreAllNonExisting<User, VM.Athuntication.User.User>
-       (CreateMap<User, VM.Athuntication.User.User>());
+       (CreateMap<User, VM.Athuntication.User.User>()).ForMember(x => x.Password, I => I.Ignore());
             MappingExtend.IgnoreAllNonExisting<VM.Athuntication.User.User, User>
                 (CreateMap<VM.Athuntication.User.User, User>()).ForMember(x => x.ID, I => I.Ignore());
 
@@ -648,7 +648,8 @@ namespace PMIS.APIService
                 (CreateMap<VM.DrillBase.WellType, WellType>()).ForMember(x => x.ID, I => I.Ignore());
 
             MappingExtend.IgnoreAllNonExisting<WellMilestoneType, VM.DrillBase.WellMilestoneType>
-                (CreateMap<WellMilestoneType, VM.DrillBase.WellMilestoneType>());
+                (CreateMap<WellMilestoneType, VM.DrillBase.WellMilestoneType>())
+                .ForMember(x => x.WellMilestoneTypeCategoryID, I => I.MapFrom(m => m.WellDrillingStatusCategoryID));
 
             MappingExtend.IgnoreAllNonExisting<VM.DrillBase.WellMilestoneType, WellMilestoneType>
                 (CreateMap<VM.DrillBase.WellMilestoneType, WellMilestoneType>()).ForMember(x => x.ID, I => I.Ignore())
