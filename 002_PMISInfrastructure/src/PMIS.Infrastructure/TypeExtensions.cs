@@ -128,7 +128,7 @@ namespace PMIS.Infrastructure
 
         public static string CPersian(this object oValue)
         {
-            if (oValue == null)
+            if (oValue == null || Convert.IsDBNull(oValue))
                 return null;
             DateTime iDateTime = DateTime.Parse(oValue.ToString());
 
