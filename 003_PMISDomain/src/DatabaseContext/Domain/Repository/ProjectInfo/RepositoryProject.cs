@@ -303,22 +303,22 @@ namespace PMIS.Domain.Repository.ProjectInfo
             {
                 return true;
             }
-            if (PReport.WeeklyReport.ExecutorApproved == true
-             || PReport.WeeklyReport.ManagerApproved == true)
+            if (PReport.WeeklyReport?.ExecutorApproved == true
+             || PReport.WeeklyReport?.ManagerApproved == true)
             {
                 return true;
             }
 
             if (User.UserTypeID == 4)
             {
-                if (PReport.WeeklyReport.MCApproved == true)
+                if (PReport.WeeklyReport?.MCApproved == true)
                 {
                     return true;
                 }
             }
             if (User.UserTypeID == 5)
             {
-                if (PReport.WeeklyReport.ContractorApproved == true)
+                if (PReport.WeeklyReport?.ContractorApproved == true)
                 {
                     return true;
                 }
@@ -357,22 +357,22 @@ namespace PMIS.Domain.Repository.ProjectInfo
             {
                 return true;
             }
-            if (PReport.WeeklyReport.ExecutorApproved == true
-             || PReport.WeeklyReport.ManagerApproved == true)
+            if (PReport.WeeklyReport?.ExecutorApproved == true
+             || PReport.WeeklyReport?.ManagerApproved == true)
             {
                 return true;
             }
 
             if (User.UserTypeID == 4)
             {
-                if (PReport.WeeklyReport.MCApproved == true)
+                if (PReport.WeeklyReport?.MCApproved == true)
                 {
                     return true;
                 }
             }
             if (User.UserTypeID == 5)
             {
-                if (PReport.WeeklyReport.ContractorApproved == true)
+                if (PReport.WeeklyReport?.ContractorApproved == true)
                 {
                     return true;
                 }
