@@ -97,6 +97,7 @@ namespace PMIS.Domain.Repository.DrillBase
             {
 
                 var swm1 = swell.Where(x=> x.WellMilestoneID == cWellMilestoneDestnation.WellMilestoneID).FirstOrDefault();
+                if (swm1 == null) continue;
                 if ((cWellMilestoneDestnation.WellMilestoneID!=11 && cWellMilestoneDestnation.WellMilestoneID!=4)||
                     (cWellMilestoneDestnation.ShamsiFinish.Length == 0 || swm1.ShamsiFinish.Length > 0))
                 {  
