@@ -105,6 +105,7 @@ namespace PMIS.Domain.Repository.Accounting
 
             Entities.Accounting.InvoiceTitle InvoiceTitle = Context.InvoiceTitles
                 .Where(w => w.RowOrder > LastInvoiceDetail.InvoiceTitle.RowOrder)
+                .OrderBy(o => o.RowOrder)
                 .FirstOrDefault();
             if (InvoiceTitle == null)
             {
@@ -167,9 +168,10 @@ namespace PMIS.Domain.Repository.Accounting
             {
                 Entities.Accounting.InvoiceTitle InvoiceTitle = Context.InvoiceTitles
                     .Where(w => w.RowOrder > LastInvoiceDetail.InvoiceTitle.RowOrder)
+                    .OrderBy(o => o.RowOrder)
                     .FirstOrDefault();
 
-                if (LastInvoiceDetail.LetterDate.HasValue)
+                if (LastInvoiceDetail.LetterDate.HasValue && InvoiceTitle != null)
                 {
                     model.CurrentStepBoundryTime = LastInvoiceDetail.LetterDate.Value.AddDays(InvoiceTitle.WaitDay);
                 }
