@@ -59,7 +59,7 @@ WHERE ProjectID = @ProjectID
        WHERE(WorkPackage.WorkPackageNo <> N'--')
             AND ProjectID = @ProjectID
             AND WpBaselineNo = @NewWPBaseLine
-            AND WorkPackageType.IsWbs = @isWBS" + (ReBuildAllPeriod ? " AND WorkPackageWeeklyPlanProgress.WeekNo>@MaxReportNO" : " ") + @"GROUP BY WeekNo, 
+            AND WorkPackageType.IsWbs = @isWBS" + (ReBuildAllPeriod ? " AND WorkPackageWeeklyPlanProgress.WeekNo>@MaxReportNO " : " ") + @"GROUP BY WeekNo, 
                 WorkPackageType.IsWbs
        ORDER BY 1, 
                 5, 
@@ -108,7 +108,7 @@ WHERE ProjectID = @ProjectID
        WHERE(WorkPackage.WorkPackageNo <> N'--')
             AND ProjectID = @ProjectID
             AND WpBaselineNo =@NewWPBaseLine
-            AND WorkPackageType.IsWbs = @isWBS" + (ReBuildAllPeriod ? " AND WorkPackageWeeklyPlanProgress.WeekNo>@MaxReportNO" : " ") + @"GROUP BY WeekNo, 
+            AND WorkPackageType.IsWbs = @isWBS" + (ReBuildAllPeriod ? " AND WorkPackageWeeklyPlanProgress.WeekNo>@MaxReportNO " : " ") + @"GROUP BY WeekNo, 
                 WorkPackage.WorkPackageTypeID, 
                 WorkPackageType.IsWbs
        ORDER BY 1, 
