@@ -28,6 +28,8 @@ namespace PMIS.Domain.Repository.Drill
                 return 1;
             var cWorkPackageBaseline = Context.WorkPackageBaselines.Where(w => w.WorkPackageID == cWorkPackage.ID
                 && w.WpBaselineNo == cProjectReplan.WpBaselineNo).FirstOrDefault();
+            if (cWorkPackageBaseline == null)
+                return 1;
             var allowedReportsNo =
                 (from cProjectReport in Context.ProjectReports
                  where cProjectReport.EffectiveReportDate >= cWorkPackageBaseline.WpBaselineStart
