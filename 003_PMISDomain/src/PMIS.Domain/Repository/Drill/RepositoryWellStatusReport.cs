@@ -126,9 +126,9 @@ namespace PMIS.Domain.Repository.Drill
                 Wells = c.
                 Wells.Select(s =>
                 s.WellDrillingStautses.
-                Where(w => w.FlowLevel <= currentUserFlow).
+                Where(w => w.FlowLevel <= currentUserFlow && w.WellDrillingStatusCategoryID == 3).
                 OrderByDescending(w => w.ID).FirstOrDefault()).
-                Where(w => w.WellDrillingStatusCategoryID == 3).
+                Where(w => w.StepStatus != -1).
                 GroupBy(w => w.StepStatus == 100).Select(ss =>
                 new WellPercent()
                 {
@@ -152,9 +152,9 @@ namespace PMIS.Domain.Repository.Drill
                 Wells = c.
                 Wells.Select(s =>
                 s.WellDrillingStautses.
-                Where(w => w.FlowLevel <= currentUserFlow).
+                Where(w => w.FlowLevel <= currentUserFlow && w.WellDrillingStatusCategoryID == 2).
                 OrderByDescending(w => w.ID).FirstOrDefault()).
-                Where(w => w.WellDrillingStatusCategoryID == 2).
+                Where(w => w.StepStatus != -1).
                 GroupBy(w => w.StepStatus == 100).Select(ss =>
                 new WellPercent()
                 {
@@ -173,9 +173,9 @@ namespace PMIS.Domain.Repository.Drill
                 Wells = c.
                 Wells.Select(s =>
                 s.WellDrillingStautses.
-                Where(w => w.FlowLevel <= currentUserFlow).
+                Where(w => w.FlowLevel <= currentUserFlow && w.WellDrillingStatusCategoryID == 1).
                 OrderByDescending(w => w.ID).FirstOrDefault()).
-                Where(w => w.WellDrillingStatusCategoryID == 1).
+                Where(w => w.StepStatus != -1).
                 GroupBy(w => w.StepStatus == 100).Select(ss =>
                 new WellPercent()
                 {
