@@ -341,6 +341,9 @@ namespace PMIS.Tests
             Assert.Equal("Executor", newest.GetProperty("userTypeName").GetString());
             var entry = newest.GetProperty("guid").GetString();
             Assert.Equal("follow up", (await Json(await c.GetAsync($"/api/SolutionHistory/{entry}"))).GetProperty("description").GetString());
+            // its writer may edit it within the period
+            Assert.Equal(HttpStatusCode.OK, (await c.PostAsJsonAsync("/api/SolutionHistory", new { GUID = entry, SolutionGUID = contractors, UserGUID = w.Executor, SolutionStatusID = 1, CompletionDate = DateTime.Today.AddDays(30), Description = "follow up 2" })).StatusCode);
+            Assert.Equal("follow up 2", (await Json(await c.GetAsync($"/api/SolutionHistory/{entry}"))).GetProperty("description").GetString());
             req = new HttpRequestMessage(HttpMethod.Get, $"/api/SolutionHistory/GetAllSolutionHistoryBySolutionGUIDForGrid/{contractors}");
             req.Headers.Add("filter", "order");
             Assert.Equal(1, (await Json(await c.SendAsync(req))).GetProperty("totalCount").GetInt32());

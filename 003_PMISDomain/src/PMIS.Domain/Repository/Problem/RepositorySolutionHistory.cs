@@ -100,7 +100,7 @@ namespace PMIS.Domain.Repository.Problem
             if (er.Code != 0)
                 return er;
             if( Context.SolutionHistories
-                .Where(x => x.SolutionID == Solution.ID && x.ProjectReportID==cProjectReport.ID && x.UserID == cUser.ID).Count() >= 1)
+                .Where(x => x.SolutionID == Solution.ID && x.ProjectReportID==cProjectReport.ID && x.UserID == cUser.ID && x.GUID != SolutionHistory.GUID).Count() >= 1)
             {
                 ins.Code = 1;
                 ins.Message = "شما در هر راهکار تنها در هر دوره مجاز به ثبت یک فعالیت میباشد.";
@@ -118,7 +118,13 @@ namespace PMIS.Domain.Repository.Problem
             }
             else
             {
-                _SolutionHistory = Context.SolutionHistories.Where(w => w.GUID == SolutionHistory.GUID).FirstOrDefault();
+                _SolutionHistory = Context.SolutionHistories.Where(w => w.GUID == SolutionHistory.GUID && w.SolutionID == Solution.ID && w.UserID == cUser.ID).FirstOrDefault();
+                if (_SolutionHistory == null)
+                {
+                    ins.Code = 1;
+                    ins.Message = "شما مجاز به ثبت اطلاعات نمی باشید.";
+                    return ins;
+                }
             }
             _SolutionHistory.CompletionDate = SolutionHistory.CompletionDate;
             _SolutionHistory.CompletionShamsiDate = MyType.CPersian(SolutionHistory.CompletionDate);
