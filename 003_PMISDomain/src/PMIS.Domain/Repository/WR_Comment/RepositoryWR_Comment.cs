@@ -129,7 +129,6 @@ namespace PMIS.Domain.Repository.WR_Comment
 
             var wPSub = new Entities.WeeklyReport.WR_ProjectMilestone();
             Context.WR_ProjectMilestones.RemoveRange(cWeeklyReport.WR_ProjectMilestones.Where(w => w.MilestoneVersion == UserTypeVersion));
-            Context.SaveChanges();
             foreach (var item in WR_ProjectMilestoneGeneral.WR_ProjectMilestones)
             {
                 wPSub = new Entities.WeeklyReport.WR_ProjectMilestone();
@@ -142,13 +141,14 @@ namespace PMIS.Domain.Repository.WR_Comment
                     if (item.NewDocument != null && item.NewDocument.Length > 0)
                     {
                         Directory.CreateDirectory(EvidencePath + cProject.ID);
-                        string filePath = UploadFolder + item.NewDocument;
-                        string existsNewFilePath = EvidencePath + cProject.ID + "\\" + item.NewDocument;
+                        string newDocument = Path.GetFileName(item.NewDocument);
+                        string filePath = UploadFolder + newDocument;
+                        string existsNewFilePath = EvidencePath + cProject.ID + "\\" + newDocument;
                         if (File.Exists(filePath))
                         {
                             File.Move(filePath, existsNewFilePath);
                         }
-                        wPSub.EvidenceFileName = item.NewDocument;
+                        wPSub.EvidenceFileName = newDocument;
                     }
                     else if (item.SavedDocument != null && item.SavedDocument.Length > 0)
                     {
@@ -178,8 +178,9 @@ namespace PMIS.Domain.Repository.WR_Comment
             }
 
             //<<<اسناد حذف شده را از سرور هم باید حذف کنیم
-            var usedFiles = cWeeklyReport.WR_ProjectMilestones.Where(w => w.EvidenceFileName != null && w.EvidenceFileName.Length > 0).Select(s => EvidencePath + cProject.ID + "\\" + s.EvidenceFileName).Distinct().ToList();
+            var usedFiles = cWeeklyReport.WR_ProjectMilestones.Where(w => Context.Entry(w).State != EntityState.Deleted && w.EvidenceFileName != null && w.EvidenceFileName.Length > 0).Select(s => EvidencePath + cProject.ID + "\\" + s.EvidenceFileName).Distinct().ToList();
 
+            Directory.CreateDirectory(EvidencePath + cProject.ID);
             foreach (var item in Directory.GetFiles(EvidencePath + cProject.ID).Where(w => w.StartsWith(EvidencePath + cProject.ID + "\\" + cWeeklyReport.WeekNo.ToString() + "_")).ToList())
             {
                 if (!usedFiles.Contains(item))
