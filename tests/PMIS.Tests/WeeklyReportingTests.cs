@@ -297,6 +297,9 @@ namespace PMIS.Tests
             Assert.StartsWith("5_0_", evidence);
             await Json(await p.Contractor.PostAsJsonAsync("/api/WR_ProjectMilestone", MilestoneRows(p, p.Contractor4, 4, week5, evidence)));
             Assert.True(File.Exists(Path.Combine("Files/Evidence", p.ProjectId.ToString(), evidence)));
+            // a save that fails half way (a milestone not in the plan) leaves the saved rows as they were
+            var failed = await p.Contractor.PostAsJsonAsync("/api/WR_ProjectMilestone", new { ViewForUserTypeID = 4, UserGUID = p.Contractor4, WeeklyReportGUID = week5, WR_ProjectMilestones = new[] { new { MilestoneBaselineGuid = Unknown, Finish = (DateTime?)DateTime.Today, IsDone = false } } });
+            Assert.NotEqual(HttpStatusCode.OK, failed.StatusCode);
 
             var list = await Json(await p.Admin.PostAsJsonAsync("/api/WR_ProjectMilestone/GetAllByProjectGUIDWeeklyReportGUID", Filter(p, week5, 4)));
             Assert.Equal("milestones 4", list.GetProperty("comment").GetString());

@@ -257,7 +257,6 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
             PMIS.Domain.Entities.WeeklyReport.WR_ProjectMilestone WR_ProjectMilestone = new PMIS.Domain.Entities.WeeklyReport.WR_ProjectMilestone();
 
             Context.WR_ProjectMilestones.RemoveRange(cWeeklyReport.WR_ProjectMilestones.Where(w => w.MilestoneVersion == UserTypeVersion).ToList());
-            Context.SaveChanges();
             foreach (WR_ProjectMilestoneForGrid WR_ProjectMilestoneForGrid in WR_ProjectMilestoneGeneral.WR_ProjectMilestones.Where(w => w.IsDone == false))
             {
                 WR_ProjectMilestone = new PMIS.Domain.Entities.WeeklyReport.WR_ProjectMilestone();
@@ -271,6 +270,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
 
                     if (WR_ProjectMilestoneForGrid.NewDocument != null && WR_ProjectMilestoneForGrid.NewDocument.Length > 0)
                     {
+                        WR_ProjectMilestoneForGrid.NewDocument = System.IO.Path.GetFileName(WR_ProjectMilestoneForGrid.NewDocument);
                         System.IO.Directory.CreateDirectory(EvidencePath + cProject.ID.ToString());
                         string UploadedFile = UploadFolder + WR_ProjectMilestoneForGrid.NewDocument;
                         string NewFileName = EvidencePath + cProject.ID.ToString() + "/" + WR_ProjectMilestoneForGrid.NewDocument;
@@ -309,7 +309,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
                 }
             }
 
-            List<string> EvidencesFileName = cWeeklyReport.WR_ProjectMilestones.Where(w => w.EvidenceFileName != null && w.EvidenceFileName.Length > 0).Select(s => EvidencePath + cProject.ID.ToString() + "/" + s.EvidenceFileName).Distinct().ToList();
+            List<string> EvidencesFileName = cWeeklyReport.WR_ProjectMilestones.Where(w => Context.Entry(w).State != EntityState.Deleted && w.EvidenceFileName != null && w.EvidenceFileName.Length > 0).Select(s => EvidencePath + cProject.ID.ToString() + "/" + s.EvidenceFileName).Distinct().ToList();
             if (EvidencesFileName.Count > 0)//وجود حداقل 1 فایل با پیشوند این هفته
             {
                 foreach (string FileInFolder in System.IO.Directory.GetFiles(EvidencePath + cProject.ID.ToString()).Where(w => w.StartsWith(EvidencePath + cProject.ID.ToString() + "/" + cWeeklyReport.WeekNo.ToString() + "_" + UserTypeVersion.ToString() + "_")).ToList())
@@ -363,7 +363,7 @@ namespace PMIS.Domain.Repository.WR_ProjectMilestone
 
         public List<ViewProjectMilestonHistory> ShowHistory(Guid WR_ProjectMilestionGUID, int _UserTypeID)
         {
-            int Userversion = Context.UserTypes.Where(w => w.ID == _UserTypeID).FirstOrDefault().Version.Value;
+            int Userversion = Context.UserTypes.Where(w => w.ID == _UserTypeID).Select(s => s.Version).FirstOrDefault() ?? 1;
 
             List<ViewProjectMilestonHistory> ViewProjectMilestonHistories = new List<ViewProjectMilestonHistory>();
             ProjectMilestone ProjectMilestone = Context.ProjectMilestones.Where(x => x.GUID == WR_ProjectMilestionGUID).FirstOrDefault();
