@@ -23,6 +23,7 @@ namespace PMIS.Domain
         {
 
             Cnt = SQLCnt;
+            _ConnectionString = SQLCnt.ConnectionString;
 
         }
 
