@@ -200,7 +200,6 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
 
 
             Context.WellMilestoneProgresses.RemoveRange(ProjectReport.WellMilestoneProgresses.Where(w => w.UserTypeVersion == UserTypeVersion));
-            Context.SaveChanges();
 
             foreach (WellMilestoneProgressForGrid item in WellMilestoneProgressGeneral.WellMilestoneProgresses)
             {
@@ -220,12 +219,12 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
                     {
                         Directory.CreateDirectory(EvidencePath + Project.ID);
 
-                        string p = UploadFolder + item.NewDocument;
-                        string p2 = EvidencePath + Project.ID + "/" + item.NewDocument;
+                        string p = UploadFolder + Path.GetFileName(item.NewDocument);
+                        string p2 = EvidencePath + Project.ID + "/" + Path.GetFileName(item.NewDocument);
 
                         if (System.IO.File.Exists(p))
                             System.IO.File.Move(p, p2);
-                        tWellMilestoneProgress.EvidenceFileName = item.NewDocument;
+                        tWellMilestoneProgress.EvidenceFileName = Path.GetFileName(item.NewDocument);
                     }
                     else
                     {
@@ -255,7 +254,7 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
                 }
             }
 
-            List<string> NewFiles = ProjectReport.WellMilestoneProgresses.Where(w => w.EvidenceFileName != null && w.EvidenceFileName.Length > 0)
+            List<string> NewFiles = ProjectReport.WellMilestoneProgresses.Where(w => Context.Entry(w).State != Microsoft.EntityFrameworkCore.EntityState.Deleted && w.EvidenceFileName != null && w.EvidenceFileName.Length > 0)
                     .Select(s => EvidencePath + Project.ID + "/" + s.EvidenceFileName).Distinct().ToList();
 
             List<string> StoredFile = new List<string>();
@@ -326,7 +325,7 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
             Guid WellMilestionGUID,
             int _UserTypeID)
         {
-            int Userversion = Context.UserTypes.Where(w => w.ID == _UserTypeID).FirstOrDefault().Version.Value;
+            int Userversion = Context.UserTypes.Where(w => w.ID == _UserTypeID).Select(s => s.Version).FirstOrDefault() ?? 1;
 
 
             List<ViewProjectMilestonHistory> l = new List<ViewProjectMilestonHistory>();
