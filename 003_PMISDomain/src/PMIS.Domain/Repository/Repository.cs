@@ -67,7 +67,8 @@ namespace PMIS.Domain.Repository
 
         public void Remove(T Entity)
         {
-            this.Context.Set<T>().Remove(Entity);
+            if (Entity != null)
+                this.Context.Set<T>().Remove(Entity);
         }
 
         public void RemoveRange(IEnumerable<T> Entities)
