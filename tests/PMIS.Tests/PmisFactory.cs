@@ -20,7 +20,7 @@ namespace PMIS.Tests
     public class PmisFactory : WebApplicationFactory<Program>
     {
         public const string Admin = "admin", AdminPassword = "admin";
-        static readonly string ApiDir = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../001_PMISAPIService"));
+        static readonly string ApiDir = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../PMIS.APIService"));
         public string Database { get; } = "pmis_test_" + Guid.NewGuid().ToString("N").Substring(0, 12);
         public string Connection => "Host=localhost;Port=5432;Database=" + Database + ";Username=postgres;Password=postgres";
 
