@@ -28,7 +28,7 @@ INSERT INTO drillbase."Reservoir" ("ID", "Name") VALUES (1, 'Asmari'), (2, 'Bang
 INSERT INTO drillbase."WellDrillingStatusCategory" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 INSERT INTO drillbase."WellMilestoneTypeGroup" ("ID", "Name") VALUES (1, 'Drilling'), (2, 'Completion');
 
--- Reference data (issue 8): the operations that MilestoneCategory (7-11), MilestoneSubCategory (13-17) and
+-- Reference data: the operations that MilestoneCategory (7-11), MilestoneSubCategory (13-17) and
 -- Manual (AccessID 18-20) check with UserPermission; the code hard-codes their ids. Grants go through the
 -- UserOperation/RoleOperation endpoints.
 INSERT INTO authbase."SoftwareForms" ("ID", "SoftwareID", "Name") VALUES (1, 1, 'Milestone categories and manuals');
@@ -39,14 +39,14 @@ INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name") VALUE
   (16, 1, 'MilestoneSubCategory delete'), (17, 1, 'MilestoneSubCategory list'),
   (18, 1, 'CreateManual'), (19, 1, 'EditManual'), (20, 1, 'DeleteManual');
 
--- Project set-up and planning (issue 9): the default user-type schedule pattern that
+-- Project set-up and planning: the default user-type schedule pattern that
 -- SetDefaultUserTypeSchedulePattern and GetDefualtUserTypeSchedulePatternListByProjectGUID read (no endpoint writes it);
 -- it needs its report period type, so a weekly type 1 is seeded with it.
 INSERT INTO prj."ReportPeriodType" ("ReportPeriodTypeID", "ReportPeriodTypeName", "DayCount", "isPersian") VALUES (1, 'Weekly', 7, true);
 INSERT INTO prj."UserTypeSchedulePattern" ("ID", "ReportPeriodTypeID", "UserTypeID", "StartDay", "StartTime", "EndDay", "EndTime", "FinalApproved", "FlowLevel") VALUES
   (1, 1, 4, 1, '08:00', 2, '14:00', false, 1), (2, 1, 5, 3, '08:00', 4, '14:00', false, 2), (3, 1, 3, 5, '08:00', 7, '14:00', true, 3);
 
--- weekly reporting (issue 10) and drilling (issue 11): the WR comment sections the code hard-codes (0 general,
+-- weekly reporting and drilling: the WR comment sections the code hard-codes (0 general,
 -- 1 work packages, 2 WBS, 5 milestones, 8 drilling, 9 well milestones) and the permission points WR_WorkPackage
 -- checks (61 save / 62 view work packages, 67 save / 68 view WBS), with a form they belong to.
 INSERT INTO public."Section" ("SectionID", "SectionName", "SectionDisabled") VALUES
@@ -57,7 +57,7 @@ INSERT INTO authbase."SoftwareOperations" ("ID", "SoftwareFormID", "Name") VALUE
   (61, 10, 'Save work package progress'), (62, 10, 'View work package progress'),
   (67, 10, 'Save WBS progress'), (68, 10, 'View WBS progress');
 
--- issues (issue 12): the statuses the code hard-codes (an issue is opened with 1 and closed with 2; a new solution gets 1)
+-- issues: the statuses the code hard-codes (an issue is opened with 1 and closed with 2; a new solution gets 1)
 INSERT INTO prj."IssueStatus" ("IssueStatusID", "Name") VALUES (1, 'Open'), (2, 'Closed');
 INSERT INTO prj."SolutionStatus" ("SolutionStatusID", "Name", "OrderItem") VALUES (1, 'In progress', 1), (2, 'Done', 2);
 

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PMIS.Tests
 {
-    // Section F of JOBS.md: wells, holes, milestones, drilling plans and the weekly drilling reports,
+    // Wells, holes, milestones, drilling plans and the weekly drilling reports,
     // on a project made through the API (lookups, project, work packages, replans, baselines, schedules, a weekly report).
     [Collection("api")]
     public class DrillingTests
@@ -27,7 +27,7 @@ namespace PMIS.Tests
             public int ProjectID, WellID1, WellID2, WeekNo, HoleID, CasingID, StatusWorking, StatusDone, MilestoneType1, MilestoneType2;
         }
 
-        // ---------- J-Well ----------
+        // ---------- Well ----------
 
         [Fact]
         public async Task Well_grid_filter_paging_combos_get_update_and_admin_only_delete()
@@ -59,7 +59,7 @@ namespace PMIS.Tests
             Assert.Equal(1, (await GetJson(c, $"/api/Well/GetAllWellByProjectGUIDForCombo/{s.ProjectGUID}")).GetArrayLength());
         }
 
-        // ---------- J-WellReservoir ----------
+        // ---------- WellReservoir ----------
 
         [Fact]
         public async Task WellReservoir_replaces_the_selection_and_marks_the_target()
@@ -79,7 +79,7 @@ namespace PMIS.Tests
             Assert.False(rows.Single(x => x.GetProperty("reservoirID").GetInt32() == 2).GetProperty("isSelected").GetBoolean());
         }
 
-        // ---------- J-WellHole, J-WellHoleProgress ----------
+        // ---------- WellHole, WellHoleProgress ----------
 
         [Fact]
         public async Task WellHole_crud_with_paging_and_no_delete_once_approved()
@@ -136,7 +136,7 @@ namespace PMIS.Tests
             Assert.Equal("B-" + s.Tag, sheet.Cells[4, 1].Text);
         }
 
-        // ---------- J-WellMilestone ----------
+        // ---------- WellMilestone ----------
 
         [Fact]
         public async Task WellMilestone_syncs_the_selected_types_and_keeps_those_in_use()
@@ -170,7 +170,7 @@ namespace PMIS.Tests
             Assert.Equal(s.MilestoneType2, (await GetJson(c, $"/api/WellMilestone/{wm}")).GetProperty("wellMilestoneTypeID").GetInt32());
         }
 
-        // ---------- J-WellDrillPlan ----------
+        // ---------- WellDrillPlan ----------
 
         [Fact]
         public async Task WellDrillPlan_is_saved_on_the_draft_refused_on_the_active_plan_and_applied_to_it()
@@ -215,7 +215,7 @@ namespace PMIS.Tests
                 rows.EnumerateArray().Select(x => (x.GetProperty("reportNO").GetInt32(), x.GetProperty("drilledDepth").GetDecimal())).ToArray());
         }
 
-        // ---------- J-WellMilestonePlan ----------
+        // ---------- WellMilestonePlan ----------
 
         [Fact]
         public async Task WellMilestonePlan_saved_on_a_draft_and_applied_only_from_a_draft()
@@ -238,7 +238,7 @@ namespace PMIS.Tests
             Assert.Equal(2, (await GetJson(c, $"/api/Well/GetAllHaveMilestoneWellByProjectGUIDForCombo/{s.ProjectGUID}/{s.ActivePlan}")).GetArrayLength());
         }
 
-        // ---------- J-WellDrillProgress ----------
+        // ---------- WellDrillProgress ----------
 
         [Fact]
         public async Task WellDrillProgress_keeps_one_row_set_per_role_with_plan_and_comment_and_exports()
@@ -287,7 +287,7 @@ namespace PMIS.Tests
             await Ok(c.PostAsJsonAsync("/api/WellDrillProgress", new { ViewForUserTypeID = 4, UserGUID = Admin, WeeklyReportGUID = s.WeeklyReport, WellDrillProgresses = new[] { new { WellGUID = s.Well1, DrilledDepth = 5m } } }));
         }
 
-        // ---------- J-WellStatusReport ----------
+        // ---------- WellStatusReport ----------
 
         [Fact]
         public async Task WellStatusReport_saves_statuses_counts_done_wells_for_the_role_and_exports()
@@ -318,7 +318,7 @@ namespace PMIS.Tests
             Assert.Equal("\u202BDone " + s.Tag, sheet.Cells[4, 8].Text);
         }
 
-        // ---------- J-WellMilestoneProgress ----------
+        // ---------- WellMilestoneProgress ----------
 
         [Fact]
         public async Task WellMilestoneProgress_saves_finish_dates_with_evidence_shows_history_and_exports()

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace PMIS.Tests
 {
-    // Section A of JOBS.md: identity, access and menus (J-Login and J-ChangePassword are in StartTests).
+    // Identity, access and menus (Login and ChangePassword are in StartTests).
     [Collection("api")]
     public class IdentityTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace PMIS.Tests
 {
-    // Issues, solutions and their history (JOBS.md G), invoices and their steps (H), the maintenance recalculations (I).
+    // Issues, solutions and their history, invoices and their steps, the maintenance recalculations.
     [Collection("api")]
     public class IssuesAccountingTests
     {

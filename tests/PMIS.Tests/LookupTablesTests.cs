@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PMIS.Tests
 {
-    // The 33 standard lookup tables (JOBS.md section B): list (filter + paging headers, total in the body),
+    // The 33 standard lookup tables: list (filter + paging headers, total in the body),
     // GetForCombo, get, create, update, delete. Each controller names its list envelope differently.
     [Collection("api")]
     public class LookupTablesTests

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PMIS.Tests
 {
-    // Project set-up and planning (JOBS.md section D): projects, replans, work packages, baselines, weekly plans, milestones.
+    // Project set-up and planning: projects, replans, work packages, baselines, weekly plans, milestones.
     [Collection("api")]
     public class PlanningTests
     {
@@ -154,7 +154,7 @@ namespace PMIS.Tests
             return await client.PostAsync(url, form);
         }
 
-        // ---------- J-Project ----------
+        // ---------- Project ----------
 
         [Fact]
         public async Task Project_is_created_listed_read_and_updated()
@@ -221,7 +221,7 @@ namespace PMIS.Tests
             await Json(await plan.Client.PutAsJsonAsync("/api/Project/" + plan.Project, body));
         }
 
-        // ---------- J-ProjectReportGen ----------
+        // ---------- ProjectReportGen ----------
 
         // GenerateProjectReport rebuilds the reporting periods from the project start to the end of the active plan's
         // "--" baseline. Its InitializationTimeBehindLevel1/2 steps are raw T-SQL for SQL Server: on the PostgreSQL
@@ -260,7 +260,7 @@ namespace PMIS.Tests
             Assert.Equal("7", (await Get(client, "/api/Project/GenerateProjectReport/" + project)).GetString());
         }
 
-        // ---------- J-AppVersion, J-ProjectPortfolio ----------
+        // ---------- AppVersion, ProjectPortfolio ----------
 
         [Fact]
         public async Task AppVersion_is_PortalConfig_row_2()
@@ -284,7 +284,7 @@ namespace PMIS.Tests
             Assert.Empty((await Get(client, "/api/ProjectPortfolio/GetAllProjects/987654")).EnumerateArray());
         }
 
-        // ---------- J-UserTypeSchedule ----------
+        // ---------- UserTypeSchedule ----------
 
         [Fact]
         public async Task UserTypeSchedule_takes_the_default_pattern_and_is_replaced_by_a_posted_list()
@@ -320,7 +320,7 @@ namespace PMIS.Tests
             await Refused(client.GetAsync("/api/ProjectUserTypeSchedule"));
         }
 
-        // ---------- J-ProjectReplan ----------
+        // ---------- ProjectReplan ----------
 
         [Fact]
         public async Task Replan_is_activated_extended_deactivated_and_deleted()
@@ -375,7 +375,7 @@ namespace PMIS.Tests
             Assert.Equal(new[] { 12m, 24m, 36m }, weeks.Take(3).Select(w => w.GetProperty("planPercentComplete").GetDecimal()));
         }
 
-        // ---------- J-WorkPackage ----------
+        // ---------- WorkPackage ----------
 
         [Fact]
         public async Task WorkPackage_first_one_adds_the_whole_project_package_and_numbers_are_unique()
@@ -409,7 +409,7 @@ namespace PMIS.Tests
             await Refused(c.GetAsync("/api/WorkPackage"));
         }
 
-        // ---------- J-WorkPackageBaseline ----------
+        // ---------- WorkPackageBaseline ----------
 
         [Fact]
         public async Task WorkPackageBaseline_grids_list_every_package_and_saving_is_refused_once_the_plan_is_active()
@@ -477,7 +477,7 @@ namespace PMIS.Tests
             Assert.Equal(55m, weeks[5]);
         }
 
-        // ---------- J-WPWeeklyPlan ----------
+        // ---------- WPWeeklyPlan ----------
 
         [Fact]
         public async Task WeeklyPlan_lists_the_plan_weeks_saves_them_and_is_refused_once_the_plan_is_active()
@@ -502,7 +502,7 @@ namespace PMIS.Tests
                 new[] { new { WorkPackageBaselineID = plan.Baselines["WP1"], WeekNO = 1, PlanPercentComplete = 1 } })));
         }
 
-        // ---------- J-ProjectMilestone ----------
+        // ---------- ProjectMilestone ----------
 
         [Fact]
         public async Task ProjectMilestone_is_created_listed_updated_and_deleted()
@@ -533,7 +533,7 @@ namespace PMIS.Tests
             await Refused(client.DeleteAsync("/api/ProjectMilestone/" + Guid.Empty));
         }
 
-        // ---------- J-ProjectMilestoneImport ----------
+        // ---------- ProjectMilestoneImport ----------
 
         [Fact]
         public async Task ProjectMilestone_import_template_lists_the_types_and_upload_adds_milestones()
@@ -571,7 +571,7 @@ namespace PMIS.Tests
             await Refused(Upload(client, "/api/MilestoneType/UploadFile/" + Guid.Empty, filled));
         }
 
-        // ---------- J-MilestoneBaseline ----------
+        // ---------- MilestoneBaseline ----------
 
         [Fact]
         public async Task MilestoneBaseline_is_saved_sorted_exported_and_imported_within_the_plan()

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace PMIS.Tests
 {
-    // Section C of JOBS.md: the other reference data.
+    // The other reference data.
     [Collection("api")]
     public class ReferenceDataTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace PMIS.Tests
 {
-    // Section E of JOBS.md: weekly reports and their parts, on a project planned through the API (section D).
+    // Weekly reports and their parts, on a project planned through the API.
     [Collection("api")]
     public class WeeklyReportingTests
     {
