@@ -29,7 +29,7 @@ namespace PMIS.Domain.Repository.Accounting
             int UserTypeID = cUser == null ? -1 : cUser.UserTypeID;
             var Invoices = Context.Invoices.Where(w => w.isClosed == filterInvoice.isClosed);
             //admin and engineering deputy see all projects, other users their UserProjects
-            if (UserTypeID != 1 && UserTypeID != 2)
+            if (UserTypeID != (int)CommonPMIS.UserTypeEnum.Admin && UserTypeID != 2)
             {
                 Invoices = Invoices.Where(w => Context.UserProjects.Where(x => x.UserID == UserID && x.ProjectID == w.ProjectID).Count() > 0);
             }

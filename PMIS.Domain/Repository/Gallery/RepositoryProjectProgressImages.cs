@@ -49,7 +49,7 @@ namespace PMIS.Domain.Repository.Gallery
         {
             var cUser = Context.Users.Where(X => X.GUID == UserGUID).FirstOrDefault();
             int cUserID = cUser == null ? 0 : cUser.ID;
-            bool isAdmin = cUser != null && cUser.UserTypeID == 1;
+            bool isAdmin = cUser != null && cUser.UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin;
             return from ProjectProgressImage in Context.ProjectProgressImagess
                    join ProjectReport in Context.ProjectReports on ProjectProgressImage.ProjectReportID equals ProjectReport.ID
                    join Project in Context.Projects on ProjectReport.ProjectID equals Project.ID

@@ -77,7 +77,7 @@ namespace PMIS.Domain.Repository.Problem
             }
             var OpenIssues = Context.Issues.Where(w => w.IssueStatusID == 1);
             //admin and engineering deputy see all projects, other users their UserProjects
-            if (cUser.UserTypeID != 1 && cUser.UserTypeID != 2)
+            if (cUser.UserTypeID != (int)CommonPMIS.UserTypeEnum.Admin && cUser.UserTypeID != 2)
             {
                 OpenIssues = OpenIssues.Where(w => Context.UserProjects.Where(x => x.UserID == cUser.ID && x.ProjectID == w.ProjectID).Count() > 0);
             }

@@ -32,7 +32,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
             }
             //admin and engineering deputy see all projects (as in CheckWeekIsClosed), other users their UserProjects of the software
             return Context.Projects.Where(w => (ProjectPortfolioID == 0 || w.ProjectPortfolioID == ProjectPortfolioID)
-            && (User.UserTypeID == 1 || User.UserTypeID == 2
+            && (User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin || User.UserTypeID == 2
             || Context.UserProjects.Any(x => x.UserID == User.ID && x.ProjectID == w.ID && x.SoftwareID == SoftwareID)))
             .ToList();
         }
@@ -41,7 +41,7 @@ namespace PMIS.Domain.Repository.ProjectInfo
             var User = Context.Users.Where(x => x.GUID == Guid).FirstOrDefault();
             int UserID = User == null ? -1 : User.ID;
             int UserTypeID = User == null ? -1 : User.UserTypeID;
-            return Context.Projects.Where(w => UserTypeID == 1 || UserTypeID == 2
+            return Context.Projects.Where(w => UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin || UserTypeID == 2
             || Context.UserProjects.Any(x => x.UserID == UserID && x.ProjectID == w.ID))
             .Select(s => new ProjectForGrid()
             {

@@ -36,7 +36,7 @@ namespace PMIS.Domain.Repository.ProjectPortfolioInfo
             //admin and engineering deputy see all portfolios (as they see all projects), other users those of their UserProjects
             return (from ProjectPortfolio in Context.ProjectPortfolios
                     where ProjectPortfolio.isActive
-                    && (User.UserTypeID == 1 || User.UserTypeID == 2
+                    && (User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin || User.UserTypeID == 2
                     || Context.Projects.Any(p => p.ProjectPortfolioID == ProjectPortfolio.ID && Context.UserProjects.Any(x => x.UserID == User.ID && x.ProjectID == p.ID)))
                     select new Infrastructure.ViewModels.ProjectInfo.ProjectPortfolio
                     {

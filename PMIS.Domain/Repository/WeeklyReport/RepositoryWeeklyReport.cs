@@ -175,7 +175,7 @@ namespace PMIS.Domain.Repository.WeeklyReport
             var _User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
             if (_User == null)
                 return new List<PMIS.Infrastructure.ViewModels.WeeklyReport.WeeklyReportSummery>();
-            bool AllProjects = _User.UserTypeID == 1 || _User.UserTypeID == 2;
+            bool AllProjects = _User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin || _User.UserTypeID == 2;
 
             var _Projects = Context.Projects
                 .Where(w => w.ProjectPortfolioID == ProjectPortfolioID && (AllProjects || Context.UserProjects.Where(x => x.UserID == _User.ID && x.ProjectID == w.ID).Count() > 0))
@@ -224,7 +224,7 @@ namespace PMIS.Domain.Repository.WeeklyReport
             var _User = Context.Users.Where(w => w.GUID == UserGUID).FirstOrDefault();
             if (_User == null)
                 return 0;
-            bool AllProjects = _User.UserTypeID == 1 || _User.UserTypeID == 2;
+            bool AllProjects = _User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin || _User.UserTypeID == 2;
 
             var _ProjectReports = Context.ProjectReports
                 .Join(Context.Projects, ProjectReport => ProjectReport.ProjectID, Project => Project.ID, (ProjectReport, Project) => new { ProjectReport, Project })
