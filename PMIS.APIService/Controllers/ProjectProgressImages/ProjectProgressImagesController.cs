@@ -207,7 +207,7 @@ namespace PMIS.APIService.Controllers.ProjectProgressImages
             foreach (var file in Request.Form.Files)
             {
                 //Get Extention
-                FileExtention = file.FileName.Substring(file.FileName.LastIndexOf('.'), file.FileName.Length - file.FileName.LastIndexOf('.')).ToLower();
+                FileExtention = System.IO.Path.GetExtension(file.FileName).ToLower();
                 //Check File Type 
                 if (!FormatsCanBeUploaded.Contains(FileExtention))
                 {
@@ -260,7 +260,7 @@ namespace PMIS.APIService.Controllers.ProjectProgressImages
             {
                 string TempPath = _config["FoldersPath:TempPath"];
                 string _PreviewPath = _config["FoldersPath:DownloadTempPath"];
-                FileExtention = URL.Substring(URL.LastIndexOf('.'), URL.Length - URL.LastIndexOf('.')).ToLower();
+                FileExtention = System.IO.Path.GetExtension(URL).ToLower();
             }
 
             var result = await Task.Run(() =>

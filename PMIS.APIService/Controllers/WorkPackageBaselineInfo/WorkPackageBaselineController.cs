@@ -190,7 +190,7 @@ namespace PMIS.APIService.Controllers.WorkPackageBaselineInfo
             int AllCount = 0; decimal TotalPrice = 0;
             foreach (var FormFile in Request.Form.Files)
             {
-                string FileExtention = FormFile.FileName.Substring(FormFile.FileName.LastIndexOf('.'), FormFile.FileName.Length - FormFile.FileName.LastIndexOf('.')).ToLower();
+                string FileExtention = Path.GetExtension(FormFile.FileName).ToLower();
                 if (ExtentionAllow.Where(x => x == FileExtention).Count() > 0)
                     if (FormFile.Length > 0)
                     {
