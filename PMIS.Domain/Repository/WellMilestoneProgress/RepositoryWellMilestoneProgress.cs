@@ -219,12 +219,13 @@ namespace PMIS.Domain.Repository.WellMilestoneProgress
                     {
                         Directory.CreateDirectory(EvidencePath + Project.ID);
 
-                        string p = UploadFolder + Path.GetFileName(item.NewDocument);
-                        string p2 = EvidencePath + Project.ID + "/" + Path.GetFileName(item.NewDocument);
+                        string newDocument = Path.GetFileName(item.NewDocument);
+                        string p = UploadFolder + newDocument;
+                        string p2 = EvidencePath + Project.ID + "/" + newDocument;
 
                         if (System.IO.File.Exists(p))
                             System.IO.File.Move(p, p2);
-                        tWellMilestoneProgress.EvidenceFileName = Path.GetFileName(item.NewDocument);
+                        tWellMilestoneProgress.EvidenceFileName = newDocument;
                     }
                     else
                     {
