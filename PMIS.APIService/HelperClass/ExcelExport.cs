@@ -113,7 +113,6 @@ namespace PMIS.APIService.HelperClass
                                     {
                                         sheet.Cells[row, col].Value = rw[dc.ColumnName].ToString();
                                     }
-                                    col++;
                                     if (CurrentColumn != null)
                                     {
                                         if (CurrentColumn.isHiden)
@@ -133,6 +132,7 @@ namespace PMIS.APIService.HelperClass
                                             sheet.Cells[row, col].Style.Numberformat.Format = CurrentColumn.Format;
                                         }
                                     }
+                                    col++;
                                 }
                                 if (worksheet.AlternateRowColor)
                                 {
@@ -222,7 +222,6 @@ namespace PMIS.APIService.HelperClass
                                     {
                                         sheet.Cells[row, col].Value = rw[dc.ColumnName].ToString();
                                     }
-                                    col++;
                                     if (CurrentColumn != null)
                                     {
                                         if (CurrentColumn.isHiden)
@@ -242,6 +241,7 @@ namespace PMIS.APIService.HelperClass
                                             sheet.Cells[row, col].Style.Numberformat.Format = CurrentColumn.Format;
                                         }
                                     }
+                                    col++;
                                 }
                                 if (worksheet.AlternateRowColor)
                                 {
@@ -391,7 +391,6 @@ namespace PMIS.APIService.HelperClass
                                                 sheet.Cells[row, col].Value = rw[dc.ColumnName].ToString();
                                             }
                                         }
-                                        col++;
                                         if (CurrentColumn != null)
                                         {
                                             if (CurrentColumn.isHiden)
@@ -411,6 +410,7 @@ namespace PMIS.APIService.HelperClass
                                                 sheet.Cells[row, col].Style.Numberformat.Format = CurrentColumn.Format;
                                             }
                                         }
+                                        col++;
                                     }
                                     if (worksheet.AlternateRowColor)
                                     {
