@@ -38,7 +38,7 @@ namespace PMIS.Domain.Repository
 
         public T GetByGUID(Guid GUID)
         {
-            return this.Context.Set<T>().Find(GUID);
+            return this.Context.Set<T>().FirstOrDefault(e => EF.Property<Guid>(e, "GUID") == GUID);
         }
 
         public IQueryable<T> GetAll(int Skip = 0, int Take = 0, Expression<Func<T, bool>> perdicate = null)
