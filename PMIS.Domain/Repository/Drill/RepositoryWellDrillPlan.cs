@@ -32,12 +32,13 @@ namespace PMIS.Domain.Repository.Drill
                 return 1;
             var allowedReportsNo =
                 (from cProjectReport in Context.ProjectReports
-                 where cProjectReport.EffectiveReportDate >= cWorkPackageBaseline.WpBaselineStart
+                 where cProjectReport.ProjectID == cProject.ID
+                 && cProjectReport.EffectiveReportDate >= cWorkPackageBaseline.WpBaselineStart
                  && cProjectReport.EffectiveReportDate <= cWorkPackageBaseline.WpBaselineFinish
                  select cProjectReport.ReportNO).ToList();
 
-            var minWeekToDisplay = allowedReportsNo.Min();
-            var maxWeekToDisplay = allowedReportsNo.Max();
+            var minWeekToDisplay = allowedReportsNo.DefaultIfEmpty().Min();
+            var maxWeekToDisplay = allowedReportsNo.DefaultIfEmpty().Max();
 
             Context.WellDrillPlans.RemoveRange(cWell.WellDrillPlans.Where(w => w.ProjectReplanID == cProjectReplan.ID));
             Context.WellDrillPlans.AddRange(WellDrillPlanGeneral.WellDrillPlans.Select(s => new Entities.Drill.WellDrillPlan()
