@@ -25,6 +25,9 @@ namespace PMIS.Tests
             public HttpClient Client;
             public string Tag, ProjectGUID, WP1, WP2, Well1, Well2, ActivePlan, DraftPlan, WeeklyReport, Executor, Contractor;
             public int ProjectID, WellID1, WellID2, WeekNo, HoleID, CasingID, StatusWorking, StatusDone, MilestoneType1, MilestoneType2;
+            public System.Collections.Generic.Dictionary<string, HttpClient> Clients = new System.Collections.Generic.Dictionary<string, HttpClient>();
+            // the client signed in as that user: the API takes the caller from the token
+            public HttpClient As(string user) => Clients[user];
         }
 
         // ---------- Well ----------
@@ -53,7 +56,7 @@ namespace PMIS.Tests
             Assert.Equal("A2-" + s.Tag, one.GetProperty("name").GetString());
             Assert.Equal(s.WP2, one.GetProperty("workPackageGUID").GetString());
 
-            var refused = await c.DeleteAsync($"/api/Well/{s.Well2}/{s.Executor}");
+            var refused = await s.As(s.Executor).DeleteAsync($"/api/Well/{s.Well2}/{Admin}");
             Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
             Assert.Equal(HttpStatusCode.OK, (await c.DeleteAsync($"/api/Well/{s.Well2}/{Admin}")).StatusCode);
             Assert.Equal(1, (await GetJson(c, $"/api/Well/GetAllWellByProjectGUIDForCombo/{s.ProjectGUID}")).GetArrayLength());
@@ -112,19 +115,19 @@ namespace PMIS.Tests
             var start = DateTime.Today.AddDays(-10);
             await Ok(c.PostAsJsonAsync("/api/WellHole/SaveProgress", new { GUID = h1, WellGUID = s.Well1, StartDate = start, StartTime = "08:30:00", EndDate = start.AddDays(4), EndTime = "17:00:00", NonProductiveTime = 12, RealExactDepth = 505.5 }));
 
-            var forContractor = (await GetJson(c, $"/api/WellHole/WellHoleProgress/{s.ProjectGUID}/{s.Contractor}")).GetProperty("data");
+            var forContractor = (await GetJson(s.As(s.Contractor), $"/api/WellHole/WellHoleProgress/{s.ProjectGUID}/{s.Contractor}")).GetProperty("data");
             Assert.Equal(2, forContractor.GetArrayLength());
             var row = forContractor.EnumerateArray().Single(x => x.GetProperty("guid").GetString() == h1);
             Assert.Equal(505.5m, row.GetProperty("realExactDepth").GetDecimal());
             Assert.Equal(Persian(start), row.GetProperty("startShamsiDate").GetString());
             Assert.True(row.GetProperty("canEdit").GetBoolean());
             Assert.False(row.GetProperty("canApprove").GetBoolean());
-            var forExecutor = (await GetJson(c, $"/api/WellHole/WellHoleProgress/{s.ProjectGUID}/{s.Executor}")).GetProperty("data");
+            var forExecutor = (await GetJson(s.As(s.Executor), $"/api/WellHole/WellHoleProgress/{s.ProjectGUID}/{s.Executor}")).GetProperty("data");
             Assert.True(forExecutor.EnumerateArray().Single(x => x.GetProperty("guid").GetString() == h1).GetProperty("canApprove").GetBoolean());
             Assert.False(forExecutor.EnumerateArray().Single(x => x.GetProperty("guid").GetString() != h1).GetProperty("canApprove").GetBoolean());
 
             await Ok(c.GetAsync($"/api/WellHole/Approve/{h1}"));
-            forContractor = (await GetJson(c, $"/api/WellHole/WellHoleProgress/{s.ProjectGUID}/{s.Contractor}")).GetProperty("data");
+            forContractor = (await GetJson(s.As(s.Contractor), $"/api/WellHole/WellHoleProgress/{s.ProjectGUID}/{s.Contractor}")).GetProperty("data");
             row = forContractor.EnumerateArray().Single(x => x.GetProperty("guid").GetString() == h1);
             Assert.True(row.GetProperty("isApprove").GetBoolean());
             Assert.False(row.GetProperty("canEdit").GetBoolean());
@@ -194,6 +197,10 @@ namespace PMIS.Tests
             Assert.False(active[0].GetProperty("canEdit").GetBoolean());
             var planning = (await GetJson(c, $"/api/Well/GetAllWellByProjectGUIDForPlannigGrid/{s.ProjectGUID}/{s.ActivePlan}")).GetProperty("data");
             Assert.Equal(2, planning.GetArrayLength());
+
+            // a draft baseline that none of the project's reports falls in
+            await Ok(c.PostAsJsonAsync("/api/WorkPackageBaseline", new[] { new { WorkPackageGUID = s.WP2, WpBaselineNo = 1, WpPrice = 40m, WpBaselineStart = DateTime.Today.AddYears(20), WpBaselineFinish = DateTime.Today.AddYears(21) } }));
+            await Ok(c.PostAsJsonAsync("/api/WellDrillPlan", new { ProjectReplanGUID = s.DraftPlan, WellDrillPlans = new[] { new { WellID = s.WellID2, ReportNO = 1, DrilledDepth = 50m } } }));
         }
 
         [Fact]
@@ -257,7 +264,7 @@ namespace PMIS.Tests
             // the executor's version is separate; an update by GUID replaces the contractor's value
             var asExecutor = await GetJson(c, $"/api/WellDrillProgress/GetAllByProjectGUIDWeeklyReportGUID/{s.ProjectGUID}/{s.WeeklyReport}/{Admin}/3");
             Assert.All(asExecutor.GetProperty("wellDrillProgresses").EnumerateArray(), x => Assert.Equal(JsonValueKind.Null, x.GetProperty("drilledDepth").ValueKind));
-            await Ok(c.PostAsJsonAsync("/api/WellDrillProgress", new { ViewForUserTypeID = 4, UserGUID = s.Contractor, WeeklyReportGUID = s.WeeklyReport, WellDrillProgresses = new object[] { new { GUID = w1.GetProperty("guid").GetString(), WellGUID = s.Well1, DrilledDepth = 760m, NTPValue = 6m }, new { WellGUID = s.Well2, DrilledDepth = 10m } } }));
+            await Ok(s.As(s.Contractor).PostAsJsonAsync("/api/WellDrillProgress", new { ViewForUserTypeID = 4, UserGUID = s.Contractor, WeeklyReportGUID = s.WeeklyReport, WellDrillProgresses = new object[] { new { GUID = w1.GetProperty("guid").GetString(), WellGUID = s.Well1, DrilledDepth = 760m, NTPValue = 6m }, new { WellGUID = s.Well2, DrilledDepth = 10m } } }));
             var rows = (await GetJson(c, $"/api/WellDrillProgress/GetAllByProjectGUIDWeeklyReportGUID/{s.ProjectGUID}/{s.WeeklyReport}/{Admin}/4")).GetProperty("wellDrillProgresses");
             Assert.Equal(new[] { 760m, 10m }, rows.EnumerateArray().Select(x => x.GetProperty("drilledDepth").GetDecimal()).ToArray());
             Assert.Single((await GetJson(c, $"/api/Well/GetAllStartedWellByProjectGUIDForCombo/{s.ProjectGUID}")).EnumerateArray().Where(x => x.GetProperty("guid").GetString() == s.Well1));
@@ -266,7 +273,7 @@ namespace PMIS.Tests
             Assert.StartsWith("Project " + s.Tag, sheet.Cells[1, 1].Text);
             Assert.Equal(new[] { "A-" + s.Tag, "800", "760", "6" }, new[] { sheet.Cells[3, 2].Text, sheet.Cells[3, 4].Text, sheet.Cells[3, 5].Text, sheet.Cells[3, 6].Text });
             // depth reached by the contractor's rows (760 + 10) and by the plan (800), over the plan's final depth (800)
-            var percents = (await GetJson(c, $"/api/WellDrillProgress/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{s.Contractor}")).GetProperty("currentWeekPercents");
+            var percents = (await GetJson(s.As(s.Contractor), $"/api/WellDrillProgress/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{s.Contractor}")).GetProperty("currentWeekPercents");
             Assert.Equal((100m, 96.25m), (percents.GetProperty("plan").GetDecimal(), percents.GetProperty("actual").GetDecimal()));
         }
 
@@ -275,12 +282,13 @@ namespace PMIS.Tests
         {
             var s = await NewSiteAsync(plans: true, report: true, schedule: false);
             var c = s.Client;
-            var outside = await c.PostAsJsonAsync("/api/WellDrillProgress", new { ViewForUserTypeID = 4, UserGUID = s.Contractor, WeeklyReportGUID = s.WeeklyReport, WellDrillProgresses = new[] { new { WellGUID = s.Well1, DrilledDepth = 5m } } });
+            var outside = await s.As(s.Contractor).PostAsJsonAsync("/api/WellDrillProgress", new { ViewForUserTypeID = 4, UserGUID = s.Contractor, WeeklyReportGUID = s.WeeklyReport, WellDrillProgresses = new[] { new { WellGUID = s.Well1, DrilledDepth = 5m } } });
             Assert.Equal(HttpStatusCode.BadRequest, outside.StatusCode);
-            var status = await c.PostAsJsonAsync("/api/WellStatusReport", new { ViewForUserTypeID = 3, UserGUID = s.Executor, WeeklyReportGUID = s.WeeklyReport, WellStatusReports = new[] { new { WellGUID = s.Well1, CurrentWellDrillingStautsID = s.StatusWorking } } });
+            var status = await s.As(s.Executor).PostAsJsonAsync("/api/WellStatusReport", new { ViewForUserTypeID = 3, UserGUID = s.Executor, WeeklyReportGUID = s.WeeklyReport, WellStatusReports = new[] { new { WellGUID = s.Well1, CurrentWellDrillingStautsID = s.StatusWorking } } });
             Assert.Equal(HttpStatusCode.BadRequest, status.StatusCode);
             var deputy = await NewUserAsync(c, 2, s.Tag);
-            var milestones = await c.PostAsJsonAsync("/api/WellMilestoneProgress", new { ViewForUserTypeID = 4, UserGUID = deputy, WeeklyReportGUID = s.WeeklyReport, WellMilestoneProgresses = new object[0] });
+            var (asDeputy, _) = await _factory.LoginAsync("u2" + s.Tag, "pw");
+            var milestones = await asDeputy.PostAsJsonAsync("/api/WellMilestoneProgress", new { ViewForUserTypeID = 4, UserGUID = deputy, WeeklyReportGUID = s.WeeklyReport, WellMilestoneProgresses = new object[0] });
             Assert.Equal(HttpStatusCode.BadRequest, milestones.StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"/api/WellDrillProgress/GetAllByProjectGUIDWeeklyReportGUID/{s.ProjectGUID}/{Guid.NewGuid()}/{Admin}/4")).StatusCode);
             // the admin is not bound by the schedule
@@ -294,20 +302,20 @@ namespace PMIS.Tests
         {
             var s = await NewSiteAsync(plans: true, report: true);
             var c = s.Client;
-            await Ok(c.PostAsJsonAsync("/api/WellStatusReport", new { ViewForUserTypeID = 4, UserGUID = s.Contractor, WeeklyReportGUID = s.WeeklyReport, WellStatusReports = new[] { new { WellGUID = s.Well1, CurrentWellDrillingStautsID = s.StatusDone }, new { WellGUID = s.Well2, CurrentWellDrillingStautsID = s.StatusWorking } } }));
+            await Ok(s.As(s.Contractor).PostAsJsonAsync("/api/WellStatusReport", new { ViewForUserTypeID = 4, UserGUID = s.Contractor, WeeklyReportGUID = s.WeeklyReport, WellStatusReports = new[] { new { WellGUID = s.Well1, CurrentWellDrillingStautsID = s.StatusDone }, new { WellGUID = s.Well2, CurrentWellDrillingStautsID = s.StatusWorking } } }));
             var rows = (await GetJson(c, $"/api/WellStatusReport/GetAllByProjectGUIDWeeklyReportGUID/{s.ProjectGUID}/{s.WeeklyReport}/{Admin}/4")).GetProperty("wellStatusReports");
             Assert.Equal(s.StatusDone, rows.EnumerateArray().Single(x => x.GetProperty("wellGUID").GetString() == s.Well1).GetProperty("currentWellDrillingStautsID").GetInt32());
             var w2 = rows.EnumerateArray().Single(x => x.GetProperty("wellGUID").GetString() == s.Well2);
             Assert.Equal(s.StatusWorking, w2.GetProperty("currentWellDrillingStautsID").GetInt32());
 
-            var percents = (await GetJson(c, $"/api/WellStatusReport/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{s.Contractor}")).GetProperty("currentWeekPercents");
+            var percents = (await GetJson(s.As(s.Contractor), $"/api/WellStatusReport/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{s.Contractor}")).GetProperty("currentWeekPercents");
             var drilling = percents.GetProperty("currentCategoryCurrentWeekPercent")[0].GetProperty("wells").EnumerateArray().ToDictionary(x => x.GetProperty("title").GetString(), x => x.GetProperty("percent").GetDouble());
             Assert.Equal(50, drilling["Done"]);
             Assert.Equal(50, drilling["Not Done"]);
 
             // the contractor moves well 2 to done: the row is updated by its GUID
-            await Ok(c.PostAsJsonAsync("/api/WellStatusReport", new { ViewForUserTypeID = 4, UserGUID = s.Contractor, WeeklyReportGUID = s.WeeklyReport, WellStatusReports = new[] { new { GUID = w2.GetProperty("guid").GetString(), WellGUID = s.Well2, CurrentWellDrillingStautsID = s.StatusDone } } }));
-            percents = (await GetJson(c, $"/api/WellStatusReport/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{s.Contractor}")).GetProperty("currentWeekPercents");
+            await Ok(s.As(s.Contractor).PostAsJsonAsync("/api/WellStatusReport", new { ViewForUserTypeID = 4, UserGUID = s.Contractor, WeeklyReportGUID = s.WeeklyReport, WellStatusReports = new[] { new { GUID = w2.GetProperty("guid").GetString(), WellGUID = s.Well2, CurrentWellDrillingStautsID = s.StatusDone } } }));
+            percents = (await GetJson(s.As(s.Contractor), $"/api/WellStatusReport/GetCurrentWeekPercents/{s.ProjectGUID}/{s.WeeklyReport}/{s.Contractor}")).GetProperty("currentWeekPercents");
             var done = Assert.Single(percents.GetProperty("currentCategoryCurrentWeekPercent")[0].GetProperty("wells").EnumerateArray());
             Assert.Equal(("Done", 100d, 2), (done.GetProperty("title").GetString(), done.GetProperty("percent").GetDouble(), done.GetProperty("countOfWell").GetInt32()));
             // the administrator, who has no version, sees them as the executor does
@@ -398,6 +406,8 @@ namespace PMIS.Tests
             s.StatusDone = await Id(c, "/api/WellDrillingStauts", new { Name = "Done " + s.Tag, WellDrillingStatusCategoryID = 1, StepStatus = 100, RowOrder = 2 });
             s.Executor = await NewUserAsync(c, 3, s.Tag);
             s.Contractor = await NewUserAsync(c, 4, s.Tag);
+            s.Clients[s.Executor] = (await _factory.LoginAsync("u3" + s.Tag, "pw")).client;
+            s.Clients[s.Contractor] = (await _factory.LoginAsync("u4" + s.Tag, "pw")).client;
 
             var subject = "Project " + s.Tag;
             await Id(c, "/api/Project", new { ProjectTypeID = type, AreaID = area, ProjectCode = "P" + s.Tag, ProjectSubject = subject, ProjectActualStart = DateTime.Today.AddDays(-21), ReportPeriodTypeID = period, PreStartMilestoneID = preStart, CurrencyID = 1, ReportStartDayPeriod = 1, EffectiveDayPeriod = 4, IssueUserTypeID = 3, ProjectContractTypeID = contract, ProjectPortfolioID = 1 });
@@ -468,7 +478,9 @@ namespace PMIS.Tests
         {
             var name = "u" + userType + tag;
             await Ok(c.PostAsJsonAsync("/api/User", new { UserID = name, Name = "User", Family = tag, Password = "pw", isActive = true, UserTypeID = userType, PasswordExpire = false }));
-            return (await GetJson(c, "/api/User", ("filter", name))).GetProperty("data")[0].GetProperty("guid").GetString();
+            var guid = (await GetJson(c, "/api/User", ("filter", name))).GetProperty("data")[0].GetProperty("guid").GetString();
+            await Ok(c.PostAsJsonAsync("/api/UserSoftware", new { UserGUID = guid, SoftwareIDs = new[] { 1 } }));
+            return guid;
         }
 
         static string Persian(DateTime d)

@@ -28,7 +28,7 @@ namespace PMIS.Tests
             var (client, _) = await _factory.LoginAsync();
             var tag = Tag();
             var (guid, login) = await CreateUserAsync(client, tag, "Ali");
-            await CreateUserAsync(client, tag, "Bahar");
+            var (bahar, baharLogin) = await CreateUserAsync(client, tag, "Bahar");
 
             var page = await GetJson(client, "/api/User", ("filter", tag), ("pageSize", "1"), ("TakeIndex", "1"));
             Assert.Equal(2, page.GetProperty("totalCount").GetInt32());
@@ -42,6 +42,13 @@ namespace PMIS.Tests
             var put = await client.PutAsJsonAsync($"/api/User/{guid}", new { GUID = guid, UserID = login, Name = "Ali2", Family = "F", UserTypeID = 3, Password = "", isActive = true });
             Assert.Equal(HttpStatusCode.OK, put.StatusCode);
             Assert.Equal("Ali2", (await client.GetFromJsonAsync<JsonElement>($"/api/User/{guid}")).GetProperty("name").GetString());
+
+            // only the administrator writes accounts
+            var (ali, _) = await _factory.LoginAsync(login, "pw");
+            Assert.Equal(HttpStatusCode.BadRequest, (await ali.PutAsJsonAsync($"/api/User/{bahar}", new { GUID = bahar, UserID = baharLogin, Name = "B", Family = "F", UserTypeID = 1, Password = "", isActive = true })).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await ali.DeleteAsync($"/api/User/{bahar}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await ali.PostAsJsonAsync("/api/User", new { UserID = "boss" + tag, Name = "Boss", Family = tag, UserTypeID = 1, Password = "pw", isActive = true })).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await ali.PostAsJsonAsync("/api/User/ChangeUserProjects", new { UserGUID = bahar, SoftwareID = 1, ProjectGUIDs = new string[0] })).StatusCode);
 
             Assert.Equal(HttpStatusCode.OK, (await client.DeleteAsync($"/api/User/{guid}")).StatusCode);
             Assert.Equal(1, (await GetJson(client, "/api/User", ("filter", tag))).GetProperty("totalCount").GetInt32());

@@ -30,6 +30,9 @@ namespace PMIS.Tests
             public HttpClient Client;
             public string Project, WorkPackage, Executor, Contractor, MC, Outsider, Name;
             public int ExecutorCompany, ContractorCompany, Priority, IssueType, IssueCategory, WorkPackageType;
+            public System.Collections.Generic.Dictionary<string, HttpClient> Clients = new System.Collections.Generic.Dictionary<string, HttpClient>();
+            // the client signed in as that user: the API takes the caller from the token
+            public HttpClient As(string user) => user == AdminGUID ? Client : Clients[user];
         }
         static World _world;
         static PmisFactory _worldFactory;
@@ -55,6 +58,8 @@ namespace PMIS.Tests
                 w.Contractor = await UserAsync(c, w.Name + "co", 4);
                 w.MC = await UserAsync(c, w.Name + "mc", 5);
                 w.Outsider = await UserAsync(c, w.Name + "out", 3);
+                foreach (var (user, name) in new[] { (w.Executor, "ex"), (w.Contractor, "co"), (w.MC, "mc"), (w.Outsider, "out") })
+                    w.Clients[user] = (await _factory.LoginAsync(w.Name + name, "pw")).client;
 
                 w.Project = await ProjectAsync(c, w.Name + " project", period, 3);
                 foreach (var u in new[] { w.Executor, w.Contractor, w.MC })
@@ -92,7 +97,9 @@ namespace PMIS.Tests
             await PostId(c, "/api/User", new { UserID = name, Name = name, Family = "T", UserTypeID = type, Password = "pw", isActive = true, PasswordExpire = false });
             var req = new HttpRequestMessage(HttpMethod.Get, "/api/User");
             req.Headers.Add("filter", name);
-            return (await Json(await c.SendAsync(req))).GetProperty("data")[0].GetProperty("guid").GetString();
+            var guid = (await Json(await c.SendAsync(req))).GetProperty("data")[0].GetProperty("guid").GetString();
+            await Json(await c.PostAsJsonAsync("/api/UserSoftware", new { UserGUID = guid, SoftwareIDs = new[] { 1 } }));
+            return guid;
         }
 
         static async Task<string> ProjectAsync(HttpClient c, string name, int period, int issueUserType)
@@ -130,7 +137,7 @@ namespace PMIS.Tests
         }
 
         static Task<HttpResponseMessage> IssuePost(World w, string user, string title, bool escalated = false, string file = null) =>
-            w.Client.PostAsJsonAsync("/api/Issue", new
+            w.As(user).PostAsJsonAsync("/api/Issue", new
             {
                 ProjectGUID = w.Project, UserGUID = user, WorkPackageGUID = w.WorkPackage, RaisedByCompanyID = w.ContractorCompany, RaiseDate = DateTime.Today,
                 Title = title, Description = "d", Cause = "c", IssuePriorityID = w.Priority, IssueTypeID = w.IssueType, IssueCategoryID = w.IssueCategory,
@@ -141,12 +148,12 @@ namespace PMIS.Tests
         {
             var req = new HttpRequestMessage(HttpMethod.Post, "/api/Issue/GetAllIssueByProjectGUIDForGrid") { Content = JsonContent.Create(filter) };
             foreach (var (k, v) in headers) req.Headers.Add(k, v);
-            return await Json(await w.Client.SendAsync(req));
+            return await Json(await w.As((string)filter.GetType().GetProperty("UserGUID").GetValue(filter)).SendAsync(req));
         }
 
         static async Task<string> SolutionAsync(World w, string issue, string title, int company, string file = null)
         {
-            var r = await w.Client.PostAsJsonAsync("/api/Solution", new
+            var r = await w.As(w.Executor).PostAsJsonAsync("/api/Solution", new
             {
                 IssueGUID = issue, UserGUID = w.Executor, ResponsibleCompanyID = company, Title = title, Description = "d", DueDate = DateTime.Today.AddDays(10),
                 CausingChange = false, SolutionStatusID = 2, FileName = file
@@ -157,7 +164,7 @@ namespace PMIS.Tests
         }
 
         static Task<HttpResponseMessage> HistoryPost(World w, string solution, string user, int status, DateTime completion, string text) =>
-            w.Client.PostAsJsonAsync("/api/SolutionHistory", new { SolutionGUID = solution, UserGUID = user, SolutionStatusID = status, CompletionDate = completion, Description = text });
+            w.As(user).PostAsJsonAsync("/api/SolutionHistory", new { SolutionGUID = solution, UserGUID = user, SolutionStatusID = status, CompletionDate = completion, Description = text });
 
         static string TempDir(string configured) => Path.Combine(Directory.GetCurrentDirectory(), configured);
 
@@ -183,7 +190,7 @@ namespace PMIS.Tests
             var grid = await IssueGrid(w, new { ProjectGUID = w.Project, UserGUID = AdminGUID }, ("sortColumnName", "Title"), ("sortOrder", "asc"));
             Assert.Equal(new[] { tag + " crane broken", tag + " valves late" }, grid.GetProperty("data").EnumerateArray().Select(i => i.GetProperty("title").GetString()).Where(t => t.StartsWith(tag)));
 
-            var edit = await c.PutAsJsonAsync($"/api/Issue/{first}", new
+            var edit = await w.As(w.Executor).PutAsJsonAsync($"/api/Issue/{first}", new
             {
                 ProjectGUID = w.Project, UserGUID = w.Executor, WorkPackageGUID = w.WorkPackage, RaisedByCompanyID = w.ExecutorCompany, RaiseDate = DateTime.Today,
                 Title = tag + " valves very late", IssuePriorityID = w.Priority, IssueTypeID = w.IssueType, IssueCategoryID = w.IssueCategory, IssueStatusID = 1, FileName = ""
@@ -194,13 +201,13 @@ namespace PMIS.Tests
             Assert.Equal("", one.GetProperty("fileName").GetString());
             Assert.False(File.Exists(Path.Combine(Directory.GetCurrentDirectory(), url.TrimStart('/'))));
 
-            var open = (await Json(await c.GetAsync($"/api/Issue/GetOpenIssueCount/{w.Executor}"))).GetInt32();
-            Assert.Equal(HttpStatusCode.OK, (await c.GetAsync($"/api/Issue/CloseIssue/{first}/{w.Executor}")).StatusCode);
-            Assert.Equal(open - 1, (await Json(await c.GetAsync($"/api/Issue/GetOpenIssueCount/{w.Executor}"))).GetInt32());
+            var open = (await Json(await w.As(w.Executor).GetAsync($"/api/Issue/GetOpenIssueCount/{w.Executor}"))).GetInt32();
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Executor).GetAsync($"/api/Issue/CloseIssue/{first}/{w.Executor}")).StatusCode);
+            Assert.Equal(open - 1, (await Json(await w.As(w.Executor).GetAsync($"/api/Issue/GetOpenIssueCount/{w.Executor}"))).GetInt32());
             Assert.Equal(HttpStatusCode.OK, (await c.GetAsync($"/api/Issue/OpenIssue/{first}/{AdminGUID}")).StatusCode);
-            Assert.Equal(open, (await Json(await c.GetAsync($"/api/Issue/GetOpenIssueCount/{w.Executor}"))).GetInt32());
+            Assert.Equal(open, (await Json(await w.As(w.Executor).GetAsync($"/api/Issue/GetOpenIssueCount/{w.Executor}"))).GetInt32());
 
-            Assert.Equal(HttpStatusCode.OK, (await c.GetAsync($"/api/Issue/Delete/{second}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Executor).GetAsync($"/api/Issue/Delete/{second}/{w.Executor}")).StatusCode);
             grid = await IssueGrid(w, new { ProjectGUID = w.Project, UserGUID = AdminGUID }, ("filter", tag + " crane"));
             Assert.Equal(0, grid.GetProperty("totalCount").GetInt32());
         }
@@ -213,7 +220,7 @@ namespace PMIS.Tests
             var a = await IssueAsync(w, w.Executor, tag + " a", escalated: true);
             await IssueAsync(w, w.Executor, tag + " b");
             var c3 = await IssueAsync(w, w.Executor, tag + " c", escalated: true);
-            Assert.Equal(HttpStatusCode.OK, (await w.Client.GetAsync($"/api/Issue/CloseIssue/{c3}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Executor).GetAsync($"/api/Issue/CloseIssue/{c3}/{w.Executor}")).StatusCode);
             var all = new { ProjectGUID = w.Project, UserGUID = AdminGUID };
 
             string[] Titles(JsonElement g) => g.GetProperty("data").EnumerateArray().Select(i => i.GetProperty("title").GetString()).ToArray();
@@ -236,25 +243,33 @@ namespace PMIS.Tests
         {
             var w = await WorldAsync();
             var c = w.Client;
-            Assert.Equal(11, (await Json(await c.GetAsync($"/api/Issue/CheckUserTypeAccess/{w.Project}/{w.Executor}"))).GetInt32());
+            Assert.Equal(11, (await Json(await w.As(w.Executor).GetAsync($"/api/Issue/CheckUserTypeAccess/{w.Project}/{w.Executor}"))).GetInt32());
             Assert.Equal(12, (await Json(await c.GetAsync($"/api/Issue/CheckUserTypeAccess/{w.Project}/{AdminGUID}"))).GetInt32());
-            Assert.Equal(0, (await Json(await c.GetAsync($"/api/Issue/CheckUserTypeAccess/{w.Project}/{w.Contractor}"))).GetInt32());
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"/api/Issue/CheckUserTypeAccess/{w.Project}/{Guid.NewGuid()}")).StatusCode);
+            Assert.Equal(0, (await Json(await w.As(w.Contractor).GetAsync($"/api/Issue/CheckUserTypeAccess/{w.Project}/{w.Contractor}"))).GetInt32());
+            // the rights are the caller's, whichever user the request names
+            Assert.Equal(0, (await Json(await w.As(w.Contractor).GetAsync($"/api/Issue/CheckUserTypeAccess/{w.Project}/{AdminGUID}"))).GetInt32());
 
             var refused = await IssuePost(w, w.Contractor, w.Name + " not mine");
             Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
             Assert.Contains("Executor", await refused.Content.ReadAsStringAsync());
             var issue = await IssueAsync(w, w.Executor, w.Name + " rights");
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"/api/Issue/CloseIssue/{issue}/{w.Contractor}")).StatusCode);
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"/api/Issue/Delete/{issue}/{w.MC}")).StatusCode);
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.PostAsJsonAsync("/api/Solution", new
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Issue/CloseIssue/{issue}/{w.Contractor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.MC).GetAsync($"/api/Issue/Delete/{issue}/{w.MC}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.MC).GetAsync($"/api/Issue/Delete/{issue}/{AdminGUID}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Issue/CloseIssue/{issue}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Manual/OpenIssue/{issue}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).PostAsJsonAsync("/api/Solution", new
+            {
+                IssueGUID = issue, UserGUID = w.Executor, ResponsibleCompanyID = w.ContractorCompany, Title = "x", DueDate = DateTime.Today
+            })).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).PostAsJsonAsync("/api/Solution", new
             {
                 IssueGUID = issue, UserGUID = w.Contractor, ResponsibleCompanyID = w.ContractorCompany, Title = "x", DueDate = DateTime.Today
             })).StatusCode);
 
             // an issue with a solution cannot be deleted
             await SolutionAsync(w, issue, "keep", w.ExecutorCompany);
-            var blocked = await c.GetAsync($"/api/Issue/Delete/{issue}/{w.Executor}");
+            var blocked = await w.As(w.Executor).GetAsync($"/api/Issue/Delete/{issue}/{w.Executor}");
             Assert.Equal(HttpStatusCode.BadRequest, blocked.StatusCode);
             Assert.Contains("راهکار", await blocked.Content.ReadAsStringAsync());
         }
@@ -286,7 +301,7 @@ namespace PMIS.Tests
             Assert.Equal(0, none.GetProperty("totalCount").GetInt32());
 
             // the edit form sends the GUID back with the rest; the status stays, the file is dropped
-            var edit = await c.PutAsJsonAsync($"/api/Solution/{late}", new
+            var edit = await w.As(w.Executor).PutAsJsonAsync($"/api/Solution/{late}", new
             {
                 GUID = late, IssueGUID = issue, UserGUID = w.Executor, ResponsibleCompanyID = w.ContractorCompany, Title = "later one", DueDate = DateTime.Today.AddDays(20),
                 SolutionStatusID = 2, FileName = ""
@@ -297,8 +312,9 @@ namespace PMIS.Tests
             Assert.Equal(1, one.GetProperty("solutionStatusID").GetInt32());
             Assert.False(File.Exists(Path.Combine(TempDir("Files/Issue"), "" + await ProjectIdAsync(w), file)));
 
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"/api/Solution/Delete/{late}/{w.Contractor}")).StatusCode);
-            Assert.Equal(HttpStatusCode.OK, (await c.GetAsync($"/api/Solution/Delete/{late}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Solution/Delete/{late}/{w.Contractor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Solution/Delete/{late}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Executor).GetAsync($"/api/Solution/Delete/{late}/{w.Executor}")).StatusCode);
             Assert.Equal(1, (await Json(await c.PostAsJsonAsync("/api/Solution/GetAllSolutionByIssueGUIDForGrid", new { IssueGUID = issue }))).GetProperty("totalCount").GetInt32());
         }
 
@@ -314,9 +330,9 @@ namespace PMIS.Tests
             var executors = await SolutionAsync(w, issue, "executor's", w.ExecutorCompany);
 
             // who may write: the responsible type and those later in the flow
-            Assert.Equal(1, (await Json(await c.GetAsync($"/api/SolutionHistory/UserCanModifySolutionHistory/{contractors}/{w.Executor}"))).GetInt32());
-            Assert.Equal(1, (await Json(await c.GetAsync($"/api/SolutionHistory/UserCanModifySolutionHistory/{contractors}/{w.MC}"))).GetInt32());
-            Assert.Equal(0, (await Json(await c.GetAsync($"/api/SolutionHistory/UserCanModifySolutionHistory/{executors}/{w.Contractor}"))).GetInt32());
+            Assert.Equal(1, (await Json(await w.As(w.Executor).GetAsync($"/api/SolutionHistory/UserCanModifySolutionHistory/{contractors}/{w.Executor}"))).GetInt32());
+            Assert.Equal(1, (await Json(await w.As(w.MC).GetAsync($"/api/SolutionHistory/UserCanModifySolutionHistory/{contractors}/{w.MC}"))).GetInt32());
+            Assert.Equal(0, (await Json(await w.As(w.Contractor).GetAsync($"/api/SolutionHistory/UserCanModifySolutionHistory/{executors}/{w.Contractor}"))).GetInt32());
 
             Assert.Equal(HttpStatusCode.OK, (await HistoryPost(w, contractors, w.Contractor, 2, DateTime.Today.AddDays(-3), "ordered")).StatusCode);
             Assert.Equal(HttpStatusCode.OK, (await HistoryPost(w, contractors, w.Executor, 1, DateTime.Today.AddDays(30), "follow up")).StatusCode);
@@ -342,21 +358,23 @@ namespace PMIS.Tests
             var entry = newest.GetProperty("guid").GetString();
             Assert.Equal("follow up", (await Json(await c.GetAsync($"/api/SolutionHistory/{entry}"))).GetProperty("description").GetString());
             // its writer may edit it within the period
-            Assert.Equal(HttpStatusCode.OK, (await c.PostAsJsonAsync("/api/SolutionHistory", new { GUID = entry, SolutionGUID = contractors, UserGUID = w.Executor, SolutionStatusID = 1, CompletionDate = DateTime.Today.AddDays(30), Description = "follow up 2" })).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Executor).PostAsJsonAsync("/api/SolutionHistory", new { GUID = entry, SolutionGUID = contractors, UserGUID = w.Executor, SolutionStatusID = 1, CompletionDate = DateTime.Today.AddDays(30), Description = "follow up 2" })).StatusCode);
             Assert.Equal("follow up 2", (await Json(await c.GetAsync($"/api/SolutionHistory/{entry}"))).GetProperty("description").GetString());
             req = new HttpRequestMessage(HttpMethod.Get, $"/api/SolutionHistory/GetAllSolutionHistoryBySolutionGUIDForGrid/{contractors}");
             req.Headers.Add("filter", "order");
             Assert.Equal(1, (await Json(await c.SendAsync(req))).GetProperty("totalCount").GetInt32());
 
-            var blocked = await c.GetAsync($"/api/Solution/Delete/{contractors}/{w.Executor}");
+            var blocked = await w.As(w.Executor).GetAsync($"/api/Solution/Delete/{contractors}/{w.Executor}");
             Assert.Equal(HttpStatusCode.BadRequest, blocked.StatusCode);
             Assert.Contains("سابقه", await blocked.Content.ReadAsStringAsync());
 
             // nothing may be written on a closed issue
-            Assert.Equal(HttpStatusCode.OK, (await c.GetAsync($"/api/Issue/CloseIssue/{issue}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Executor).GetAsync($"/api/Issue/CloseIssue/{issue}/{w.Executor}")).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await HistoryPost(w, executors, w.Executor, 2, DateTime.Today, "closed")).StatusCode);
 
-            Assert.Equal(HttpStatusCode.OK, (await c.DeleteAsync($"/api/SolutionHistory/{entry}")).StatusCode);
+            // deleting an entry asks the same right as writing one: the admin, outside the flow, is refused; its writer is not
+            Assert.Equal(HttpStatusCode.BadRequest, (await c.DeleteAsync($"/api/SolutionHistory/{entry}")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Executor).DeleteAsync($"/api/SolutionHistory/{entry}")).StatusCode);
             Assert.Equal(1, (await Json(await c.GetAsync($"/api/SolutionHistory/GetAllSolutionHistoryBySolutionGUIDForGrid/{contractors}"))).GetProperty("totalCount").GetInt32());
         }
 
@@ -364,11 +382,11 @@ namespace PMIS.Tests
         {
             var req = new HttpRequestMessage(HttpMethod.Post, "/api/Invoice/GetAll") { Content = JsonContent.Create(filter) };
             foreach (var (k, v) in headers) req.Headers.Add(k, v);
-            return await Json(await w.Client.SendAsync(req));
+            return await Json(await w.As((string)filter.GetType().GetProperty("UserGUID").GetValue(filter)).SendAsync(req));
         }
 
         static async Task<string> InvoiceAsync(World w, string user, string title, int type = 1) =>
-            (await Json(await w.Client.PostAsJsonAsync("/api/Invoice", new { ProjectGUID = w.Project, UserGUID = user, RequestTitle = title, InvoiceTypeID = type }))).GetString();
+            (await Json(await w.As(user).PostAsJsonAsync("/api/Invoice", new { ProjectGUID = w.Project, UserGUID = user, RequestTitle = title, InvoiceTypeID = type }))).GetString();
 
         static async Task<JsonElement[]> StepsAsync(World w, string invoice) =>
             (await Json(await w.Client.GetAsync($"/api/InvoiceDetail/GetByInvoiceGUID/{invoice}"))).GetProperty("result").EnumerateArray().ToArray();
@@ -383,7 +401,7 @@ namespace PMIS.Tests
             await InvoiceAsync(w, AdminGUID, tag + " b", 2);
             Assert.Equal(Enumerable.Range(1, 8), (await StepsAsync(w, first)).Select(s => s.GetProperty("invoiceTitleID").GetInt32()));
             Assert.All(await StepsAsync(w, first), s => Assert.Equal(JsonValueKind.Null, s.GetProperty("letterDate").ValueKind));
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.PostAsJsonAsync("/api/Invoice", new { ProjectGUID = Guid.NewGuid(), UserGUID = w.Contractor, RequestTitle = "x", InvoiceTypeID = 1 })).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).PostAsJsonAsync("/api/Invoice", new { ProjectGUID = Guid.NewGuid(), UserGUID = w.Contractor, RequestTitle = "x", InvoiceTypeID = 1 })).StatusCode);
 
             string[] Titles(JsonElement g) => g.GetProperty("payload").EnumerateArray().Select(i => i.GetProperty("requestTitle").GetString()).Where(t => t.StartsWith(tag)).ToArray();
             var filter = new { UserGUID = AdminGUID, isClosed = false, ProjectName = w.Name };
@@ -408,19 +426,20 @@ namespace PMIS.Tests
             }
 
             Assert.Equal(HttpStatusCode.OK, (await c.GetAsync($"/api/Invoice/CheckUserForEdit/{AdminGUID}")).StatusCode);
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"/api/Invoice/CheckUserForEdit/{w.Contractor}")).StatusCode);
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.GetAsync($"/api/Invoice/CheckUserForEdit/{Guid.NewGuid()}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Invoice/CheckUserForEdit/{w.Contractor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Invoice/CheckUserForEdit/{AdminGUID}")).StatusCode);
 
             // eight steps: neither the creator nor another user may delete it, the finance secretary may
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.DeleteAsync($"/api/Invoice/{first}/{w.Contractor}")).StatusCode);
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.DeleteAsync($"/api/Invoice/{first}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).DeleteAsync($"/api/Invoice/{first}/{w.Contractor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Executor).DeleteAsync($"/api/Invoice/{first}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).DeleteAsync($"/api/Invoice/{first}/{AdminGUID}")).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await c.DeleteAsync($"/api/Invoice/{Guid.Empty}/{AdminGUID}")).StatusCode);
             Assert.Equal(HttpStatusCode.OK, (await c.DeleteAsync($"/api/Invoice/{first}/{AdminGUID}")).StatusCode);
             Assert.Equal(new[] { tag + " b" }, Titles(await InvoiceGrid(w, filter)));
         }
 
         static Task<HttpResponseMessage> StepPost(World w, string invoice, string user, int title, DateTime letter, decimal amount) =>
-            w.Client.PostAsJsonAsync("/api/InvoiceDetail", new
+            w.As(user).PostAsJsonAsync("/api/InvoiceDetail", new
             {
                 InvoiceGUID = invoice, ProjectGUID = w.Project, UserGUID = user, InvoiceTitleID = title, LetterNO = "L-" + title, LetterDate = letter.ToString("yyyy-MM-dd"),
                 Amount = amount, ConvertAmount = 1, CurrencyID = 1, Description = "step " + title, RequestTitle = w.Name + " steps", InvoiceTypeID = 1
@@ -433,7 +452,7 @@ namespace PMIS.Tests
             var c = w.Client;
             var day = DateTime.Today.AddDays(-20);
             var invoice = (await Json(await StepPost(w, null, w.Contractor, 1, day, 1000))).GetString();
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.PostAsJsonAsync("/api/InvoiceDetail", new
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).PostAsJsonAsync("/api/InvoiceDetail", new
             {
                 ProjectGUID = Guid.NewGuid(), UserGUID = w.Contractor, InvoiceTitleID = 1, LetterDate = "2026-01-01", Amount = 1, ConvertAmount = 1, CurrencyID = 1, InvoiceTypeID = 1
             })).StatusCode);
@@ -469,7 +488,8 @@ namespace PMIS.Tests
                 InvoiceGUID = invoice, ProjectGUID = w.Project, UserGUID = user, InvoiceTitleID = title, LetterNO = "E", LetterDate = letter.ToString("yyyy-MM-dd"),
                 Amount = 950, ConvertAmount = 1, CurrencyID = 1, RequestTitle = w.Name + " steps (secretary)", InvoiceTypeID = 2
             };
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.PutAsJsonAsync($"/api/InvoiceDetail/{step2}", Edit(w.Executor, 2, day.AddDays(5)))).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Executor).PutAsJsonAsync($"/api/InvoiceDetail/{step2}", Edit(w.Executor, 2, day.AddDays(5)))).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Executor).PutAsJsonAsync($"/api/InvoiceDetail/{step2}", Edit(AdminGUID, 2, day.AddDays(5)))).StatusCode);
             Assert.Equal(HttpStatusCode.OK, (await c.PutAsJsonAsync($"/api/InvoiceDetail/{step2}", Edit(AdminGUID, 2, day.AddDays(5)))).StatusCode);
             Assert.Equal(950m, (await StepsAsync(w, invoice))[1].GetProperty("amount").GetDecimal());
             Assert.Equal(2, (await StepsAsync(w, invoice))[1].GetProperty("invoiceTypeID").GetInt32());
@@ -479,16 +499,17 @@ namespace PMIS.Tests
             var closed = (await InvoiceGrid(w, new { UserGUID = AdminGUID, isClosed = true, ProjectName = w.Name })).GetProperty("payload").EnumerateArray().Single(i => i.GetProperty("guid").GetString() == invoice);
             Assert.Equal(940m, closed.GetProperty("payAmount").GetDecimal());
             var step8 = (await StepsAsync(w, invoice))[3].GetProperty("guid").GetString();
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.DeleteAsync($"/api/InvoiceDetail/{step3}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Executor).DeleteAsync($"/api/InvoiceDetail/{step3}/{w.Executor}")).StatusCode);
             Assert.Equal(HttpStatusCode.OK, (await c.DeleteAsync($"/api/InvoiceDetail/{step8}/{AdminGUID}")).StatusCode);
             Assert.Contains((await InvoiceGrid(w, new { UserGUID = AdminGUID, isClosed = false, ProjectName = w.Name })).GetProperty("payload").EnumerateArray(), i => i.GetProperty("guid").GetString() == invoice);
 
             // the last step goes by its creator or the secretary; the only step takes the invoice with it
-            Assert.Equal(HttpStatusCode.BadRequest, (await c.DeleteAsync($"/api/InvoiceDetail/{step3}/{w.Contractor}")).StatusCode);
-            Assert.Equal(HttpStatusCode.OK, (await c.DeleteAsync($"/api/InvoiceDetail/{step3}/{w.Executor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).DeleteAsync($"/api/InvoiceDetail/{step3}/{w.Contractor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).DeleteAsync($"/api/InvoiceDetail/{step3}/{AdminGUID}")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Executor).DeleteAsync($"/api/InvoiceDetail/{step3}/{w.Executor}")).StatusCode);
             Assert.Equal(HttpStatusCode.OK, (await c.DeleteAsync($"/api/InvoiceDetail/{step2}/{AdminGUID}")).StatusCode);
             var step1 = (await StepsAsync(w, invoice))[0].GetProperty("guid").GetString();
-            Assert.Equal(HttpStatusCode.OK, (await c.DeleteAsync($"/api/InvoiceDetail/{step1}/{w.Contractor}")).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await w.As(w.Contractor).DeleteAsync($"/api/InvoiceDetail/{step1}/{w.Contractor}")).StatusCode);
             Assert.Empty(await StepsAsync(w, invoice));
             Assert.Equal(HttpStatusCode.BadRequest, (await c.DeleteAsync($"/api/InvoiceDetail/{Guid.Empty}/{AdminGUID}")).StatusCode);
         }

@@ -278,7 +278,13 @@ namespace PMIS.Tests
 
             var mine = (await Get(client, "/api/ProjectPortfolio/GetAllByUserGUID/" + AdminGuid)).EnumerateArray().ToList();
             Assert.Contains(mine, p => p.GetProperty("id").GetInt32() == 1 && p.GetProperty("showWP").GetBoolean());
-            Assert.Empty((await Get(client, "/api/ProjectPortfolio/GetAllByUserGUID/" + Guid.NewGuid())).EnumerateArray());
+            // a contractor of no project who names the administrator still gets only their own portfolios: none
+            var userId = Unique("pfco");
+            await Post(client, "/api/User", new { UserID = userId, Name = "Port", Family = "Folio", UserTypeID = 4, Password = "pw", isActive = true, PasswordExpire = false });
+            var user = (await Get(client, "/api/User", ("filter", userId))).GetProperty("data")[0].GetProperty("guid").GetString();
+            await Post(client, "/api/UserSoftware", new { UserGUID = user, SoftwareIDs = new[] { 1 } });
+            var (contractor, _) = await _factory.LoginAsync(userId, "pw");
+            Assert.Empty((await Get(contractor, "/api/ProjectPortfolio/GetAllByUserGUID/" + AdminGuid)).EnumerateArray());
             Assert.Contains((await Get(client, "/api/ProjectPortfolio/GetAllForCombo")).EnumerateArray(), p => p.GetProperty("id").GetInt32() == 1);
             Assert.Contains((await Get(client, "/api/ProjectPortfolio/GetAllProjects/1")).EnumerateArray(), p => p.GetProperty("guid").GetString() == project);
             Assert.Empty((await Get(client, "/api/ProjectPortfolio/GetAllProjects/987654")).EnumerateArray());

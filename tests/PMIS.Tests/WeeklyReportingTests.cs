@@ -198,7 +198,6 @@ namespace PMIS.Tests
             await ReportAsync(p, 3);
             Assert.Contains("قبلا", await Refusal(await c.GetAsync($"/api/WeeklyReport/GenerateNewReport/{p.ProjectGuid}/{AdminGuid}/5")));
             Assert.Contains("هنوز آغاز نشده", await Refusal(await c.GetAsync($"/api/WeeklyReport/GenerateNewReport/{p.ProjectGuid}/{AdminGuid}/6")));
-            await Refusal(await c.GetAsync($"/api/WeeklyReport/GenerateNewReport/{p.ProjectGuid}/{Unknown}/4"));
 
             var page = new HttpRequestMessage(HttpMethod.Get, "/api/WeeklyReport/GetAllByProjectGUIDForGrid/" + p.ProjectGuid);
             page.Headers.Add("pageSize", "2"); page.Headers.Add("TakeIndex", "1");
@@ -224,10 +223,10 @@ namespace PMIS.Tests
 
             // time left: the admin always has a day, the contractor's window is open (days 0-40), the MC's not yet (days 45-50)
             Assert.Equal(1, (await Json(await c.GetAsync($"/api/WeeklyReport/GetTimeToEnd/{week5}/{AdminGuid}"))).GetProperty("dayToEnd").GetInt32());
-            var contractor = await Json(await c.GetAsync($"/api/WeeklyReport/GetTimeToEnd/{week5}/{p.Contractor4}"));
+            var contractor = await Json(await p.Contractor.GetAsync($"/api/WeeklyReport/GetTimeToEnd/{week5}/{p.Contractor4}"));
             Assert.Equal(0, contractor.GetProperty("dayToStart").GetInt32());
             Assert.InRange(contractor.GetProperty("dayToEnd").GetInt32(), 40, 41);
-            Assert.InRange((await Json(await c.GetAsync($"/api/WeeklyReport/GetTimeToEnd/{week5}/{p.MC5}"))).GetProperty("dayToStart").GetInt32(), 44, 45);
+            Assert.InRange((await Json(await p.MC.GetAsync($"/api/WeeklyReport/GetTimeToEnd/{week5}/{p.MC5}"))).GetProperty("dayToStart").GetInt32(), 44, 45);
 
             var components = await Json(await c.GetAsync("/api/WeeklyReport/CheckComponentCompleted/" + week5));
             Assert.Equal(21, components.GetArrayLength());
@@ -342,7 +341,9 @@ namespace PMIS.Tests
             Assert.EndsWith("_MC.pdf", comments.GetProperty("mcDownloadLink").GetString());
             Assert.Equal("", comments.GetProperty("executorDownloadLink").GetString());
 
-            Assert.Equal(HttpStatusCode.OK, (await p.Contractor.GetAsync($"/api/WR_Comment/RemoveFile/{week5}/{p.Contractor4}")).StatusCode);
+            // the file removed is the caller's own, whichever user the route names
+            Assert.Equal(HttpStatusCode.OK, (await p.Contractor.GetAsync($"/api/WR_Comment/RemoveFile/{week5}/{p.MC5}")).StatusCode);
+            Assert.EndsWith("_MC.pdf", (await Json(await p.Admin.GetAsync("/api/WR_Comment/GetAllComments/" + week5))).GetProperty("mcDownloadLink").GetString());
             Assert.False(File.Exists(Path.Combine(folder, name)));
             Assert.Equal("", (await Json(await p.Admin.GetAsync("/api/WR_Comment/GetAllComments/" + week5))).GetProperty("contractorDownloadLink").GetString());
         }
@@ -368,6 +369,7 @@ namespace PMIS.Tests
             // only the executor or the MC rejects the contractor's approval, only the executor the MC's, only the admin the executor's
             Assert.Contains("مجوز", await Refusal(await p.Contractor.GetAsync($"/api/WR_Comment/ContractorReject/{week5}/{p.Contractor4}")));
             Assert.Contains("مجوز", await Refusal(await p.MC.GetAsync($"/api/WR_Comment/MCReject/{week5}/{p.MC5}")));
+            Assert.Contains("مجوز", await Refusal(await p.Contractor.GetAsync($"/api/WR_Comment/ContractorReject/{week5}/{p.MC5}")));
             Assert.Equal(HttpStatusCode.OK, (await p.MC.GetAsync($"/api/WR_Comment/ContractorReject/{week5}/{p.MC5}")).StatusCode);
             var ids = (await Json(await p.Contractor.GetAsync($"/api/WR_WorkPackage/GetAllByProjectGUIDWeeklyReportGUID/{p.ProjectGuid}/{week5}/{p.Contractor4}/false/4")))
                 .GetProperty("resultObj").EnumerateArray().Select(x => x.GetProperty("id").GetInt32()).ToArray();
@@ -383,6 +385,7 @@ namespace PMIS.Tests
                 .GetProperty("selectedData").EnumerateArray(), x => Assert.False(x.GetProperty("notStarted").GetBoolean()));
             Assert.Contains("تایید شده", await Refusal(await p.Executor.PostAsJsonAsync("/api/WR_WorkPackage", WpRows(p, p.Executor3, 3, week5, 50, 20))));
             Assert.Contains("مجوز", await Refusal(await p.Executor.GetAsync($"/api/WR_Comment/ExecutorReject/{week5}/{p.Executor3}")));
+            Assert.Contains("مجوز", await Refusal(await p.Executor.GetAsync($"/api/WR_Comment/ExecutorReject/{week5}/{AdminGuid}")));
             Assert.Equal(HttpStatusCode.OK, (await p.Admin.GetAsync($"/api/WR_Comment/ExecutorReject/{week5}/{AdminGuid}")).StatusCode);
             await Json(await p.Executor.PostAsJsonAsync("/api/WR_WorkPackage", WpRows(p, p.Executor3, 3, week5, 50, 20)));
 

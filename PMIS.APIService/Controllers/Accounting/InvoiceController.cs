@@ -49,6 +49,7 @@ namespace PMIS.APIService.Controllers.Accounting
         [HttpPost("GetAll")]
         public async Task<IActionResult> GetAll([FromBody]FilterInvoice FilterInvoice,[FromHeader]HeaderHelper HeaderHelper)
         {
+            FilterInvoice.UserGUID = HttpContext.User.GetUserGUID();
             ToReturnInvoiceForGrid _AllInvoice = _unitofWork.InvoiceExtend
                                                             .GetAll(FilterInvoice,
                                                             HeaderHelper.TakeIndex,
@@ -62,6 +63,7 @@ namespace PMIS.APIService.Controllers.Accounting
         [HttpPost("DownloadExcelFile")]
         public async Task<IActionResult> DownloadExcelFile([FromBody]FilterInvoice FilterInvoice)
         {
+            FilterInvoice.UserGUID = HttpContext.User.GetUserGUID();
             Byte[] excel;
             FileInfo TemplateExcelFile = new FileInfo("ExportInvoiceTemplate.xlsx");
             ExcelPackage Package = new ExcelPackage(TemplateExcelFile);
@@ -129,7 +131,7 @@ namespace PMIS.APIService.Controllers.Accounting
         [HttpGet("CheckUserForEdit/{UserGUID}")]
         public async Task<IActionResult> CheckUserForEdit(Guid UserGUID)
         {
-            User user = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            User user = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             PortalConfig CheckSec = _unitofWork.PortalConfigs
                 .GetAll(0, 0, null)
                 .Where(w => w.KeyParam == "AccountSecretaryUserID")
@@ -152,7 +154,7 @@ namespace PMIS.APIService.Controllers.Accounting
             }
             PMIS.Domain.Entities.ProjectInfo.Project _Project = _unitofWork.ProjectExtend
                                           .GetByGUID(Invoice.ProjectGUID);
-            User CreateUser = _unitofWork.UserExtend.GetByGUID(Invoice.UserGUID);
+            User CreateUser = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             PMIS.Domain.Entities.Accounting.Invoice _Invoice = new PMIS.Domain.Entities.Accounting.Invoice();
             if (_Project == null)
             {
@@ -204,7 +206,7 @@ namespace PMIS.APIService.Controllers.Accounting
                 return await Task.Run(() => BadRequest());
             }
             var invoice = _unitofWork.InvoiceExtend.GetByGUID(GUID);
-            var GetUserByGuid = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            var GetUserByGuid = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var GetUserByID = _unitofWork.Users.Get(invoice.CreateUserID);
             PortalConfig CheckSec = _unitofWork.PortalConfigs
                 .GetAll(0, 0, null)

@@ -10,6 +10,7 @@ using PMIS.Infrastructure.ViewModels.Accounting;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using PMIS.APIService.HelperClass;
 
 namespace PMIS.APIService.Controllers.Accounting
 {
@@ -105,7 +106,7 @@ namespace PMIS.APIService.Controllers.Accounting
             { return await Task.Run(()=> BadRequest()); }
 
             var _Project = _unitofWork.ProjectExtend.GetByGUID(InvoiceDetail.ProjectGUID);
-            var _User = _unitofWork.UserExtend.GetByGUID(InvoiceDetail.UserGUID);
+            var _User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
 
             if (_User.UserTypeID == (int)CommonPMIS.UserTypeEnum.Contractor && InvoiceDetail.InvoiceTitleID > 1)
             {
@@ -273,7 +274,7 @@ namespace PMIS.APIService.Controllers.Accounting
         {
             if (!ModelState.IsValid)
             { return await Task.Run(()=> BadRequest()); }
-            var _User = _unitofWork.UserExtend.GetByGUID(InvoiceDetail.UserGUID);
+            var _User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var AccountSecretaryUserID = _unitofWork.PortalConfigs.GetAll().Where(w => w.KeyParam == "AccountSecretaryUserID").FirstOrDefault();
             if (_unitofWork.InvoiceDetailExtend.HasNextLevel(InvoiceDetail.InvoiceGUID.Value, InvoiceDetail.InvoiceTitleID)
                 && _User.ID != MyType.CInt(AccountSecretaryUserID.KeyValue))
@@ -345,7 +346,7 @@ namespace PMIS.APIService.Controllers.Accounting
 
             var exist = _unitofWork.InvoiceDetails.GetAll().Where(x => x.InvoiceID == InvoiceDetail.InvoiceID && x.InvoiceTitle.RowOrder > InvoiceDetail.InvoiceTitle.RowOrder).FirstOrDefault();
 
-            var _User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            var _User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var CreateUser = _unitofWork.Users.Get(InvoiceDetail.CreateUserID);
             var AccountSecretaryUserID = _unitofWork.PortalConfigs.GetAll().Where(w => w.KeyParam == "AccountSecretaryUserID").FirstOrDefault();
             if (exist != null)

@@ -85,6 +85,10 @@ namespace PMIS.APIService.Controllers.Athuntication
         [HttpPost("ChangeUserProjects")]
         public async Task<IActionResult> UserProjects([FromBody] UserProjects UserProjects)
         {
+            if (!CallerIsAdmin())
+            {
+                return await Task.Run(() => BadRequest("تنها مدیرسیستم مجاز به تعریف، ویرایش و حذف کاربران میباشد"));
+            }
             var UserTmp = _unitofWork.UserExtend.GetByGUID(UserProjects.UserGUID);
             if (UserTmp.UserProjects != null)
             {
@@ -281,6 +285,10 @@ namespace PMIS.APIService.Controllers.Athuntication
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] PMIS.Infrastructure.ViewModels.Athuntication.User.User _User)
         {
+            if (!CallerIsAdmin())
+            {
+                return await Task.Run(() => BadRequest("تنها مدیرسیستم مجاز به تعریف، ویرایش و حذف کاربران میباشد"));
+            }
 
             if (!ModelState.IsValid)
             {
@@ -317,6 +325,10 @@ namespace PMIS.APIService.Controllers.Athuntication
         [HttpPut("{GUID}")]
         public async Task<IActionResult> Put(Guid GUID, [FromBody] PMIS.Infrastructure.ViewModels.Athuntication.User.User User)
         {
+            if (!CallerIsAdmin())
+            {
+                return await Task.Run(() => BadRequest("تنها مدیرسیستم مجاز به تعریف، ویرایش و حذف کاربران میباشد"));
+            }
             if (!ModelState.IsValid)
             {
                 return await Task.Run(() => BadRequest());
@@ -350,6 +362,10 @@ namespace PMIS.APIService.Controllers.Athuntication
         [HttpDelete("{GUID}")]
         public async Task<IActionResult> Delete(Guid GUID)
         {
+            if (!CallerIsAdmin())
+            {
+                return await Task.Run(() => BadRequest("تنها مدیرسیستم مجاز به تعریف، ویرایش و حذف کاربران میباشد"));
+            }
 
             var User = _unitofWork.UserExtend.GetByGUID(GUID);
 
@@ -367,6 +383,11 @@ namespace PMIS.APIService.Controllers.Athuntication
 
 
 
+
+        private bool CallerIsAdmin()
+        {
+            return _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID()).UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin;
+        }
 
         /// <summary>
         /// دریافت منو های نرم  افزار برای کاربر 

@@ -40,7 +40,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         [HttpPost("GetAllIssueByProjectGUIDForGrid")]
         public async Task<IActionResult> GetAllIssueByProjectGUIDForGrid([FromBody]FilterIssue FilterIssue, [FromHeader]HeaderHelper HeaderHelper)
         {
-            var AllIssue = _unitofWork.IssueExtend.GetByProjectGUID(FilterIssue.ProjectGUID, FilterIssue.UserGUID,FilterIssue.isMyTask);
+            var AllIssue = _unitofWork.IssueExtend.GetByProjectGUID(FilterIssue.ProjectGUID, HttpContext.User.GetUserGUID(),FilterIssue.isMyTask);
 
             if (HeaderHelper.filter != null && HeaderHelper.filter != "null" && HeaderHelper.filter != "")
             {
@@ -143,7 +143,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         [HttpGet("GetOpenIssueCount/{UserGUID}")]
         public async Task<IActionResult> GetOpenIssueCount(Guid UserGUID)
         {
-            var _Issue = _unitofWork.IssueExtend.GetOpenIssuCount(UserGUID);
+            var _Issue = _unitofWork.IssueExtend.GetOpenIssuCount(HttpContext.User.GetUserGUID());
            
             var s = await Task.Run(() =>
             {
@@ -155,7 +155,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         public async Task<IActionResult> CheckUserTypeAccess(Guid ProjectGUID, Guid UserGUID)
         {
             var Project = _unitofWork.ProjectExtend.GetByGUID(ProjectGUID);
-            var user = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            var user = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var issueSecretaryUserID = _unitofWork.PortalConfigs.GetAll().Where(x =>x.KeyParam== "IssueSecretaryUserID").FirstOrDefault().KeyValue;
 
             if (Project==null || user == null)
@@ -212,7 +212,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 });
                 return InvalidState;
             }
-            var User = _unitofWork.UserExtend.GetByGUID(Issue.UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var Project = _unitofWork.ProjectExtend.GetByGUID(Issue.ProjectGUID);
             var issueSecretaryUserID = MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
 
@@ -283,7 +283,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             var _Issue = _unitofWork.IssueExtend.GetByGUID(GUID);
             var Project = _Issue.Project;
-            var User = _unitofWork.UserExtend.GetByGUID(Issue.UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var issueSecretaryUserID = MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
 
             if (User.UserTypeID != Project.IssueUserTypeID && User.ID != issueSecretaryUserID)
@@ -363,7 +363,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         {
 
             var _Issue = _unitofWork.IssueExtend.GetByGUID(GUID);
-            var User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var Project = _Issue.Project;
             var issueSecretaryUserID= MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
 
@@ -398,7 +398,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         {
 
             var _Issue = _unitofWork.IssueExtend.GetByGUID(GUID);
-            var User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var Project = _Issue.Project;
             var issueSecretaryUserID = MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
 
@@ -432,7 +432,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         public async Task<IActionResult> Delete(Guid GUID, Guid UserGUID)
         {
             var _Issue = _unitofWork.IssueExtend.GetByGUID(GUID);
-            var User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             var Project = _Issue.Project;
             var issueSecretaryUserID = MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
 

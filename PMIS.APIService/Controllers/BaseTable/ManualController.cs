@@ -191,7 +191,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             var ExsitIssue = _unitofWork.IssueExtend.GetByGUID(GUID);
 
             var Project = _unitofWork.ProjectExtend.GetByGUID(Issue.ProjectGUID);
-            var User = _unitofWork.UserExtend.GetByGUID(Issue.UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
 
             var SecretaryID = MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x=>x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
 
@@ -273,7 +273,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         public async Task<IActionResult> OpenIssue(Guid GUID, Guid UserGUID)
         {
             var ExsitIssue = _unitofWork.IssueExtend.GetByGUID(GUID);
-            var User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
 
             var Project = ExsitIssue.Project;
             var SecretaryID = MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);

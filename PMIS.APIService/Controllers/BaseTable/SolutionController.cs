@@ -120,7 +120,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 return await Task.Run(() => { return BadRequest(); });
             }
 
-            var User = _unitofWork.UserExtend.GetByGUID(Solution.UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
 
             var Issue = _unitofWork.IssueExtend.GetByGUID(Solution.IssueGUID);
             var ProjectObj = Issue.Project;
@@ -184,7 +184,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
             var _Solution = _unitofWork.SolutionExtend.GetByGUID(GUID);
 
-            var User = _unitofWork.UserExtend.GetByGUID(Solution.UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
 
             var ProjectObj = _Solution.Issue.Project;
             var _AssistanceID = MyType.CInt(_unitofWork.PortalConfigs.GetAll(0, 0, null).Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
@@ -274,7 +274,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         public async Task<IActionResult> Delete(Guid GUID, Guid UserGUID)
         {
             var _Solution = _unitofWork.SolutionExtend.GetByGUID(GUID);
-            var User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             
             var ProjectObj = _Solution.Issue.Project;
             var _AssistanceID = MyType.CInt(_unitofWork.PortalConfigs.GetAll(0, 0, null).Where(x => x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);

@@ -62,7 +62,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         public async Task<IActionResult> UserCanModifySolutionHistory(Guid SolutionGUID, Guid UserGUID)
         {
 
-            var AllSolutionHistory = _unitofWork.SolutionHistoryExtend.UserAllowToChangeHistory(SolutionGUID, UserGUID);
+            var AllSolutionHistory = _unitofWork.SolutionHistoryExtend.UserAllowToChangeHistory(SolutionGUID, HttpContext.User.GetUserGUID());
 
             var s = await Task.Run(() =>
             {
@@ -102,6 +102,7 @@ namespace PMIS.APIService.Controllers.BaseTable
                 return await Task.Run(() => { return BadRequest(); });
             }
 
+            SolutionHistory.UserGUID = HttpContext.User.GetUserGUID();
             var ErrorMessage = _unitofWork.SolutionHistoryExtend.SaveData(SolutionHistory);
 
             if (ErrorMessage.Code > 0)
@@ -122,6 +123,10 @@ namespace PMIS.APIService.Controllers.BaseTable
         public async Task<IActionResult> Delete(Guid GUID)
         {
             var _SolutionHistory = _unitofWork.SolutionHistoryExtend.GetByGUID(GUID);
+            if (_SolutionHistory != null && !_unitofWork.SolutionHistoryExtend.UserAllowToChangeHistory(_SolutionHistory.Solution.GUID, HttpContext.User.GetUserGUID()))
+            {
+                return await Task.Run(() => { return BadRequest("شما مجاز به انجام این عملیات نمی باشید."); });
+            }
 
             _unitofWork.SolutionHistories.Remove(_SolutionHistory);
             if (_unitofWork.Complete(true) == 0)

@@ -49,7 +49,7 @@ namespace PMIS.APIService.Controllers.BaseTable
         public async Task<IActionResult> WellHoleProgress(Guid ProjectGUID,Guid UserGUID, [FromHeader] HeaderHelper HeaderHelper)
         {
 
-            var AllWellHole = _unitofWork.WellHoleExtend.GetByProjectGUID(ProjectGUID,UserGUID);
+            var AllWellHole = _unitofWork.WellHoleExtend.GetByProjectGUID(ProjectGUID,HttpContext.User.GetUserGUID());
 
             var s = await Task.Run(() => Json(new { data = AllWellHole }));
             return s;
@@ -64,7 +64,7 @@ namespace PMIS.APIService.Controllers.BaseTable
             List<string> Columns1 = new List<string>();
             var SelectedWorksheets = new List<xlsWorksheet>();
 
-            var AllWellHole = _unitofWork.WellHoleExtend.GetByProjectGUID(ProjectGUID,UserGUID);
+            var AllWellHole = _unitofWork.WellHoleExtend.GetByProjectGUID(ProjectGUID,HttpContext.User.GetUserGUID());
             var WellHoleForExport = AllWellHole.Select(s => new WellHoleForExport()
             {
                 CasingName = s.CasingName,

@@ -58,7 +58,7 @@ namespace PMIS.APIService.Controllers.Dashboard
                 return await Task.Run(() => BadRequest());
             }
 
-            var _WeeklyReportSummeries = _unitofWork.WeeklyReportExtend.GetAllWeeklyReportSummery(UserGUID, ProjectPortfolioID, EffectiveShamsiDate.Replace("*", "/"));
+            var _WeeklyReportSummeries = _unitofWork.WeeklyReportExtend.GetAllWeeklyReportSummery(HttpContext.User.GetUserGUID(), ProjectPortfolioID, EffectiveShamsiDate.Replace("*", "/"));
             return await Task.Run(() => Json(_WeeklyReportSummeries));
         }
 
@@ -72,7 +72,7 @@ namespace PMIS.APIService.Controllers.Dashboard
         [HttpGet("GetAllSPIValue/{ProjectPortfolioID}/{UserGUID}/{EffectiveShamsiDate}")]
         public async Task<IActionResult> GetAllSPIValue(int ProjectPortfolioID, Guid UserGUID, string EffectiveShamsiDate)
         {
-            decimal _Result = _unitofWork.WeeklyReportExtend.GetSPIValue(ProjectPortfolioID, UserGUID, EffectiveShamsiDate.Replace("*","/"));
+            decimal _Result = _unitofWork.WeeklyReportExtend.GetSPIValue(ProjectPortfolioID, HttpContext.User.GetUserGUID(), EffectiveShamsiDate.Replace("*","/"));
             return await Task.Run(() => Json(_Result));
         }
 

@@ -155,7 +155,7 @@ namespace PMIS.APIService.Controllers.Drill
         [HttpDelete("{GUID}/{UserGUID}")]
         public async Task<IActionResult> Delete(Guid GUID, Guid UserGUID)
         {
-            if (_unitofWork.UserExtend.GetByGUID(UserGUID).UserTypeID != 1)
+            if (_unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID()).UserTypeID != 1)
             {
                 var _BadRequestObjectResult = await Task.Run(() => BadRequest("تنها مدیرسیستم مجاز به حذف چاه میباشد"));
                 return _BadRequestObjectResult;

@@ -20,6 +20,7 @@ using PMIS.Infrastructure.ViewModels;
 using PMIS.Domain.Repository;
 using PMIS.Infrastructure.ViewModels.Drill;
 using PMIS.Infrastructure.ViewModels.General;
+using PMIS.APIService.HelperClass;
 
 namespace PMIS.APIService.Controllers.Drill
 {
@@ -41,7 +42,7 @@ namespace PMIS.APIService.Controllers.Drill
         [HttpGet("GetAllByProjectGUIDWeeklyReportGUID/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}/{ViewForUserType}")]
         public async Task<IActionResult> GetAllByProjectGUIDWeeklyReportGUID(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, int ViewForUserType)
         {
-            var WellDrillProgresss = _unitofWork.WellDrillProgressExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, UserGUID, ViewForUserType);
+            var WellDrillProgresss = _unitofWork.WellDrillProgressExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID(), ViewForUserType);
             int SectionID = 8;
             if (WellDrillProgresss == null)
             {
@@ -82,7 +83,7 @@ namespace PMIS.APIService.Controllers.Drill
             var sheets = new List<xlsWorksheet>();
 
             var data = _unitofWork.WellDrillProgressExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID
-                , WeeklyReportGUID, UserGUID, ViewForUserType);
+                , WeeklyReportGUID, HttpContext.User.GetUserGUID(), ViewForUserType);
             var forExport = data.WellDrillProgresses.Select(s => new WellDrillProgressForExport
             {
                 DrilledDepth = s.DrilledDepth,
@@ -118,7 +119,7 @@ namespace PMIS.APIService.Controllers.Drill
         [HttpGet("GetCurrentWeekPercents/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}")]
         public async Task<IActionResult> GetCurrentWeekPercents(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID)
         {
-            CurrentWeekPercent CurrentWeekPercents = _unitofWork.WellDrillProgressExtend.GetCurrentWeekPercents(ProjectGUID, WeeklyReportGUID, UserGUID);
+            CurrentWeekPercent CurrentWeekPercents = _unitofWork.WellDrillProgressExtend.GetCurrentWeekPercents(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID());
             return await Task.Run(() => Json(new
             {
                 CurrentWeekPercents = CurrentWeekPercents,
@@ -128,6 +129,7 @@ namespace PMIS.APIService.Controllers.Drill
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] WellDrillProgressGeneral WellDrillProgressGeneral)
         {
+            WellDrillProgressGeneral.UserGUID = HttpContext.User.GetUserGUID();
             ErrorMessage ErrorMessage = _unitofWork.WellDrillProgressExtend.SaveData(WellDrillProgressGeneral);
             var weeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WellDrillProgressGeneral.WeeklyReportGUID);
             var projectReport = _unitofWork.ProjectReportExtend.GetProjectReportByWeeklyReportGUID(WellDrillProgressGeneral.WeeklyReportGUID);

@@ -20,6 +20,7 @@ using PMIS.Domain.Entities.Drill;
 using PMIS.Domain.Repository;
 using PMIS.Infrastructure.ViewModels.Drill;
 using PMIS.Infrastructure.ViewModels.General;
+using PMIS.APIService.HelperClass;
 
 namespace PMIS.APIService.Controllers.Drill
 {
@@ -41,7 +42,7 @@ namespace PMIS.APIService.Controllers.Drill
         [HttpGet("GetAllByProjectGUIDWeeklyReportGUID/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}/{ViewForUserType}")]
         public async Task<IActionResult> GetAllByProjectGUIDWeeklyReportGUID(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, int ViewForUserType)
         {
-            var WellStatusReports = _unitofWork.WellStatusReportExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, UserGUID, ViewForUserType);
+            var WellStatusReports = _unitofWork.WellStatusReportExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID(), ViewForUserType);
             return await Task.Run(() => Json(new
             {
                 WellStatusReports = WellStatusReports.WellStatusReports,
@@ -63,7 +64,7 @@ namespace PMIS.APIService.Controllers.Drill
             var sheets = new List<xlsWorksheet>();
 
             var data = _unitofWork.WellStatusReportExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID
-                , WeeklyReportGUID, UserGUID, ViewForUserType);
+                , WeeklyReportGUID, HttpContext.User.GetUserGUID(), ViewForUserType);
             var forExport = data.WellStatusReports.Select(s => new WellStatusReportForExport
             {
                 WellTypeName = s.WellTypeName,
@@ -102,7 +103,7 @@ namespace PMIS.APIService.Controllers.Drill
         [HttpGet("GetCurrentWeekPercents/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}")]
         public async Task<IActionResult> GetCurrentWeekPercents(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID)
         {
-            CurrentWeekPercent CurrentWeekPercents = _unitofWork.WellStatusReportExtend.GetCurrentWeekPercents(ProjectGUID, WeeklyReportGUID, UserGUID);
+            CurrentWeekPercent CurrentWeekPercents = _unitofWork.WellStatusReportExtend.GetCurrentWeekPercents(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID());
             return await Task.Run(() => Json(new
             {
                 CurrentWeekPercents = CurrentWeekPercents,
@@ -112,6 +113,7 @@ namespace PMIS.APIService.Controllers.Drill
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] WellStatusReportGeneral WellStatusReportGeneral)
         {
+            WellStatusReportGeneral.UserGUID = HttpContext.User.GetUserGUID();
             ErrorMessage ErrorMessage = _unitofWork.WellStatusReportExtend.SaveData(WellStatusReportGeneral);
             var weeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WellStatusReportGeneral.WeeklyReportGUID);
             var projectReport = _unitofWork.ProjectReportExtend.GetProjectReportByWeeklyReportGUID(WellStatusReportGeneral.WeeklyReportGUID);

@@ -46,7 +46,7 @@ namespace PMIS.APIService.Controllers.ProjectInfo
                 });
                 return o;
             }
-            var _AllProject = _unitofWork.ProjectExtend.GetByUserGUID(UserGUID, SoftwareID, ProjectPortfolioID).Select(s => new Infrastructure.ViewModels.ProjectInfo.ProjectForCombo() { GUID = s.GUID, Name = s.ProjectSubject })
+            var _AllProject = _unitofWork.ProjectExtend.GetByUserGUID(HttpContext.User.GetUserGUID(), SoftwareID, ProjectPortfolioID).Select(s => new Infrastructure.ViewModels.ProjectInfo.ProjectForCombo() { GUID = s.GUID, Name = s.ProjectSubject })
                 .OrderBy(o => o.Name);
             var output = await Task.Run(() =>
             {
@@ -178,7 +178,7 @@ namespace PMIS.APIService.Controllers.ProjectInfo
         [HttpGet("GetAllProjectByUserGUIDForGrid/{UserGUID}")]
         public async Task<IActionResult> GetAllProjectByUserGUIDForGrid(Guid UserGUID, [FromHeader]HeaderHelper HeaderHelper)
         {
-            var _AllProject = _unitofWork.ProjectExtend.GetAllProjectByUserGUIDForGrid(UserGUID);
+            var _AllProject = _unitofWork.ProjectExtend.GetAllProjectByUserGUIDForGrid(HttpContext.User.GetUserGUID());
             if (HeaderHelper.filter != null && HeaderHelper.filter != "null" && HeaderHelper.filter!="")
             {
                 _AllProject = _AllProject.Where(w => w.ProjectSubject.Contains(HeaderHelper.filter));

@@ -7,6 +7,7 @@ using PMIS.Domain.Repository;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using PMIS.APIService.HelperClass;
 
 namespace PMIS.APIService.Controllers.ProjectInfo
 {
@@ -25,7 +26,7 @@ namespace PMIS.APIService.Controllers.ProjectInfo
         [HttpGet("GetAllByUserGUID/{UserGUID}")]
         public async Task<IActionResult> GetAll(Guid UserGUID)
         {
-            var _AllUserProjectPortfolio = _unitofWork.ProjectPortfolioExtend.GetUserProjectPortfolio(UserGUID);
+            var _AllUserProjectPortfolio = _unitofWork.ProjectPortfolioExtend.GetUserProjectPortfolio(HttpContext.User.GetUserGUID());
             var output = await Task.Run(() =>
             {
                 return Json(_AllUserProjectPortfolio);

@@ -63,7 +63,7 @@ namespace PMIS.APIService.Controllers.ProjectInfo
         public async Task<IActionResult> ExtendProjectPeriod(Guid ProjectReplaneGUID,Guid UserGUID,string EndDate)
         {
             DateTime _EndDate = Convert.ToDateTime(EndDate.Replace("*","/"));
-            string _AllProjectReplan = _unitofWork.ProjectReplanExtend.ProjectExtendtCurrentPlan(ProjectReplaneGUID,UserGUID,EndDate);
+            string _AllProjectReplan = _unitofWork.ProjectReplanExtend.ProjectExtendtCurrentPlan(ProjectReplaneGUID,HttpContext.User.GetUserGUID(),EndDate);
             _unitofWork.Complete(true);
 
             if (_AllProjectReplan == "OK") 
@@ -94,6 +94,7 @@ namespace PMIS.APIService.Controllers.ProjectInfo
         [HttpPost]
         public async Task<IActionResult> Post([FromBody]PMIS.Infrastructure.ViewModels.ProjectInfo.ProjectReplan ProjectReplan)
         {
+            ProjectReplan.UserGUID = HttpContext.User.GetUserGUID();
             if (!ModelState.IsValid)
                 return await Task.Run(() => BadRequest());
 

@@ -57,7 +57,7 @@ namespace PMIS.APIService.Controllers.ProjectProgressImages
         public async Task<IActionResult> GetAllByProjectGUIDWeeklyReportGUID(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID)
         {
             string DownloadProjectGalleryPath = _config["FoldersPath:DownloadProjectGalleryPath"];
-            var GalleryData = _unitofWork.ProjectProgressImageExtend.GetAll(ProjectGUID, WeeklyReportGUID, UserGUID, DownloadProjectGalleryPath);
+            var GalleryData = _unitofWork.ProjectProgressImageExtend.GetAll(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID(), DownloadProjectGalleryPath);
             var result = await Task.Run(() =>
             {
                 return Json(
@@ -90,7 +90,7 @@ namespace PMIS.APIService.Controllers.ProjectProgressImages
         [HttpPost]
         public async Task<IActionResult> Post([FromBody]PMIS.Infrastructure.ViewModels.Gallery.ProjectProgressImages objInput)
         {
-            var Userobj = _unitofWork.UserExtend.GetByGUID(objInput.UserGUID);
+            var Userobj = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             if (Userobj == null)
             {
                 var errorResult = await Task.Run(() =>

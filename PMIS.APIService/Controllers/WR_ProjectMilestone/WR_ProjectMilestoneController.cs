@@ -17,6 +17,7 @@ using PMIS.Infrastructure.ViewModels;
 using PMIS.Infrastructure.ViewModels.Athuntication;
 using PMIS.Infrastructure.ViewModels.WeeklyReport;
 using static PMIS.Infrastructure.MyType;
+using PMIS.APIService.HelperClass;
 
 namespace PMIS.APIService.Controllers.WR_ProjectMilestone
 {
@@ -39,6 +40,7 @@ namespace PMIS.APIService.Controllers.WR_ProjectMilestone
         [HttpPost("GetAllByProjectGUIDWeeklyReportGUID")]
         public async Task<IActionResult> GetAllByProjectGUIDWeeklyReportGUID([FromBody] FilterWR_ProjectMilestone FilterWR_ProjectMilestone)
         {
+            FilterWR_ProjectMilestone.UserGUID = HttpContext.User.GetUserGUID();
             var EvidenceDownloadURL = _config["FoldersPath:EvidenceDownloadURL"];
             var PreviewDownloadURL = _config["FoldersPath:PreviewDownloadURL"];
             WR_ProjectMilestoneGeneral WR_ProjectMilestones = _unitofWork.WR_ProjectMilestoneExtend.GetAllByProjectGUIDWeeklyReportGUID(FilterWR_ProjectMilestone, EvidenceDownloadURL, PreviewDownloadURL);
@@ -74,6 +76,7 @@ namespace PMIS.APIService.Controllers.WR_ProjectMilestone
         [HttpPost("DownloadExcelFile")]
         public async Task<FileResult> DownloadExcelFile([FromBody] FilterWR_ProjectMilestone FilterWR_ProjectMilestone)
         {
+            FilterWR_ProjectMilestone.UserGUID = HttpContext.User.GetUserGUID();
             var fileInfo = new System.IO.FileInfo(@"ExportWRProjectMilestoneTemplate.xlsx");
             byte[] excel;
 
@@ -124,6 +127,7 @@ namespace PMIS.APIService.Controllers.WR_ProjectMilestone
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] WR_ProjectMilestoneGeneral WR_ProjectMilestoneGeneral)
         {
+            WR_ProjectMilestoneGeneral.UserGUID = HttpContext.User.GetUserGUID();
             var UploadFolder = _config["FoldersPath:UploadFolder"];
             var EvidencePath = _config["FoldersPath:EvidencePath"];
 
@@ -150,7 +154,7 @@ namespace PMIS.APIService.Controllers.WR_ProjectMilestone
         {
             string FileExtention = "";
             var FilesFolder = _config["FoldersPath:UploadFolder"];
-            PMIS.Domain.Entities.Athuntication.User user = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            PMIS.Domain.Entities.Athuntication.User user = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
 
             int Version = user.UserTypeID == (int)CommonPMIS.UserTypeEnum.Admin ? 1 : user.UserType.Version.HasValue ? user.UserType.Version.Value : 0;
             var WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);

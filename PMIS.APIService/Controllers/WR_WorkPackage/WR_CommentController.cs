@@ -12,6 +12,7 @@ using PMIS.Domain.Entities.WeeklyReport;
 using PMIS.Domain.Repository;
 using PMIS.Infrastructure.ViewModels;
 using PMIS.Infrastructure;
+using PMIS.APIService.HelperClass;
 
 namespace PMIS.APIService.Controllers.WR_WorkPackage
 {
@@ -72,6 +73,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpPost("SaveConfirm")]
         public async Task<IActionResult> SaveConfirm([FromBody] Infrastructure.ViewModels.WeeklyReport.WR_Comment WR_Comment)
         {
+            WR_Comment.UserGUID = HttpContext.User.GetUserGUID();
             Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WR_Comment.WeeklyReportGUID);
             Domain.Entities.ProjectInfo.ProjectReport ProjectReport = WeeklyReport.ProjectReports.FirstOrDefault();
             Domain.Entities.ProjectInfo.Project Project = WeeklyReport.Project;
@@ -224,7 +226,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         public async Task<IActionResult> ContractorReject(Guid WeeklyReportGUID, Guid UserGUID)
         {
             Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
-            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             int? Version = User.UserType.Version;
             if (User.UserTypeID != 3 && User.UserTypeID != 5)
             {
@@ -243,7 +245,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         public async Task<IActionResult> MCReject(Guid WeeklyReportGUID, Guid UserGUID)
         {
             Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
-            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             int? Version = User.UserType.Version;
             if (User.UserTypeID != 3)
             {
@@ -262,7 +264,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         public async Task<IActionResult> ExecutorReject(Guid WeeklyReportGUID, Guid UserGUID)
         {
             Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
-            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             int? Version = User.UserType.Version;
             if (User.UserTypeID != 1)
             {
@@ -286,7 +288,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
             string FileUploadPath = _config["FoldersPath:WeeklyFilesUploadFolder"];
             string FileDownloadPath = _config["FoldersPath:WeeklyFilesDownloadFolder"];
             Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
-            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             int Version = User.UserType.Version.HasValue ? User.UserType.Version.Value : 0;
             if (!_unitofWork.WeeklyReportExtend.RemoveAllWeeklyReportFile(WeeklyReport.ID, Version))
             {
@@ -337,7 +339,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         public async Task<IActionResult> RemoveFile(Guid WeeklyReportGUID, Guid UserGUID)
         {
             Domain.Entities.WeeklyReport.WeeklyReport WeeklyReport = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
-            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            Domain.Entities.Athuntication.User User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             int Version = User.UserType.Version.HasValue ? User.UserType.Version.Value : 0;
             if (!_unitofWork.WeeklyReportExtend.RemoveAllWeeklyReportFile(WeeklyReport.ID, Version))
             {

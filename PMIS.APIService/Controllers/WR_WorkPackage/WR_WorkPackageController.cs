@@ -70,7 +70,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
 
                 }
             }
-            WR_WorkPackageGeneral WR_WorkPackages = _unitofWork.WR_WorkPackageExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, UserGUID, IsWBS, ViewForUserTypeID);
+            WR_WorkPackageGeneral WR_WorkPackages = _unitofWork.WR_WorkPackageExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID(), IsWBS, ViewForUserTypeID);
             int SectionID = 1;
             if (IsWBS)
             {
@@ -114,7 +114,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
                 });
 
             }
-            WR_WorkPackageGeneralAllVersion WR_WorkPackages = _unitofWork.WR_WorkPackageExtend.GetAllByProjectGUIDWeeklyReportGUIDAllVersion(ProjectGUID, WeeklyReportGUID, UserGUID, IsWBS);
+            WR_WorkPackageGeneralAllVersion WR_WorkPackages = _unitofWork.WR_WorkPackageExtend.GetAllByProjectGUIDWeeklyReportGUIDAllVersion(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID(), IsWBS);
             int SectionID = 1;
             if (IsWBS)
             {
@@ -139,7 +139,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpGet("GetCurrentWeekPercents/{ProjectGUID}/{WeeklyReportGUID}/{UserGUID}/{IsWBS}/{ViewForUserTypeID}")]
         public async Task<IActionResult> GetCurrentWeekPercents(Guid ProjectGUID, Guid WeeklyReportGUID, Guid UserGUID, bool isWBS, int ViewForUserTypeID)
         {
-            CurrentWeekPercent CurrentWeekPercents = _unitofWork.WR_WorkPackageExtend.GetCurrentWeekPercents(ProjectGUID, WeeklyReportGUID, UserGUID, isWBS, ViewForUserTypeID);
+            CurrentWeekPercent CurrentWeekPercents = _unitofWork.WR_WorkPackageExtend.GetCurrentWeekPercents(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID(), isWBS, ViewForUserTypeID);
             return await Task.Run(() =>
             {
                 return Json(new { resultObj = CurrentWeekPercents });
@@ -181,7 +181,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
             var frozenRows = new List<string>();
             List<xlsWorksheet> wsList = new List<xlsWorksheet>();
 
-            WR_WorkPackageGeneral WR_WorkPackages = _unitofWork.WR_WorkPackageExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, UserGUID, IsWBS, ViewForUserTypeID);
+            WR_WorkPackageGeneral WR_WorkPackages = _unitofWork.WR_WorkPackageExtend.GetAllByProjectGUIDWeeklyReportGUID(ProjectGUID, WeeklyReportGUID, HttpContext.User.GetUserGUID(), IsWBS, ViewForUserTypeID);
 
             List<WR_WorkPackageForExport> WR_WorkPackageForGrids = WR_WorkPackages.WR_WorkPackages.Select(s => new WR_WorkPackageForExport()
             {
@@ -253,6 +253,7 @@ namespace PMIS.APIService.Controllers.WR_WorkPackage
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] WR_WorkPackageGeneral WR_WorkPackageGeneral)
         {
+            WR_WorkPackageGeneral.UserGUID = HttpContext.User.GetUserGUID();
             if (WR_WorkPackageGeneral.IsWBS == false)
             {
                 var PermisionResult = _unitofWork.UserExtend.UserPermission(61, null);

@@ -136,7 +136,7 @@ namespace PMIS.APIService.Controllers.WeeklyReport
         [HttpGet("GetTimeToEnd/{WeeklyReportGUID}/{UserGUID}")]
         public async Task<IActionResult> GetTimeToEnd(Guid WeeklyReportGUID, Guid UserGUID)
         {
-            PMIS.Infrastructure.ViewModels.WeeklyReport.TimeToEnd _WeeklyReports = _unitofWork.WeeklyReportExtend.GetTimeToEnd(WeeklyReportGUID, UserGUID);
+            PMIS.Infrastructure.ViewModels.WeeklyReport.TimeToEnd _WeeklyReports = _unitofWork.WeeklyReportExtend.GetTimeToEnd(WeeklyReportGUID, HttpContext.User.GetUserGUID());
             return await Task.Run(() =>
             {
                 return Json(_WeeklyReports);
@@ -145,7 +145,7 @@ namespace PMIS.APIService.Controllers.WeeklyReport
         [HttpGet("GenerateNewReport/{ProjectGUID}/{UserGUID}/{WeekNo}")]
         public async Task<IActionResult> GenerateNewReport(Guid ProjectGUID, Guid UserGUID, int WeekNo)
         {
-            PMIS.Infrastructure.ViewModels.ErrorMessage _WeeklyReports = _unitofWork.WeeklyReportExtend.GenerateNewReport(ProjectGUID, UserGUID, WeekNo);
+            PMIS.Infrastructure.ViewModels.ErrorMessage _WeeklyReports = _unitofWork.WeeklyReportExtend.GenerateNewReport(ProjectGUID, HttpContext.User.GetUserGUID(), WeekNo);
             if (_WeeklyReports.Code > 0)
             {
                 return await Task.Run(() =>

@@ -18,6 +18,7 @@ using PMIS.Infrastructure.ViewModels;
 using PMIS.Infrastructure.ViewModels.Drill;
 using PMIS.Infrastructure.ViewModels.WeeklyReport;
 using System.Collections.Generic;
+using PMIS.APIService.HelperClass;
 
 namespace PMIS.APIService.Controllers.WellMilestoneProgress
 {
@@ -47,6 +48,7 @@ namespace PMIS.APIService.Controllers.WellMilestoneProgress
 
             if (FilterWellMilestoneProgress == null)
                 return await Task.Run(() => BadRequest());
+            FilterWellMilestoneProgress.UserGUID = HttpContext.User.GetUserGUID();
 
             WellMilestoneProgressGeneral WellMilestoneProgress = _unitofWork.WellMilestoneProgressExtend.GetAllByProjectGUIDWeeklyReportGUID(FilterWellMilestoneProgress, downloadWellMilestoneEvidence, downloadPreviewURL);
             string Comment = "";
@@ -58,6 +60,7 @@ namespace PMIS.APIService.Controllers.WellMilestoneProgress
         [HttpPost("DownloadExcelFile")]
         public async Task<FileResult> DownloadExcelFile([FromBody] FilterWellMilestoneProgress FilterWellMilestoneProgress)
         {
+            FilterWellMilestoneProgress.UserGUID = HttpContext.User.GetUserGUID();
             byte[] excel;
 
             FileInfo excelFile = new FileInfo("ExportWRWellMilestoneProgressTemplate.xlsx");
@@ -111,6 +114,7 @@ namespace PMIS.APIService.Controllers.WellMilestoneProgress
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] WellMilestoneProgressGeneral WellMilestoneProgressGeneral)
         {
+            WellMilestoneProgressGeneral.UserGUID = HttpContext.User.GetUserGUID();
             string Folder = _config["FoldersPath:UploadFolder"];
             string progressImag = _config["FoldersPath:WellEvidencePath"];
             ErrorMessage ToReturn = _unitofWork.WellMilestoneProgressExtend.SaveData(WellMilestoneProgressGeneral, Folder, progressImag);
@@ -129,7 +133,7 @@ namespace PMIS.APIService.Controllers.WellMilestoneProgress
             string FileExtention = "";
 
             string pathToSave = @_config["FoldersPath:UploadFolder"];
-            User user = _unitofWork.UserExtend.GetByGUID(UserGUID);
+            User user = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
             int UserTypeID = user.UserTypeID == 1 ? 1 : user.UserType.Version.HasValue ? user.UserType.Version.Value : 1;
             Domain.Entities.WeeklyReport.WeeklyReport Report = _unitofWork.WeeklyReportExtend.GetByGUID(WeeklyReportGUID);
             string filename = Guid.Empty.ToString();
