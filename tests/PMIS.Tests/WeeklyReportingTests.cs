@@ -357,6 +357,7 @@ namespace PMIS.Tests
             await Json(await p.Contractor.PostAsJsonAsync("/api/WR_ProjectMilestone", MilestoneRows(p, p.Contractor4, 4, week5)));
             var confirm = new { WeeklyReportGUID = week5, UserGUID = p.Contractor4, ContractorComment = "ok" };
             Assert.Contains("مستندات", await Refusal(await p.Contractor.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", confirm)));
+            Assert.Contains("مستندات", await Refusal(await p.Contractor.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", new { WeeklyReportGUID = week5, UserGUID = AdminGuid, ContractorComment = "ok" })));
             await Json(await p.Contractor.PostAsync($"/api/WR_Comment/UploadFile/{week5}/{p.Contractor4}", FileForm("signed.pdf", new byte[] { 1 })));
             Assert.Equal(HttpStatusCode.OK, (await p.Contractor.PostAsJsonAsync("/api/WR_Comment/SaveConfirm", confirm)).StatusCode);
             Assert.Equal("ok", (await Json(await p.Admin.GetAsync("/api/WR_Comment/GetAllComments/" + week5))).GetProperty("contractorComment").GetString());
