@@ -258,12 +258,6 @@ namespace PMIS.Tests
             Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.MC).GetAsync($"/api/Issue/Delete/{issue}/{AdminGUID}")).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Issue/CloseIssue/{issue}/{w.Executor}")).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).GetAsync($"/api/Manual/OpenIssue/{issue}/{w.Executor}")).StatusCode);
-            await Json(await c.PostAsJsonAsync("/api/UserOperation", new { UserGUID = w.Contractor, SoftwareOperationIDs = new[] { 19 }, Granted = true }));
-            Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).PutAsJsonAsync($"/api/Manual/{issue}", new
-            {
-                ProjectGUID = w.Project, UserGUID = w.Executor, WorkPackageGUID = w.WorkPackage, RaisedByCompanyID = w.ContractorCompany, RaiseDate = DateTime.Today,
-                Title = "x", IssuePriorityID = w.Priority, IssueTypeID = w.IssueType, IssueCategoryID = w.IssueCategory, IssueStatusID = 1
-            })).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, (await w.As(w.Contractor).PostAsJsonAsync("/api/Solution", new
             {
                 IssueGUID = issue, UserGUID = w.Executor, ResponsibleCompanyID = w.ContractorCompany, Title = "x", DueDate = DateTime.Today

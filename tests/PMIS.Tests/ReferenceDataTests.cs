@@ -283,7 +283,7 @@ namespace PMIS.Tests
         }
 
         [Fact]
-        public async Task Manual_is_created_with_its_uploaded_file_listed_counted_deactivated_and_deleted_under_the_manual_operations()
+        public async Task Manual_is_created_with_its_uploaded_file_listed_counted_deactivated_edited_and_deleted_under_the_manual_operations()
         {
             var (admin, _) = await _factory.LoginAsync();
             var (client, guid) = await NewUserAsync(admin);
@@ -335,6 +335,12 @@ namespace PMIS.Tests
             Assert.Equal(before.GetProperty("type1").GetInt32() + 1, (await GetJson(client, "/api/Manual/CountOfManualType")).GetProperty("type1").GetInt32());
             Assert.Equal(HttpStatusCode.OK, (await client.GetAsync($"/api/Manual/DeActive/{manualGuid}/{guid}")).StatusCode);
             Assert.Equal(2, (await ManualList(client, 1, tag)).GetProperty("totalCount").GetInt32());
+
+            // Editing (EditManual) changes the manual itself; a new type takes its file along to the type's folder.
+            Assert.Equal(HttpStatusCode.OK, (await client.PutAsJsonAsync($"/api/Manual/{manualGuid}", guide with { Name = tag + " guide 2", ManualDate = "2026-12-03", ManualTypeID = 3, ManualFileName = fileName })).StatusCode);
+            var edited = await GetJson(client, $"/api/Manual/{manualGuid}");
+            Assert.Equal((tag + " guide 2", 3, new DateTime(2026, 12, 3)), (edited.GetProperty("name").GetString(), edited.GetProperty("manualTypeID").GetInt32(), DateTime.Parse(edited.GetProperty("manualDate").GetString())));
+            Assert.True(File.Exists(Path.Combine("Files/Manual/3", fileName)));
 
             Assert.Equal(HttpStatusCode.BadRequest, (await client.GetAsync($"/api/Manual/Delete/{manualGuid}/{guid}")).StatusCode);
             await Grant(admin, guid, true, 20);

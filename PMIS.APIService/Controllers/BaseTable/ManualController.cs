@@ -174,7 +174,7 @@ namespace PMIS.APIService.Controllers.BaseTable
 
 
         [HttpPut("{GUID}")]
-        public async Task<IActionResult> Put(Guid GUID, [FromBody]PMIS.Infrastructure.ViewModels.Problem.Issue Issue)
+        public async Task<IActionResult> Put(Guid GUID, [FromBody]PMIS.Infrastructure.ViewModels.Manual.Manual Manual)
         {
             if (!ModelState.IsValid)
             {
@@ -188,70 +188,48 @@ namespace PMIS.APIService.Controllers.BaseTable
                 return result1;
             }
 
-            var ExsitIssue = _unitofWork.IssueExtend.GetByGUID(GUID);
+            var ExsitIssue = _unitofWork.ManualExtend.GetByGUID(GUID);
 
-            var Project = _unitofWork.ProjectExtend.GetByGUID(Issue.ProjectGUID);
-            var User = _unitofWork.UserExtend.GetByGUID(HttpContext.User.GetUserGUID());
-
-            var SecretaryID = MyType.CInt(_unitofWork.PortalConfigs.GetAll().Where(x=>x.KeyParam == "IssueSecretaryUserID").FirstOrDefault().KeyValue);
-
-            if (User.UserTypeID != Project.IssueUserTypeID && User.ID != SecretaryID)
-            {
-                var result1 = await Task.Run(() => BadRequest("شما مجاز به تعریف و یا ویرایش مشکلات و تنگناها نمیباشد و تنها " + Project.IssueUserType.Name + " مجاز به تعریف و یا ویرایش میباشد."));
-                return result1;
-            }
-
-            var WorkPackage = _unitofWork.WorkPackageExtend.GetByGUID(Issue.WorkPackageGUID);
-            var TempIssueFileName = ExsitIssue.FileName;
-            var CreateDate = ExsitIssue.CreateDate;
-            var CreateShamsiDate = ExsitIssue.CreateShamsiDate;
-            _mapper.Map(Issue, ExsitIssue);
-            ExsitIssue.WorkPackageID = WorkPackage.ID;
+            var TempManualFileName = ExsitIssue.ManualFileName;
+            var TempManualTypeID = ExsitIssue.ManualTypeID;
+            _mapper.Map(Manual, ExsitIssue);
 
             ExsitIssue.GUID = GUID;
-            ExsitIssue.RaiseShamsiDate = MyType.CPersian(Issue.RaiseDate);
-            ExsitIssue.CreateDate = CreateDate;
-            ExsitIssue.CreateShamsiDate = CreateShamsiDate;
+            ExsitIssue.ManualDate = MyType.CPersian(Manual.ManualDate);
 
-            var IssueUploadPath = _config["FoldersPath:IssuePath"];
-            var IssueTempPath = _config["FoldersPath:IssuePathTemp"];
-            var DownloadIssuePath = _config["FoldersPath:DownloadIssuePath"];
+            var _TempPath = _config["FoldersPath:TempPath"];
+            var _ManualPath = _config["FoldersPath:ManualPath"];
+            var _PreviewManualPath = _config["FoldersPath:DownloadTempPath"];
 
-            var PreviewIssuePath = _config["FoldersPath:PreviewIssuePath"];
+            ExsitIssue.ManualFilePath = _ManualPath;
+            String FileOldFileDestination = _ManualPath + TempManualTypeID.ToString() + "/" + TempManualFileName;
 
-            if (Issue.FileName != null && Issue.FileName.Length > 0)
+            if (Manual.ManualFileName != null && Manual.ManualFileName.Length > 0)
             {
-                Issue.FileName = Path.GetFileName(Issue.FileName.Replace(PreviewIssuePath, ""));
+                Manual.ManualFileName = Path.GetFileName(Manual.ManualFileName.Replace(_PreviewManualPath, ""));
+                Directory.CreateDirectory(_ManualPath + Manual.ManualTypeID.ToString());
 
-                //اگر فایل جدیدی آپلود شده باشد بایستی قبلی حذف و فایل جدید جایگزین میشود
-                if (Issue.FileName != TempIssueFileName)
+                //اگر فایل جدیدی آپلود شده باشد بایستی قبلی حذف و فایل جدید جایگزین میشود و اگر نوع راهنما تغییر کرده باشد فایل قبلی به پوشه نوع جدید منتقل میشود
+                String FileTempDestination = (Manual.ManualFileName != TempManualFileName) ? _TempPath + Manual.ManualFileName : FileOldFileDestination;
+                String FileNewFileDestination = _ManualPath + Manual.ManualTypeID.ToString() + "/" + Manual.ManualFileName;
+
+                if (Manual.ManualFileName != TempManualFileName && System.IO.File.Exists(FileOldFileDestination))
                 {
-                    Directory.CreateDirectory(IssueUploadPath + Project.ID.ToString());
-
-                    String FileTempDestination = IssueTempPath + Issue.FileName;
-                    String FileNewFileDestination = IssueUploadPath + Project.ID.ToString() + "\\" + Issue.FileName;
-                    String FileOldFileDestination = IssueUploadPath + Project.ID.ToString() + "\\" + TempIssueFileName;
-
-                    if (System.IO.File.Exists(FileOldFileDestination))
-                    {
-                        System.IO.File.Delete(FileOldFileDestination);
-                    }
-                    if (System.IO.File.Exists(FileTempDestination))
-                    {
-                        System.IO.File.Move(FileTempDestination, FileNewFileDestination);
-                    }
+                    System.IO.File.Delete(FileOldFileDestination);
                 }
-                ExsitIssue.FileName = Issue.FileName;
+                if (FileTempDestination != FileNewFileDestination && System.IO.File.Exists(FileTempDestination))
+                {
+                    System.IO.File.Move(FileTempDestination, FileNewFileDestination);
+                }
+                ExsitIssue.ManualFileName = Manual.ManualFileName;
             }
             else
             {
-                String FileOldFileDestination = IssueUploadPath + Project.ID.ToString() + "\\" + TempIssueFileName;
-
                 if (System.IO.File.Exists(FileOldFileDestination))
                 {
                     System.IO.File.Delete(FileOldFileDestination);
                 }
-                ExsitIssue.FileName = null;
+                ExsitIssue.ManualFileName = null;
             }
             if (_unitofWork.Complete(true) == 0)
             {
