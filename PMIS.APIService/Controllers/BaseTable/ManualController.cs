@@ -209,17 +209,25 @@ namespace PMIS.APIService.Controllers.BaseTable
                 Manual.ManualFileName = Path.GetFileName(Manual.ManualFileName.Replace(_PreviewManualPath, ""));
                 Directory.CreateDirectory(_ManualPath + Manual.ManualTypeID.ToString());
 
-                //اگر فایل جدیدی آپلود شده باشد بایستی قبلی حذف و فایل جدید جایگزین میشود و اگر نوع راهنما تغییر کرده باشد فایل قبلی به پوشه نوع جدید منتقل میشود
-                String FileTempDestination = (Manual.ManualFileName != TempManualFileName) ? _TempPath + Manual.ManualFileName : FileOldFileDestination;
+                String FileTempDestination = _TempPath + Manual.ManualFileName;
                 String FileNewFileDestination = _ManualPath + Manual.ManualTypeID.ToString() + "/" + Manual.ManualFileName;
 
-                if (Manual.ManualFileName != TempManualFileName && System.IO.File.Exists(FileOldFileDestination))
+                //اگر فایل جدیدی آپلود شده باشد بایستی قبلی حذف و فایل جدید جایگزین میشود
+                if (Manual.ManualFileName != TempManualFileName)
                 {
-                    System.IO.File.Delete(FileOldFileDestination);
+                    if (System.IO.File.Exists(FileOldFileDestination))
+                    {
+                        System.IO.File.Delete(FileOldFileDestination);
+                    }
+                    if (System.IO.File.Exists(FileTempDestination))
+                    {
+                        System.IO.File.Move(FileTempDestination, FileNewFileDestination);
+                    }
                 }
-                if (FileTempDestination != FileNewFileDestination && System.IO.File.Exists(FileTempDestination))
+                //اگر نوع راهنما تغییر کرده باشد فایل قبلی به پوشه نوع جدید منتقل میشود
+                else if (FileOldFileDestination != FileNewFileDestination && System.IO.File.Exists(FileOldFileDestination))
                 {
-                    System.IO.File.Move(FileTempDestination, FileNewFileDestination);
+                    System.IO.File.Move(FileOldFileDestination, FileNewFileDestination);
                 }
                 ExsitIssue.ManualFileName = Manual.ManualFileName;
             }
